@@ -56,11 +56,11 @@ namespace Quatevia.Arcanh.Service
         private List<SABase> _listeMIG_SSRSansImput = new List<SABase>();
         private List<SABase> _listeMIG_SSRAvecImput = new List<SABase>();
 
-        private List<SABase> _listeConsult = new SABAseSrv(SABAseSrv.TypeTableSAListe.SA_CONSULT).ObtenirLesSA();
-        private List<SABase> _listeLOG = new SABAseSrv(SABAseSrv.TypeTableSAListe.SA_LOG).ObtenirLesSA();
-        private List<SABase> _listeActSubs = new SABAseSrv(SABAseSrv.TypeTableSAListe.SA_ACTSUBS).ObtenirLesSA();
-        private List<LibelleOfficiel> _listeLOGOfficiel = new SABAseSrv(SABAseSrv.TypeTableSAListe.SA_LOG).ObtenirLibellesSAOfficiel();
-        private List<SABase> _listeBudget = new SABAseSrv(SABAseSrv.TypeTableSAListe.COPIE_SA_BUDGET).ObtenirLesSA();
+        private List<SABase> _listeConsult = new SABAseSrv(SABAseSrv.TypeTableSAListe.ConsultSoinsExt).ObtenirLesSA();
+        private List<SABase> _listeLOG = new SABAseSrv(SABAseSrv.TypeTableSAListe.LM).ObtenirLesSA();
+        private List<SABase> _listeActSubs = new SABAseSrv(SABAseSrv.TypeTableSAListe.ActSubs).ObtenirLesSA();
+        private List<LibelleOfficiel> _listeLOGOfficiel = new SABAseSrv(SABAseSrv.TypeTableSAListe.LM).ObtenirLibellesSAOfficiel();
+        private List<SABase> _listeBudget = new SABAseSrv(SABAseSrv.TypeTableSAListe.BudgetsAnnexes).ObtenirLesSA();
         
 
         //Feuilles
@@ -279,7 +279,7 @@ namespace Quatevia.Arcanh.Service
             // Activities tied to that sheet are treated as having no imputation, and all others go
             // to the MIG columns with imputation. If the sheet constant is renamed, every item
             // moves to the "avec imput" list.
-            foreach (SABase sACurrent in new SABAseSrv(SABAseSrv.TypeTableSAListe.SA_ACTMCO).ObtenirLesSA())
+            foreach (SABase sACurrent in new SABAseSrv(SABAseSrv.TypeTableSAListe.ActSpecMCO).ObtenirLesSA())
             {
                 if (sACurrent.LibOfficiel.InfoENC.ToUpper().Contains(F_3_SA))
                 {
@@ -292,7 +292,7 @@ namespace Quatevia.Arcanh.Service
             }
             // The "9366" prefix test runs first, so those SSR activities go only to the
             // specific-activity columns, even when their ENC info also mentions 3-SA.
-            foreach (SABase sACurrent in new SABAseSrv(SABAseSrv.TypeTableSAListe.SA_ACTSSR).ObtenirLesSA())
+            foreach (SABase sACurrent in new SABAseSrv(SABAseSrv.TypeTableSAListe.ActSpecSSR).ObtenirLesSA())
             {
                 if (sACurrent.CodeSASaisi.StartsWith("9366"))
                 {

@@ -161,16 +161,16 @@ namespace Quatevia.Arcanh.Service
                 }
 
                 //Activités spécifiques MCO
-                if (File.Exists(cheminTravail + "\\Param_ActSpecMCO.txt"))
+                if (File.Exists(cheminTravail + "\\Param_Act_Spec_MCO.txt"))
                 {
-                    dsControlTempo = new SABAseSrv(SABAseSrv.TypeTableSAListe.ActivitesSpecifiques).ImporterSABaseListCheckBox(cheminTravail + "\\Param_ActSpecMCO.txt", true);
+                    dsControlTempo = new SABAseSrv(SABAseSrv.TypeTableSAListe.ActSpecMCO).ImporterSABaseListCheckBox(cheminTravail + "\\Param_Act_Spec_MCO.txt", true);
                     GererRapportsImportParam("Activités spécifiques MCO", dsControlTempo, ref dtRapportSynth, ref dtRapportDetails);
                 }
 
                 //Activités spécifiques SSR
                 if (File.Exists(cheminTravail + "\\Param_Act_Spec_SSR.txt"))
                 {
-                    dsControlTempo = new SABAseSrv(SABAseSrv.TypeTableSAListe.ActivitesSpecSSR).ImporterSABaseListCheckBox(cheminTravail + "\\Param_Act_Spec_SSR.txt", true);
+                    dsControlTempo = new SABAseSrv(SABAseSrv.TypeTableSAListe.ActSpecSSR).ImporterSABaseListCheckBox(cheminTravail + "\\Param_Act_Spec_SSR.txt", true);
                     GererRapportsImportParam("Activités spécifiques SSR", dsControlTempo, ref dtRapportSynth, ref dtRapportDetails);
                     Etat.Etablissement.SanitaireSSR = true;
                 }
@@ -178,7 +178,7 @@ namespace Quatevia.Arcanh.Service
                 //Consultations externes
                 if (File.Exists(cheminTravail + "\\Param_Consult_Externe.txt"))
                 {
-                    dsControlTempo = new SABAseSrv(SABAseSrv.TypeTableSAListe.ConsultationsExternes).ImporterSABaseListCheckBox(cheminTravail + "\\Param_Consult_Externe.txt", true);
+                    dsControlTempo = new SABAseSrv(SABAseSrv.TypeTableSAListe.ConsultSoinsExt).ImporterSABaseListCheckBox(cheminTravail + "\\Param_Consult_Externe.txt", true);
                     GererRapportsImportParam("Consultations et soins externes", dsControlTempo, ref dtRapportSynth, ref dtRapportDetails);
                 }
 
@@ -373,9 +373,9 @@ namespace Quatevia.Arcanh.Service
                 if (forcerTousChamp || !etab.EtablissementPublic)
                     new SABAseSrv(SABAseSrv.TypeTableSAListe.BudgetsAnnexes).SupprimerParIdEtablissement(etab.Id);
 
-                // The per-section cleanup applies only when the software type is SIGHT. Otherwise
+                // The per-section cleanup applies only when the software type is ENC. Otherwise
                 // only the budgets annexes and transcoding rules apply.
-                if (Etat.TypeLogicel == Etat.EnumTypeLogicel.SIGHT)
+                if (Etat.TypeLogicel == Etat.EnumTypeLogicel.ENC)
                 {
                     if ((forcerTousChamp) || (etab.EncMCO==false))
                         new SAC_MCOSrv().SupprimerSACParIdEtablissement(etab.Id);
@@ -388,11 +388,11 @@ namespace Quatevia.Arcanh.Service
                         new SAC_SSRSrv().SupprimerParIdEtablissement(etab.Id);
                         new SAMTMetierSrv().SupprimerParIdEtablissement(etab.Id);
                         new SAMTPlateauxSrv().SupprimerParIdEtablissement(etab.Id);
-                        new SABAseSrv(SABAseSrv.TypeTableSAListe.ActivitesSpecSSR).SupprimerParIdEtablissement(etab.Id);
+                        new SABAseSrv(SABAseSrv.TypeTableSAListe.ActSpecSSR).SupprimerParIdEtablissement(etab.Id);
                     }
                     else if (LibelleOfficielSrv.ListeActSpeSSRFiltre(etab).Count < LibelleOfficielSrv.ListeActSpeSSRFiltre(Etat.Etablissement).Count)
                     {
-                        new SABAseSrv(SABAseSrv.TypeTableSAListe.ActivitesSpecSSR).SupprimerParIdEtablissement(etab.Id);
+                        new SABAseSrv(SABAseSrv.TypeTableSAListe.ActSpecSSR).SupprimerParIdEtablissement(etab.Id);
                     }
 
                     // Médico-technical sections are shared by MCO, SSR and HAD. They are removed
@@ -402,7 +402,7 @@ namespace Quatevia.Arcanh.Service
 
                     //Compte tenu que la dépendance est forte entre MCO et CAE, il peut donc être parfois nécessaire de forcer la suppression à ces deux niveaux sur l'un ou l'autre 
                     if (forcerTousChamp || LibelleOfficielSrv.ListeActSpeMCOFiltre(etab).Count < LibelleOfficielSrv.ListeActSpeMCOFiltre(Etat.Etablissement).Count)
-                        new SABAseSrv(SABAseSrv.TypeTableSAListe.ActivitesSpecifiques).SupprimerParIdEtablissement(etab.Id);
+                        new SABAseSrv(SABAseSrv.TypeTableSAListe.ActSpecMCO).SupprimerParIdEtablissement(etab.Id);
                 }
 
                 // Transcoding links are removed when a survey field that was enrolled on the
@@ -504,61 +504,26 @@ namespace Quatevia.Arcanh.Service
                     item.IdEtab = etabDest.Id;
                     sacInterv.Enregistrer(item);
                 }
-                SABAseSrv saAc = new SABAseSrv(SABAseSrv.TypeTableSAListe.ActivitesSpecifiques);
+                SABAseSrv saAc = new SABAseSrv(SABAseSrv.TypeTableSAListe.ActSpecMCO);
                 foreach (SABase item in saAc.ObtenirLesSA(etabSource))
                 {
                     item.Id = -1;
                     item.IdEtab = etabDest.Id;
                     saAc.Enregistrer(item);
                 }
-                SABAseSrv saActHAD = new SABAseSrv(SABAseSrv.TypeTableSAListe.ActivitesSpecHAD);
-                foreach (SABase item in saActHAD.ObtenirLesSA(etabSource))
-                {
-                    item.Id = -1;
-                    item.IdEtab = etabDest.Id;
-                    saActHAD.Enregistrer(item);
-                }
-                SABAseSrv saACTO = new SABAseSrv(SABAseSrv.TypeTableSAListe.ActivitesSpecSSR);
+                SABAseSrv saACTO = new SABAseSrv(SABAseSrv.TypeTableSAListe.ActSpecSSR);
                 foreach (SABase item in saACTO.ObtenirLesSA(etabSource))
                 {
                     item.Id = -1;
                     item.IdEtab = etabDest.Id;
                     saACTO.Enregistrer(item);
                 }
-                SABAseSrv saImpl = new SABAseSrv(SABAseSrv.TypeTableSAListe.Implantations);
-                foreach (SABase item in saImpl.ObtenirLesSA(etabSource))
-                {
-                    item.Id = -1;
-                    item.IdEtab = etabDest.Id;
-                    saImpl.Enregistrer(item);
-                }
-                SABAseSrv saCAE = new SABAseSrv(SABAseSrv.TypeTableSAListe.ConsultationsExternes);
+                SABAseSrv saCAE = new SABAseSrv(SABAseSrv.TypeTableSAListe.ConsultSoinsExt);
                 foreach (SABase item in saCAE.ObtenirLesSA(etabSource))
                 {
                     item.Id = -1;
                     item.IdEtab = etabDest.Id;
                     saCAE.Enregistrer(item);
-                }
-                SABAseSrv saEtpMed = new SABAseSrv(SABAseSrv.TypeTableSAListe.EtpMedical);
-                foreach (SABase item in saEtpMed.ObtenirLesSA(etabSource))
-                {
-                    item.Id = -1;
-                    item.IdEtab = etabDest.Id;
-                    saEtpMed.Enregistrer(item);
-                }
-                SABAseSrv saLits = new SABAseSrv(SABAseSrv.TypeTableSAListe.Lits);
-                foreach (SABase item in saLits.ObtenirLesSA(etabSource))
-                {
-                    item.Id = -1;
-                    item.IdEtab = etabDest.Id;
-                    saLits.Enregistrer(item);
-                }
-                SABAseSrv saECFermes = new SABAseSrv(SABAseSrv.TypeTableSAListe.ECFermes);
-                foreach (SABase item in saECFermes.ObtenirLesSA(etabSource))
-                {
-                    item.Id = -1;
-                    item.IdEtab = etabDest.Id;
-                    saECFermes.Enregistrer(item);
                 }
                 SABAseSrv saBdgAnx = new SABAseSrv(SABAseSrv.TypeTableSAListe.BudgetsAnnexes);
                 foreach (SABase item in saBdgAnx.ObtenirLesSA(etabSource))
@@ -606,15 +571,10 @@ namespace Quatevia.Arcanh.Service
                     new SAMT_Srv().SupprimerSAMTParIdEtablissement(id);
                     new SAIntervenantSrv().SupprimerIntervenantsParIdEtablissement(id);
 
-                    new SABAseSrv(SABAseSrv.TypeTableSAListe.ActivitesSpecifiques).SupprimerParIdEtablissement(id);
-                    new SABAseSrv(SABAseSrv.TypeTableSAListe.ActivitesSpecHAD).SupprimerParIdEtablissement(id);
-                    new SABAseSrv(SABAseSrv.TypeTableSAListe.ActivitesSpecSSR).SupprimerParIdEtablissement(id);
+                    new SABAseSrv(SABAseSrv.TypeTableSAListe.ActSpecMCO).SupprimerParIdEtablissement(id);
+                    new SABAseSrv(SABAseSrv.TypeTableSAListe.ActSpecSSR).SupprimerParIdEtablissement(id);
                     new SABAseSrv(SABAseSrv.TypeTableSAListe.BudgetsAnnexes).SupprimerParIdEtablissement(id);
-                    new SABAseSrv(SABAseSrv.TypeTableSAListe.ECFermes).SupprimerParIdEtablissement(id);
-                    new SABAseSrv(SABAseSrv.TypeTableSAListe.Implantations).SupprimerParIdEtablissement(id);
-                    new SABAseSrv(SABAseSrv.TypeTableSAListe.ConsultationsExternes).SupprimerParIdEtablissement(id);
-                    new SABAseSrv(SABAseSrv.TypeTableSAListe.Lits).SupprimerParIdEtablissement(id);
-                    new SABAseSrv(SABAseSrv.TypeTableSAListe.EtpMedical).SupprimerParIdEtablissement(id);
+                    new SABAseSrv(SABAseSrv.TypeTableSAListe.ConsultSoinsExt).SupprimerParIdEtablissement(id);
                     // The data_stream table may not exist. The delete runs only when it does,
                     // using the same @ID parameter as the establishment delete.
                     if (Etat.BaseArcanh.VerificationTableExist("data_stream") && !Etat.BaseArcanh.ExecuterRequete("delete from data_stream where IdEtab=@ID", f))

@@ -7,7 +7,6 @@ using System.Collections;
 using Quatevia.ArcanhBase.Domaine;
 using Quatevia.ArcanhBase.Common;
 using Quatevia.ArcanhBase.Service;
-using Quatevia.ArcanhBase.Service.Securite;
 using Quatevia.ArcanhBase.Service.ImportFichier;
 
 namespace Quatevia.Arcanh.Service

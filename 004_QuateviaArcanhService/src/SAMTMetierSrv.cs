@@ -9,6 +9,7 @@ using Quatevia.ArcanhBase.Service;
 using Quatevia.ArcanhBase.Service.ImportFichier;
 using Quatevia.Arcanh.Domaine;
 using System.Data;
+using DAL = Quatevia.ArcanhBase.DAL;
 
 namespace Quatevia.Arcanh.Service
 {

@@ -245,7 +245,7 @@ namespace Quatevia.Arcanh.Service
                     sw.WriteLine(sa.CodeSASaisi + ";SAMTM;;" + sa.LibelleSaisi);
                 }
 
-                SABAseSrv sHad = new SABAseSrv(SABAseSrv.TypeTableSAListe.ACTSPE);
+                SABAseSrv sHad = new SABAseSrv(SABAseSrv.TypeTableSAListe.ActSpecSSR);
                 foreach (SABase sa in sHad.ObtenirLesSA(Etat.Etablissement))
                 {
                     // From this list only these two codes are exported; all other entries are
@@ -477,7 +477,7 @@ namespace Quatevia.Arcanh.Service
                 }
                 if (Etat.Etablissement.EncMCO == true || Etat.Etablissement.EncHAD == true)
                 {
-                    SABAseSrv sa1Srv = new SABAseSrv(SABAseSrv.TypeTableSAListe.CODEJN);
+                    SABAseSrv sa1Srv = new SABAseSrv(SABAseSrv.TypeTableSAListe.ActSpecMCO);
                     sa1Srv.GenererFichierExportParam(dirWork + "Param_Act_Spec_MCO.txt");
                 }
                 if (Etat.Etablissement.EncSSR == true)
@@ -485,7 +485,7 @@ namespace Quatevia.Arcanh.Service
                     _sacSSR_Srv.GenererFichierExportParam(dirWork + "Param_SAC_SSR.txt");
                     _samtMetierSrv.GenererFichierExportParam(dirWork + "Param_SAMT_METIERS.txt");
                     _samtPlateauxSrv.GenererFichierExportParam(dirWork + "Param_SAMT_PLATEAUX.txt");
-                    SABAseSrv sa2Srv = new SABAseSrv(SABAseSrv.TypeTableSAListe.ACTSPE);
+                    SABAseSrv sa2Srv = new SABAseSrv(SABAseSrv.TypeTableSAListe.ActSpecSSR);
                     sa2Srv.GenererFichierExportParam(dirWork + "Param_Act_Spec_SSR.txt");
                 }
                 if (Etat.Etablissement.EncHAD == true)
@@ -495,9 +495,9 @@ namespace Quatevia.Arcanh.Service
 
                 _samtSrv.GenererFichierExportParam(dirWork + "Param_SAMT.txt");
 
-                SABAseSrv sa3Srv = new SABAseSrv(SABAseSrv.TypeTableSAListe.AFDEB);
+                SABAseSrv sa3Srv = new SABAseSrv(SABAseSrv.TypeTableSAListe.BudgetsAnnexes);
                 sa3Srv.GenererFichierExportParam(dirWork + "Param_Budget_Annexe.txt");
-                SABAseSrv sa4Srv = new SABAseSrv(SABAseSrv.TypeTableSAListe.DIALY);
+                SABAseSrv sa4Srv = new SABAseSrv(SABAseSrv.TypeTableSAListe.ConsultSoinsExt);
                 sa4Srv.GenererFichierExportParam(dirWork + "Param_Consult_Externe.txt");
 
                 // Relies on _classeurSrv being created and initialised by GenererArchiveArcanH, so

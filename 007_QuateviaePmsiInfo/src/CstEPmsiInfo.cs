@@ -40,6 +40,10 @@ namespace Quatevia.ePmsiInfo
             /// Paramètre "TypeFichier" ver ou rafael
             /// </summary>
             public const string typeFichier = "&fileType=";
+            /// <summary>
+            /// Paramètre "application" : premier paramètre de la liste des versions, sans "&amp;"
+            /// </summary>
+            public const string application = "application=";
         }
     
     }

@@ -4,7 +4,7 @@ namespace Quatevia.ePmsiInfo
     /// Members are appended to the URL by name, so renaming one changes the value sent to the
     /// server.
     /// </summary>
-    public class EnumParamEpmsi
+    namespace EnumParamEpmsi
     {
         /// <summary>
         /// Enumérateur du champ d'interrogation du serveur ePmsi
@@ -18,7 +18,8 @@ namespace Quatevia.ePmsiInfo
             mco=1,
             ssr=2,
             psy=3,
-            had=4
+            had=4,
+            TOUT=5// Tous les champs (liste des versions du logiciel)
         }
 
         /// <summary>
@@ -31,7 +32,8 @@ namespace Quatevia.ePmsiInfo
             /// </summary>
             NON_DEFINI = 0,
             dgf =1,
-            oqn=2
+            oqn=2,
+            Indifferent=3// Tous statuts (liste des versions du logiciel)
         }
 
         /// <summary>

@@ -445,6 +445,12 @@ namespace Quatevia.ePmsiInfo
             // user gave up.
             CheckForUpdatesProxyAuthenticationForm authenticationForm = new CheckForUpdatesProxyAuthenticationForm();
             authenticationForm.ShowDialog();
+            // Les identifiants saisis sont portés par le proxy de la tentative suivante
+            if (authenticationForm.DialogResult == DialogResult.OK)
+            {
+                _proxyParam = _proxyParam ?? new WebProxy(WebRequest.DefaultWebProxy.GetProxy(new Uri(RenseigneUrl())));
+                _proxyParam.Credentials = authenticationForm.Accreditations;
+            }
             return authenticationForm.DialogResult;
         }
 

@@ -58,7 +58,7 @@ namespace Quatevia.ArcanhBase.Domaine
         /// Parameters come in an order different from the fields; note that longueur precedes
         /// typedonnees and controle comes last.
         /// </summary>
-        public ChampFormat(string nom, int position, int longueur,DbType typedonnees, object valeur,string controle)
+        public ChampFormat(string nom, int position, int longueur,DbType typedonnees, object valeur = null,string controle = null)
         {
             _nom = nom;
             _position = position;

@@ -149,12 +149,12 @@ namespace Quatevia.ArcanhBase.Domaine
                            if (!_plagLignes.ContainsKey(typeSA))
                            {
                                _plagLignes.Add(typeSA, new COLS(typeSA));
-                               _plagLignes[typeSA].Debut = numLigne;
+                               _plagLignes[typeSA].debCol = numLigne;
                            }
 
                            if (!Sheet.Cells[numLigne, ColTypeSA].MergeCells)
                            {
-                               _plagLignes[typeSA].Fin = numLigne;
+                               _plagLignes[typeSA].FinCol = numLigne;
                                _plagLignes[typeSA].ListIdxCol.Add(numLigne);
                            }
                            else
@@ -165,7 +165,7 @@ namespace Quatevia.ArcanhBase.Domaine
                                int nbLignes = Sheet.Cells[numLigne, ColTypeSA].MergeArea.RowCount;
                                for (int nbLig = 0; nbLig < nbLignes; nbLig++)
                                {
-                                   _plagLignes[typeSA].Fin = numLigne + nbLig;
+                                   _plagLignes[typeSA].FinCol = numLigne + nbLig;
                                    _plagLignes[typeSA].ListIdxCol.Add(numLigne + nbLig);
 
                                }
@@ -231,17 +231,17 @@ namespace Quatevia.ArcanhBase.Domaine
                         if (!retour.ContainsKey(typeSA))
                         {
                             retour.Add(typeSA, new COLS(typeSA));
-                            retour[typeSA].Debut = numCol;
+                            retour[typeSA].debCol = numCol;
 
                             if (!feuille.Cells[0, numCol].Text.Contains("MASQUER") && retour.NumPremColTab == -1) { retour.NumPremColTab = numCol; }
                         }
-                        retour[typeSA].Fin = numCol;
+                        retour[typeSA].FinCol = numCol;
                         retour[typeSA].ListIdxCol.Add(numCol);
                     }
                 }
                 // typeSA holds the text of the rightmost non-empty cell, and its Fin is that
                 // column, so NumDerColTab is the last filled column in the scan.
-                retour.NumDerColTab = retour[typeSA].Fin;
+                retour.NumDerColTab = retour[typeSA].FinCol;
                 return retour;
             }
             catch (Exception e)

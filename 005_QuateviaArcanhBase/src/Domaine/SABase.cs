@@ -22,7 +22,13 @@ namespace Quatevia.ArcanhBase.Domaine
             INTERVENANT   = 6,
             ACTSPE_MCO = 7,
             ACTSPE_SSR = 8,
-            ACTSPE_PSY = 9
+            ACTSPE_PSY = 9,
+            AUCUN = 10,
+            SAC_SSR = 11,
+            SAMT_PRR = 12,
+            SAC_PSY = 13,
+            SAMBU_PSY = 14,
+            Transport = 15
         }
         #endregion
 

@@ -631,7 +631,7 @@ namespace Quatevia.ArcanhBase.IHM
                 Version versionLogiciel = Assembly.GetEntryAssembly().GetName().Version;
 
                 // Charge les versions disponibles
-                GetVersions versions = new GetVersions("arcanh", StatutEtab.Indifferent, ChampPMSI.TOUT, Etat.Annee);
+                GetVersions versions = new GetVersions("arcanh", StatutEtab.Indifferent, Quatevia.ePmsiInfo.EnumParamEpmsi.ChampPMSI.TOUT, Etat.Annee);
                 // Charge les paramètres du PGE
                 EPOPClientConfiguration _config = new EPOPClientConfiguration();
                 _config.LoadFromFile();

@@ -346,7 +346,7 @@ namespace Quatevia.ArcanhBase.IHM
         {
             try
             {
-                ImportFichier.dsControle ds = null;
+                Service.ImportFichier.dsControle ds = null;
                 OpenFileDialog dlg = new OpenFileDialog();
 
                 if (dlg.ShowDialog(this) != DialogResult.OK)
@@ -367,7 +367,7 @@ namespace Quatevia.ArcanhBase.IHM
 
                 // Any blocking row makes the import fail. Non-blocking rows still count as success
                 // but are shown in the report.
-                foreach (ImportFichier.dsControle.ERREURRow erreurRow in ds.Tables["ERREUR"].Rows)
+                foreach (Service.ImportFichier.dsControle.ERREURRow erreurRow in ds.Tables["ERREUR"].Rows)
                 {
                     if (erreurRow.Bloquant)
                     {

@@ -11,7 +11,6 @@ using SpreadsheetGear.Drawing;
 using SpreadsheetGear.Shapes;
 using SpreadsheetGear.Windows.Forms;
 
-using Quatevia.ControlIntegrite.Service;
 
 using Quatevia.Outils.ZipLib;
 using Quatevia.ArcanhBase.Common;

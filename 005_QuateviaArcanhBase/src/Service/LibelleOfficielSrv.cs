@@ -176,6 +176,7 @@ namespace Quatevia.ArcanhBase.Service
                         // the catch below wraps it.
                         throw new Exception(String.Format(Requetes.INSERT_LIBELLE, NomTable));
                     }
+                    fichier.Close();
                 }
             }
             catch (Exception ex)

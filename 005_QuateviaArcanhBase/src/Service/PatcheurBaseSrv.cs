@@ -1,6 +1,6 @@
 using System;
 using Quatevia.ArcanhBase.Domaine;
-using Quatevia.ArcanhBase.Domaine.Etat;
+using static Quatevia.ArcanhBase.Domaine.Etat;
 using System.Collections.Generic;
 using System.Data;
 using Quatevia.ArcanhBase.Service.ImportFichier;
@@ -8,7 +8,6 @@ using Quatevia.ArcanhBase.DAL;
 using Quatevia.ArcanhBase.Common;
 using SpreadsheetGear;
 
-using Quatevia.ArcanhBase.Service.ExportFichier;
 
 namespace Quatevia.ArcanhBase.Service
 {

@@ -219,5 +219,11 @@ namespace Quatevia.ArcanhBase.Service {
                 return ResourceManager.GetString("UPDATE_SA", resourceCulture);
             }
         }
+        
+        public static string SA_X_CREATION_TABLE { get { return ResourceManager.GetString("SA_X_CREATION_TABLE", resourceCulture); } }
+        public static string SA_X_INSERTION { get { return ResourceManager.GetString("SA_X_INSERTION", resourceCulture); } }
+        public static string SA_X_UPDATE { get { return ResourceManager.GetString("SA_X_UPDATE", resourceCulture); } }
+        public static string SA_X_SUPPRIMER { get { return ResourceManager.GetString("SA_X_SUPPRIMER", resourceCulture); } }
+        public static string SA_X_SELECTION { get { return ResourceManager.GetString("SA_X_SELECTION", resourceCulture); } }
     }
 }

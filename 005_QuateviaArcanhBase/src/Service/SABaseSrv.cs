@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Text;
-using Quatevia.ArcanhBase.Domaine.Etat;
+using static Quatevia.ArcanhBase.Domaine.Etat;
 using Quatevia.ArcanhBase.Domaine;
 using Quatevia.ArcanhBase.Service.ImportFichier;
 using System.IO;

@@ -4,7 +4,7 @@ using System.Text;
 using Quatevia.ArcanhBase.Domaine;
 using Quatevia.ArcanhBase.Common;
 using Quatevia.ArcanhBase.DAL;
-using Quatevia.ArcanhBase.Domaine.Etat;
+using static Quatevia.ArcanhBase.Domaine.Etat;
 using Quatevia.ArcanhBase.Service.ImportFichier;
 using System.Data;
 using System.IO;

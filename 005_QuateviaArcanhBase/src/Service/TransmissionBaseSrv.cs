@@ -11,8 +11,6 @@ using Quatevia.ePOP3.Network;
 using SpreadsheetGear;
 using Quatevia.ArcanhBase.Domaine;
 using Quatevia.ArcanhBase.Common;
-using Quatevia.ArcanhBase.DAO;
-using Quatevia.ArcanhBase.Service.AnxC;
 using System.Windows.Forms;
 using Quatevia.ControlIntegrite;
 using Quatevia.ArcanhBase.Service;

@@ -1,4 +1,3 @@
-using Quatevia.ArcanhBase.IHM;
 
 namespace Quatevia.ArcanhBase.Service
 {
@@ -9,5 +8,5 @@ namespace Quatevia.ArcanhBase.Service
     /// <summary>
     /// Layouts of imported amount files.
     /// </summary>
-    public enum TYPE_FIC { LIGNE_MNT, LIGNE_COL_MNT, LIGNE_2CHAMPS_COL_MNT };
+    public enum TYPE_FIC { LIGNE_MNT, LIGNE_COL_MNT, LIGNE_2CHAMPS_COL_MNT, TYPE_FIC_ARCDESIGN = LIGNE_COL_MNT, TYPE_FIC_ARCHADES = LIGNE_COL_MNT };
 }

@@ -71,7 +71,7 @@ namespace Quatevia.Arcanh
                     this.Text = "Sections d'hospitalisations PSY";
 
                 }
-                else if (_typeSAstd == SABase.enumTypeSA.SAMBU)
+                else if (_typeSAstd == SABase.enumTypeSA.SAMBU_PSY)
                 {
                     tbRacine.Text = "9347";
                     tbRacine.Width = 30 + largeurPlus;
@@ -1107,6 +1107,7 @@ namespace Quatevia.Arcanh
             this.edCodeSA.ValueColumnIndex = 0;
             this.edCodeSA.RequireData += new Quatevia.Outils.Forms.LookupEditRequireDataEventHandler(this.edCodeSA_RequireData);
             this.edCodeSA.RequireSelection += new Quatevia.Outils.Forms.LookupEditRequireSelectionEventHandler(this.edCodeSA_RequireSelection);
+            this.edCodeSA.Validating += new System.ComponentModel.CancelEventHandler(this.edCodeSA_Validating);
             this.edCodeSA.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.edCodeSA_KeyPress);
             this.edCodeSA.DoubleClick += new System.EventHandler(this.edCodeSA_DoubleClick);
             // 

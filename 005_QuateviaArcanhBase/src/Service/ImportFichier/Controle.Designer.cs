@@ -44,7 +44,7 @@ namespace Quatevia.ArcanhBase.Service.ImportFichier {
         }
         
         /// <summary>
-        ///   Recherche une chaîne localisée semblable à Contrôle terminé : pas d&apos;incohérence trouvée dans le fichier.
+        ///   Recherche une chaîne localisée semblable à Séparateur de champs incorrect : les champs doivent être séparés par un point-virgule (;).
         /// </summary>
         public static string LIB_CG001 {
             get {
@@ -53,9 +53,7 @@ namespace Quatevia.ArcanhBase.Service.ImportFichier {
         }
         
         /// <summary>
-        ///   Recherche une chaîne localisée semblable à Contrôle terminé !
-        ///Nombre d&apos;incohérence(s) trouvée(s) : xxx.xxx.
-        ///Nombre d&apos;incohérence(s) en UHO modifiée(s) : yyy.yyy.
+        ///   Recherche une chaîne localisée semblable à Nombre de champs incorrect sur la ligne.
         /// </summary>
         public static string LIB_CG002 {
             get {
@@ -64,8 +62,7 @@ namespace Quatevia.ArcanhBase.Service.ImportFichier {
         }
         
         /// <summary>
-        ///   Recherche une chaîne localisée semblable à Contrôle terminé !
-        ///Les codes XML des UHO du fichier importé ont été modifiés .
+        ///   Recherche une chaîne localisée semblable à Code absent de la liste de référence.
         /// </summary>
         public static string LIB_CG003 {
             get {
@@ -74,7 +71,7 @@ namespace Quatevia.ArcanhBase.Service.ImportFichier {
         }
         
         /// <summary>
-        ///   Recherche une chaîne localisée semblable à Contrôle terminé : le fichier a déjà été controlé, désélectionnez l&apos;option de contrôle et ouvrez le fichier.
+        ///   Recherche une chaîne localisée semblable à Code en double dans le fichier.
         /// </summary>
         public static string LIB_CG004 {
             get {
