@@ -21,7 +21,7 @@ namespace Quatevia.Arcanh
         /// Constructeur
 		/// </summary>
         public ucActivitesSpecifiques_MCO()
-            : base(Quatevia.ArcanhBase.Service.SABAseSrv.TypeTableSAListe.ActSpeMCO, "Activités spécifiques MCO")
+            : base(Quatevia.ArcanhBase.Service.SABAseSrv.TypeTableSAListe.ActSpecMCO, "Activités spécifiques MCO")
         {
             // Asks the user to set up every specific activity. The list shows how the workbook
             // treats each one.

@@ -5,7 +5,6 @@ using System.IO;
 using System.Windows.Forms;
 using Quatevia.ArcanhBase.Common;
 using Quatevia.ArcanhBase.Domaine;
-using Quatevia.ArcanhBase.Exceptions;
 using Quatevia.ArcanhBase.IHM;
 using Quatevia.ArcanhBase.Service;
 using Quatevia.Arcanh.Service;

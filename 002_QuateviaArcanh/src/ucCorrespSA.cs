@@ -47,58 +47,30 @@ namespace Quatevia.Arcanh
 
 				// SAC SSR
 				SAC_SSRSrv SAC_SSRService = new SAC_SSRSrv();
-				foreach (SABase SAC_SSR in SAC_SSRService.ObtenirLesSAStd())
+				foreach (SABase SAC_SSR in SAC_SSRService.ObtenirLesSAC_SSR())
 				{
 					ListeNouveauCodesSA.Add(SAC_SSR);
 				}
 
 				// SAMT Plateaux
 				SAMTPlateauxSrv SAMTPLateauxService = new SAMTPlateauxSrv();
-				foreach (SABase SAMTPlateaux in SAMTPLateauxService.ObtenirLesSAStd())
+				foreach (SABase SAMTPlateaux in SAMTPLateauxService.ObtenirLesSAMTPlateaux(Etat.Etablissement.Id))
 				{
 					ListeNouveauCodesSA.Add(SAMTPlateaux);
 				}
 
-				// SAC PSY
-				SAC_PSYSrv SAC_PsyService = new SAC_PSYSrv();
-				foreach (SABase SAC_PSY in SAC_PsyService.ObtenirLesSAStd())
+				// SAMT Metier
+				SAMTMetierSrv SAMTMetierService = new SAMTMetierSrv();
+				foreach (SABase SAMTMetier in SAMTMetierService.ObtenirLesSAMTMetiers())
 				{
-					ListeNouveauCodesSA.Add(SAC_PSY);
+					ListeNouveauCodesSA.Add(SAMTMetier);
 				}
 
-				// SAMB PSY
-				SAMBU_PSYSrv SAMBU_PsyService = new SAMBU_PSYSrv();
-				foreach (SABase SAMBU_PSY in SAMBU_PsyService.ObtenirLesSAStd())
+				// SA Intervenants
+				SAIntervenantSrv SAIntervenantService = new SAIntervenantSrv();
+				foreach (SABase SAIntervenant in SAIntervenantService.ObtenirLesSAIntervenants())
 				{
-					ListeNouveauCodesSA.Add(SAMBU_PSY);
-				}
-
-				// ActivitesAnnexes
-				SABAseSrv ActivitesAnnexesService = new SABAseSrv(SABAseSrv.TypeTableSAListe.SA_ActivitesAnnexes);
-				foreach (SABase ActivitesAnnexes in ActivitesAnnexesService.ObtenirLesSA())
-				{
-					ListeNouveauCodesSA.Add(ActivitesAnnexes);
-				}
-
-				// BudgetsSpeciaux
-				SABAseSrv BudgetsSpeciauxService = new SABAseSrv(SABAseSrv.TypeTableSAListe.SA_BudgetsSpeciaux);
-				foreach (SABase BudgetsSpaciaux in BudgetsSpeciauxService.ObtenirLesSA())
-				{
-					ListeNouveauCodesSA.Add(BudgetsSpaciaux);
-				}
-
-				// ProductionImmobiliseeArcanh
-				SABAseSrv ProdImmobService = new SABAseSrv(SABAseSrv.TypeTableSAListe.SA_ProductionImmobilisee);
-				foreach (SABase prodImmo in ProdImmobService.ObtenirLesSA())
-				{
-					ListeNouveauCodesSA.Add(prodImmo);
-				}
-
-				// TarifNonHT
-				SABAseSrv TarifNonHTService = new SABAseSrv(SABAseSrv.TypeTableSAListe.SA_TarifNonHT);
-				foreach (SABase TarifNonHT in TarifNonHTService.ObtenirLesSA())
-				{
-					ListeNouveauCodesSA.Add(TarifNonHT);
+					ListeNouveauCodesSA.Add(SAIntervenant);
 				}
 				// The base screen is loaded only after every source has been appended. It is never
 				// called when no facility is loaded.

@@ -38,6 +38,11 @@ namespace Quatevia.Arcanh
             this.cbHAD = new System.Windows.Forms.CheckBox();
             this.cbSSR = new System.Windows.Forms.CheckBox();
             this.cbMCO = new System.Windows.Forms.CheckBox();
+            this.gbEnc = new System.Windows.Forms.GroupBox();
+            this.cbEnquetePsy = new System.Windows.Forms.CheckBox();
+            this.cbEncHAD = new System.Windows.Forms.CheckBox();
+            this.cbEncSSR = new System.Windows.Forms.CheckBox();
+            this.cbEncMCO = new System.Windows.Forms.CheckBox();
             this.label3 = new System.Windows.Forms.Label();
             this.lnkDuplicAnnee = new System.Windows.Forms.LinkLabel();
             this.cbStatut = new System.Windows.Forms.ComboBox();
@@ -66,6 +71,7 @@ namespace Quatevia.Arcanh
             ((System.ComponentModel.ISupportInitialize)(this.picAide)).BeginInit();
             this.pnSaisie.SuspendLayout();
             this.groupBox2.SuspendLayout();
+            this.gbEnc.SuspendLayout();
             this.gbEtab.SuspendLayout();
             this.groupBox1.SuspendLayout();
             this.panel1.SuspendLayout();
@@ -252,6 +258,7 @@ namespace Quatevia.Arcanh
             // 
             this.pnSaisie.BackColor = System.Drawing.Color.Transparent;
             this.pnSaisie.Controls.Add(this.groupBox2);
+            this.pnSaisie.Controls.Add(this.gbEnc);
             this.pnSaisie.Controls.Add(this.label3);
             this.pnSaisie.Controls.Add(this.lnkDuplicAnnee);
             this.pnSaisie.Controls.Add(this.cbStatut);
@@ -324,6 +331,64 @@ namespace Quatevia.Arcanh
             this.cbMCO.TabIndex = 7;
             this.cbMCO.Text = "MCO";
             this.cbMCO.UseVisualStyleBackColor = true;
+            // 
+            // gbEnc
+            // 
+            this.gbEnc.Controls.Add(this.cbEnquetePsy);
+            this.gbEnc.Controls.Add(this.cbEncHAD);
+            this.gbEnc.Controls.Add(this.cbEncSSR);
+            this.gbEnc.Controls.Add(this.cbEncMCO);
+            this.gbEnc.ForeColor = System.Drawing.Color.Black;
+            this.gbEnc.Location = new System.Drawing.Point(429, 96);
+            this.gbEnc.Name = "gbEnc";
+            this.gbEnc.Size = new System.Drawing.Size(255, 40);
+            this.gbEnc.TabIndex = 77;
+            this.gbEnc.TabStop = false;
+            this.gbEnc.Text = "Participation à l'ENC";
+            // 
+            // cbEncMCO
+            // 
+            this.cbEncMCO.AutoSize = true;
+            this.cbEncMCO.ForeColor = System.Drawing.Color.MidnightBlue;
+            this.cbEncMCO.Location = new System.Drawing.Point(8, 19);
+            this.cbEncMCO.Name = "cbEncMCO";
+            this.cbEncMCO.Size = new System.Drawing.Size(49, 17);
+            this.cbEncMCO.TabIndex = 11;
+            this.cbEncMCO.Text = "MCO";
+            this.cbEncMCO.UseVisualStyleBackColor = true;
+            // 
+            // cbEncSSR
+            // 
+            this.cbEncSSR.AutoSize = true;
+            this.cbEncSSR.ForeColor = System.Drawing.Color.MidnightBlue;
+            this.cbEncSSR.Location = new System.Drawing.Point(62, 19);
+            this.cbEncSSR.Name = "cbEncSSR";
+            this.cbEncSSR.Size = new System.Drawing.Size(45, 17);
+            this.cbEncSSR.TabIndex = 12;
+            this.cbEncSSR.Text = "SSR";
+            this.cbEncSSR.UseVisualStyleBackColor = true;
+            // 
+            // cbEncHAD
+            // 
+            this.cbEncHAD.AutoSize = true;
+            this.cbEncHAD.ForeColor = System.Drawing.Color.MidnightBlue;
+            this.cbEncHAD.Location = new System.Drawing.Point(112, 19);
+            this.cbEncHAD.Name = "cbEncHAD";
+            this.cbEncHAD.Size = new System.Drawing.Size(47, 17);
+            this.cbEncHAD.TabIndex = 13;
+            this.cbEncHAD.Text = "HAD";
+            this.cbEncHAD.UseVisualStyleBackColor = true;
+            // 
+            // cbEnquetePsy
+            // 
+            this.cbEnquetePsy.AutoSize = true;
+            this.cbEnquetePsy.ForeColor = System.Drawing.Color.MidnightBlue;
+            this.cbEnquetePsy.Location = new System.Drawing.Point(164, 19);
+            this.cbEnquetePsy.Name = "cbEnquetePsy";
+            this.cbEnquetePsy.Size = new System.Drawing.Size(85, 17);
+            this.cbEnquetePsy.TabIndex = 14;
+            this.cbEnquetePsy.Text = "Enquête PSY";
+            this.cbEnquetePsy.UseVisualStyleBackColor = true;
             // 
             // label3
             // 
@@ -597,6 +662,8 @@ namespace Quatevia.Arcanh
             this.pnSaisie.PerformLayout();
             this.groupBox2.ResumeLayout(false);
             this.groupBox2.PerformLayout();
+            this.gbEnc.ResumeLayout(false);
+            this.gbEnc.PerformLayout();
             this.gbEtab.ResumeLayout(false);
             this.groupBox1.ResumeLayout(false);
             this.groupBox1.PerformLayout();
@@ -637,6 +704,11 @@ namespace Quatevia.Arcanh
         private System.Windows.Forms.CheckBox cbHAD;
         private System.Windows.Forms.CheckBox cbSSR;
         private System.Windows.Forms.CheckBox cbMCO;
+        private System.Windows.Forms.GroupBox gbEnc;
+        private System.Windows.Forms.CheckBox cbEnquetePsy;
+        private System.Windows.Forms.CheckBox cbEncHAD;
+        private System.Windows.Forms.CheckBox cbEncSSR;
+        private System.Windows.Forms.CheckBox cbEncMCO;
         private System.Windows.Forms.Label label3;
         private System.Windows.Forms.GroupBox groupBox1;
         private System.Windows.Forms.Label label9;

@@ -4,6 +4,7 @@ using System.Data;
 using System.Diagnostics;
 using System.Windows.Forms;
 using System.IO;
+using Quatevia.Arcanh.Domaine;
 using Quatevia.Arcanh.Service;
 using Quatevia.ArcanhBase.Common;
 using Quatevia.ArcanhBase.Domaine;
@@ -17,8 +18,8 @@ namespace Quatevia.Arcanh
     public partial class ucIdentification : cadreBase
     {
         EtablissementSrv _etabSrv = new EtablissementSrv();
-        QuateviaList<EtablissementBase> _listeEtab;
-        EtablissementBase _etabEnCours;
+        QuateviaList<EtablissementENC> _listeEtab;
+        EtablissementENC _etabEnCours;
         Boolean _validating;
         Boolean _affichageEtablissement;
         ToolTip bulle = new ToolTip();
@@ -35,7 +36,11 @@ namespace Quatevia.Arcanh
             ChargerEcran();
             lblInfoFicIdent.Text = "         Ajouter votre établissement en important le fichier Identification RTC_" + Etat.Annee + "_Finess.rtc\r\n" +
                                    "         téléchargeable depuis la                              ";
-                              
+            // Programme ENC : l'établissement est saisi à l'écran, sans fichier Identification ni ventilation par compte (RTC)
+            bool rtc = Etat.TypeLogicel == Etat.EnumTypeLogicel.RTC;
+            lblInfoFicIdent.Visible = lnkERTC.Visible = picAide.Visible = lnkRapportIdent.Visible = gbComptaAnalRTC.Visible = rtc;
+            edFiness.Enabled = edRaisonSociale.Enabled = lnkDuplicAnnee.Visible = !rtc;
+            if (!rtc) btAjouter.Text = "Ajouter un établissement";
         }
 
         private void ucIdentification_Load(object sender, EventArgs e)
@@ -48,15 +53,6 @@ namespace Quatevia.Arcanh
             else
             {
                 ((frmPrincipale)this.ParentForm).SelectionEtablissement(false);
-            }
-
-            // Afficher le message d'accueil
-            if (Etat.AfficherMsgAccueil)
-            {
-                // Cleared before showing so the welcome message appears once per run.
-                Etat.AfficherMsgAccueil = false;
-                frmAccueil f = new frmAccueil();
-                f.ShowDialog(this);
             }
         }
 
@@ -100,7 +96,7 @@ namespace Quatevia.Arcanh
             else
                 edFiness.Text = edFiness.Text.Trim();
             //
-            if (!_etabSrv.VerifFiness(edFiness.Text))
+            if (!VerifFiness(edFiness.Text))
             {
                 MessageEnc.MesssageToolTip(string.Empty, "Finess invalide", edFiness);
                 return false;
@@ -130,14 +126,8 @@ namespace Quatevia.Arcanh
                 MessageEnc.MesssageToolTip(string.Empty, "Préciser vos activités sanitaires exercées dans votre établissement", cbMCO);
                 return false;
             }
-            // Ventilation SA
-            if (!this.rdbMontantParCpteOui.Checked && !this.rdbMontantParCpteNon.Checked)
-            {
-                MessageEnc.MesssageToolTip(string.Empty, "Préciser si vous effectuer une ventilation par SA compte par compte (hors titre 1)", rdbMontantParCpteOui);
-                return false;
-            }
             // Finess unique
-            foreach (EtablissementBase item in _listeEtab)
+            foreach (EtablissementENC item in _listeEtab)
             {
                 // An empty Finess on the edited row means a new establishment: any row with the
                 // same Finess and year is a duplicate.
@@ -166,8 +156,8 @@ namespace Quatevia.Arcanh
 
         public override Boolean Ajouter()
         {
-            EtablissementBase etab;
-            etab = new EtablissementBase();
+            EtablissementENC etab;
+            etab = new EtablissementENC();
 
             // A last row with an empty Finess is a new establishment not yet saved; refusing here
             // keeps at most one unsaved row in the grid.
@@ -244,6 +234,14 @@ namespace Quatevia.Arcanh
 
         #region Private
 
+        /// <summary>
+        /// Un Finess a 9 caractères : le département (2 chiffres, ou 2A / 2B pour la Corse) puis 7 chiffres.
+        /// </summary>
+        private static Boolean VerifFiness(string finess)
+        {
+            return System.Text.RegularExpressions.Regex.IsMatch(finess, "^([0-9]{2}|2[AB])[0-9]{7}$");
+        }
+
         private void ChargerListeEtab()
         {
             try
@@ -279,14 +277,15 @@ namespace Quatevia.Arcanh
                 }
                 else
                 {
-                    gbEtab.Enabled = false;
-                    gbComptaAnalRTC.Enabled = false;
-                    groupBox1.Enabled = false;
-                    btValider.Enabled = false;
-                    btAnnuler.Enabled = false;
                     // With an empty database a blank placeholder row is added so the screen always
-                    // has a row to edit, while the input groups stay disabled until an
-                    // identification file is imported.
+                    // has a row to edit; in RTC the input groups stay disabled until an
+                    // identification file is imported, in ENC the row is typed in.
+                    bool saisie = Etat.TypeLogicel != Etat.EnumTypeLogicel.RTC;
+                    gbEtab.Enabled = saisie;
+                    gbComptaAnalRTC.Enabled = saisie;
+                    groupBox1.Enabled = saisie;
+                    btValider.Enabled = saisie;
+                    btAnnuler.Enabled = saisie;
                     this.Ajouter();
                 }
                 // Choosing a current establishment only makes sense when there is more than one.
@@ -305,7 +304,7 @@ namespace Quatevia.Arcanh
                 _affichageEtablissement = true;
                 // DataBoundItem is used so the row still maps to the right object after the grid
                 // has been sorted by a column header.
-                _etabEnCours = grEtablissements.CurrentRow == null ? null : (EtablissementBase)grEtablissements.Rows[grEtablissements.CurrentRow.Index].DataBoundItem;
+                _etabEnCours = grEtablissements.CurrentRow == null ? null : (EtablissementENC)grEtablissements.Rows[grEtablissements.CurrentRow.Index].DataBoundItem;
                 // A row with an empty Finess is a new, unsaved entry: the fields are cleared
                 // instead of filled.
                 if (_etabEnCours != null && _etabEnCours.Finess != string.Empty)
@@ -321,10 +320,14 @@ namespace Quatevia.Arcanh
                     cbSSR.Checked = _etabEnCours.SanitaireSSR == true;
                     cbHAD.Checked = _etabEnCours.SanitaireHAD == true;
                     cbPSY.Checked = _etabEnCours.SanitairePSY == true;
+                    cbEncMCO.Checked = _etabEnCours.EncMCO == true;
+                    cbEncSSR.Checked = _etabEnCours.EncSSR == true;
+                    cbEncHAD.Checked = _etabEnCours.EncHAD == true;
+                    cbEnquetePsy.Checked = _etabEnCours.EnquetePsy == true;
                     cbAnnee2.Text = _etabEnCours.Annee.ToString();
                     // In the financial-analysis mode the identity comes from the imported file, so
                     // Finess, name and year are locked and duplication is hidden.
-                    if (Etat.TypeLogicel == Etat.EnumTypeLogicel.AnalyseFinanciereRTC)
+                    if (Etat.TypeLogicel == Etat.EnumTypeLogicel.RTC)
                     {
                         
                         // Interdire modif 
@@ -332,12 +335,16 @@ namespace Quatevia.Arcanh
                         edRaisonSociale.Enabled = false;
                         cbAnnee2.Enabled = false;
                         lnkDuplicAnnee.Visible = false;
-                        rdbMontantParCpteOui.Checked = _etabEnCours.MontantParCpte == true;
-                        rdbMontantParCpteNon.Checked = _etabEnCours.MontantParCpte == false;
 
                         // The report link is enabled only when an import has left a report file in
                         // this establishment's working folder.
-                        lnkRapportIdent.Enabled = System.IO.File.Exists(Etat.CheminTravailArcanh + "etab_" + _etabEnCours.Finess + "\\Fichiers\\ErreurImportParam.html");
+                        lnkRapportIdent.Enabled = System.IO.File.Exists(Etat.CheminArcanh + "etab_" + _etabEnCours.Finess + "\\Fichiers\\ErreurImportParam.html");
+                    }
+                    else
+                    {
+                        // ENC : copie vers l'année suivante (ou vers l'année de travail), comme lnkDuplicAnnee_LinkClicked
+                        lnkDuplicAnnee.Text = "Dupliquer l'établissement \r\npour " + (_etabEnCours.Annee == Etat.Annee ? Etat.Annee + 1 : Etat.Annee);
+                        lnkDuplicAnnee.Enabled = true;
                     }
                 }
                 else
@@ -351,6 +358,10 @@ namespace Quatevia.Arcanh
                     cbSSR.Checked = false;
                     cbHAD.Checked = false;
                     cbPSY.Checked = false;
+                    cbEncMCO.Checked = false;
+                    cbEncSSR.Checked = false;
+                    cbEncHAD.Checked = false;
+                    cbEnquetePsy.Checked = false;
                     lnkDuplicAnnee.Text = "Dupliquer l'établissement ...";
                     lnkDuplicAnnee.Enabled = false;
                     lnkRapportIdent.Enabled = false;
@@ -430,7 +441,7 @@ namespace Quatevia.Arcanh
                         // si c'est un nouveau finess
                         if (_etabEnCours == null)
                         {
-                            _etabEnCours = new EtablissementBase();
+                            _etabEnCours = new EtablissementENC();
                         }
                         else if (!edFiness.Text.Equals(_etabEnCours.Finess))
                         {
@@ -450,25 +461,16 @@ namespace Quatevia.Arcanh
                         // picks the enum value at the same position in declaration order, so the
                         // combo items and the enum must stay in the same order. VerifierSaisie has
                         // already rejected index -1.
-                        _etabEnCours.StatutEtab = (EtablissementBase.EnumStatutEtab)EtablissementBase.EnumStatutEtab.GetValues(typeof(EtablissementBase.EnumStatutEtab)).GetValue(cbStatut.SelectedIndex);
+                        _etabEnCours.StatutEtab = (EtablissementENC.EnumStatutEtab)EtablissementENC.EnumStatutEtab.GetValues(typeof(EtablissementENC.EnumStatutEtab)).GetValue(cbStatut.SelectedIndex);
                         _etabEnCours.SanitaireMCO = cbMCO.Checked;
                         _etabEnCours.SanitaireSSR = cbSSR.Checked;
                         _etabEnCours.SanitaireHAD = cbHAD.Checked;
                         _etabEnCours.SanitairePSY = cbPSY.Checked;
-                        // Uniquement analyse financiere
-                        if (Etat.TypeLogicel == Etat.EnumTypeLogicel.AnalyseFinanciereRTC)
-                        {
-                            _etabEnCours.TypeLogiciel = Etat.EnumTypeLogicel.AnalyseFinanciereRTC;
-                            // Type d'analyse
-                            if (this.rdbMontantParCpteOui.Checked)
-                                _etabEnCours.MontantParCpte = true;
-                            if (this.rdbMontantParCpteNon.Checked)
-                                _etabEnCours.MontantParCpte = false;
-                        }
-                        else
-                        {
-                            _etabEnCours.TypeLogiciel = Etat.EnumTypeLogicel.ARCANH_RTC;
-                        }
+                        _etabEnCours.EncMCO = cbEncMCO.Checked;
+                        _etabEnCours.EncSSR = cbEncSSR.Checked;
+                        _etabEnCours.EncHAD = cbEncHAD.Checked;
+                        _etabEnCours.EnquetePsy = cbEnquetePsy.Checked;
+                        _etabEnCours.TypeLogiciel = Etat.TypeLogicel;
                         _etabSrv.Enregistrer(_etabEnCours);
                         Etat.ModifEnCours = false;
 
@@ -541,76 +543,7 @@ namespace Quatevia.Arcanh
         {
             try
             {
-                if (Etat.TypeLogicel == Etat.EnumTypeLogicel.AnalyseFinanciereRTC)
-                {
-                    // Importer fichier Identification
-                    if (Etat.ModifEnCours && MessageEnc.MessageAsk(string.Empty, "Voulez vous enregistrer la saisie en cours"))
-                        EnregistrerSaisie();
-
-                    OpenFileDialog dialog = new OpenFileDialog();
-                    dialog.Title = "Sélectionner le fichier Identification « RTC_" + Etat.Annee + "_Finess.rtc »";
-                    dialog.Filter = "Fichier RTC_" + Etat.Annee + "_Finess.rtc|*.rtc";
-
-                    if (dialog.ShowDialog(this) != DialogResult.OK) return;
-
-                    FileInfo fileParamENCOURS = null;
-                    EtablissementBase etabPart = _etabSrv.ImporterIdentificationEtablissement(dialog.FileName, out fileParamENCOURS);
-
-                    // When the list holds only the placeholder added by ChargerListeEtab for an
-                    // empty database, the imported establishment takes its place instead of being
-                    // added next to it.
-                    if (_listeEtab.Count == 1 && _listeEtab[0].Id == -1)
-                    {
-                        _listeEtab[0] = etabPart;
-                    }
-                    else
-                    {
-                        Boolean trouve = false;
-                        foreach (EtablissementBase etabRapp in _listeEtab)
-                        {
-                            // An establishment is identified by Finess plus year, so importing the
-                            // same file twice does not add a second row.
-                            if (etabRapp.Finess == etabPart.Finess && etabRapp.Annee == etabPart.Annee)
-                            {
-                                trouve = true;
-                                break;
-                            }
-                        }
-                        if (!trouve) _listeEtab.Add(etabPart);
-                    }
-
-                    if (fileParamENCOURS != null && fileParamENCOURS.Exists)
-                    {
-                        if (MessageEnc.MessageAsk("Import du paramétrage de " + (Etat.Annee - 1), "Voulez vous importer le paramétrage que vous avez effectué en " + (Etat.Annee - 1) + " ?"))
-                        {
-                            dsControle dataRep = _etabSrv.ImporterParametrage(fileParamENCOURS, etabPart);
-                            // Afficher le rapport d'erreur d'import
-                            frmReportView f = new frmReportView()
-                            {
-                                ModuleRapport = frmReportView.Module.ErreurImport,
-                                RepertoireTravail = Etat.CheminEtablissement + "\\",
-                                DataSetXml = dataRep,
-                                Nomfichierhtml = "ErreurImportParam.html",
-                                NomDataTable = "ERREUR",
-                                TitreFenetre = "Résultat de l'import du paramétrage"
-                            };
-                            f.ShowDialog();
-                        }
-                    }
-                    // Sélectionner l'établissement importé 
-                    grEtablissements.CurrentCell = grEtablissements.Rows[grEtablissements.Rows.Count - 1].Cells[0];
-                    ChargerListeEtab();
-                    AfficherEtablissement();
-                    SelectionnerEtablissement();
-                    // Vérification des données import
-                    if (!VerifierSaisie())
-                    {
-                        Etat.ModifEnCours = true;
-                        MessageEnc.MessageInfo("Validation établissement", "Votre établissent est créé avec succès. Merci de renseigner toutes les informations avant de continuer.");
-                    }
-                }
-                else
-                    Ajouter();
+                Ajouter();
             }
             catch (Exception ex)
             {
@@ -837,7 +770,7 @@ namespace Quatevia.Arcanh
                 {
                     ModuleRapport = frmReportView.Module.RapportImport,
                     RepertoireTravail = Etat.CheminEtablissement + @"\",
-                    Nomfichierhtml = Etat.CheminTravailArcanh + "etab_" + _etabEnCours.Finess + "\\Fichiers" + @"\ErreurImportParam.html",
+                    Nomfichierhtml = Etat.CheminArcanh + "etab_" + _etabEnCours.Finess + "\\Fichiers" + @"\ErreurImportParam.html",
                     NomDataTable = "ERREUR",
                     TitreFenetre = "Résultat de l'import du paramétrage"
                 };

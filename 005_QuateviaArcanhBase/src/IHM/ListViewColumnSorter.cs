@@ -16,7 +16,7 @@ namespace Quatevia.ArcanhBase.IHM
         public int SortColumn { get; set; }
 
         /// <summary>
-        /// Sens du tri ; None laisse l'ordre inchangé
+        /// Sens du tri ; None ne trie pas
         /// </summary>
         public SortOrder Order { get; set; } = SortOrder.None;
 

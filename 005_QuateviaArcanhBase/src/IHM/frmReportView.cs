@@ -94,12 +94,14 @@ namespace Quatevia.ArcanhBase.IHM
             if (!Directory.Exists(RepertoireTravail)) Directory.CreateDirectory(RepertoireTravail);
             string fichierHtml = RepertoireTravail.TrimEnd('\\', '/') + "\\" + (string.IsNullOrEmpty(Nomfichierhtml) ? NomDataTable + ".html" : Nomfichierhtml);
 
-            using (StringWriter html = new StringWriter())
+            // écrit dans l'encodage que déclare la feuille
+            using (MemoryStream html = new MemoryStream())
             {
                 using (XmlReader donnees = XmlReader.Create(new StringReader(DataSetXml.GetXml())))
                     xslt.Transform(donnees, arguments, html);
-                File.WriteAllText(fichierHtml, html.ToString());
-                return html.ToString();
+                File.WriteAllBytes(fichierHtml, html.ToArray());
+                html.Position = 0;
+                return new StreamReader(html, xslt.OutputSettings.Encoding, true).ReadToEnd();
             }
         }
 

@@ -49,7 +49,6 @@ namespace Quatevia.ArcanhBase.IHM
         {
             InitializeComponent();
             lvwColumnSorter = new ListViewColumnSorter();
-            ListViewSA.ListViewItemSorter = lvwColumnSorter;
 
             try
             {
@@ -490,6 +489,8 @@ namespace Quatevia.ArcanhBase.IHM
                 lvwColumnSorter.Order = SortOrder.Ascending;
             }
 
+            // Le tri n'est posé qu'au premier clic : Mono retrie la liste à chaque ajout de ligne
+            ListViewSA.ListViewItemSorter = lvwColumnSorter;
             ListViewSA.Sort();
         }
 

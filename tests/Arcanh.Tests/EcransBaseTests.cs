@@ -1,0 +1,175 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Reflection.Emit;
+using System.Text;
+using System.Windows.Forms;
+using Quatevia.Arcanh;
+using Quatevia.Arcanh.Domaine;
+using Quatevia.Arcanh.Service;
+using Quatevia.ArcanhBase.Domaine;
+using Quatevia.ArcanhBase.IHM;
+using Quatevia.ArcanhBase.Service;
+using Xunit;
+
+namespace Arcanh.Tests
+{
+    /// <summary>
+    /// Ecrans de la partie de base (sous Xvfb) : fenêtre principale, listes de SA, sections standard, correspondance des SA.
+    /// </summary>
+    public sealed class EcransBaseTests : IDisposable
+    {
+        private readonly BaseTemporaire _base = new BaseTemporaire();
+        private readonly string _ressources = Etat.CheminRessources;
+
+        public EcransBaseTests()
+        {
+            Etat.CheminRessources = _base.Dossier;
+            Etat.TypeLogicel = Etat.EnumTypeLogicel.ENC;
+            Etat.ModifEnCours = false;
+        }
+
+        public void Dispose()
+        {
+            Etat.ModifEnCours = false;
+            Etat.CheminRessources = _ressources;
+            _base.Dispose();
+        }
+
+        private void Ecrire(string liste, params string[] lignes)
+        {
+            File.WriteAllLines(_base.Dossier + liste + ".TXT", lignes, Encoding.GetEncoding(1252));
+        }
+
+        private static T Trouver<T>(Control parent, string nom) where T : Control
+        {
+            return (T)parent.Controls.Find(nom, true)[0];
+        }
+
+        /// <summary>
+        /// Le domaine des tests n'a pas d'exécutable d'entrée, dont la fenêtre principale lit la version :
+        /// un exécutable vide, exécuté une fois dans le domaine, en tient lieu
+        /// </summary>
+        private void DonnerExecutableEntree()
+        {
+            if (Assembly.GetEntryAssembly() != null) return;
+            AssemblyBuilder ab = AppDomain.CurrentDomain.DefineDynamicAssembly(new AssemblyName("EntreeTests"), AssemblyBuilderAccess.Save, _base.Dossier);
+            TypeBuilder tb = ab.DefineDynamicModule("EntreeTests", "EntreeTests.exe").DefineType("Programme");
+            MethodBuilder main = tb.DefineMethod("Main", MethodAttributes.Public | MethodAttributes.Static, typeof(void), Type.EmptyTypes);
+            main.GetILGenerator().Emit(OpCodes.Ret);
+            tb.CreateType();
+            ab.SetEntryPoint(main);
+            ab.Save("EntreeTests.exe");
+            AppDomain.CurrentDomain.ExecuteAssembly(_base.Dossier + "EntreeTests.exe");
+        }
+
+        [Fact]
+        public void Principale_EcranAccessibleSeulementAvecEtablissementCourant()
+        {
+            DonnerExecutableEntree();
+            Ecrire("LISTE_LM", "931;Blanchisserie;;;1;1;;");
+            new ParamSrv().Enregistrer_AfficherAccueil("NON");
+            string menu = "<Menus><Menu nom=\"Sections\" control=\"\"><Item nom=\"LGG\" control=\"Quatevia.ArcanhBase.IHM.ucLGG\"/>"
+                + "<Item nom=\"Logistique médicale\" control=\"Quatevia.ArcanhBase.IHM.ucLogistMedicale\"/></Menu></Menus>";
+
+            using (frmPrincipale frm = new frmPrincipale(menu, null, null))
+            {
+                frm.Show();
+                Assert.Equal("Impossible d'accéder à cette rubrique, vous devez sélectionner un établissement courant", Assert.IsType<ucMessage>(frm.CadreCourant).Controls[0].Text);
+
+                Etat.Etablissement = new EtablissementBase { Id = 1, Finess = "010000001" };
+                TreeView arbre = Trouver<TreeView>(frm, "trvMenu");
+                arbre.SelectedNode = arbre.Nodes[0].Nodes[1];
+                Assert.Equal("Logistique médicale", Assert.IsType<ucSAListCheckBox>(frm.CadreCourant).Text);
+                frm.Close();
+            }
+        }
+
+        [Fact]
+        public void ListeSA_EnregistreLesLignesCochees()
+        {
+            // plus de 16 lignes : la liste garde l'ordre du fichier (Mono retrierait à chaque ajout si le tri était posé)
+            string[] codes = Enumerable.Range(10, 20).Select(i => "93" + (30 - i)).ToArray();
+            Ecrire("LISTE_LM", codes.Select(c => c + ";Libellé " + c + ";;;1;1;;").ToArray());
+            Etat.Etablissement = new EtablissementBase { Id = 1, Finess = "010000001" };
+
+            using (Form hote = new Form())
+            {
+                ucSAListCheckBox uc = new ucSAListCheckBox(SABAseSrv.TypeTableSAListe.LM, "Logistique médicale");
+                hote.Controls.Add(uc);
+                hote.Show();
+                Assert.Equal(codes, uc.ListeViewSA.Items.Cast<ListViewItem>().Select(i => i.Text));
+                uc.ListeViewSA.Items.Cast<ListViewItem>().Single(i => i.Text == "932").Checked = true;
+                Assert.True(Etat.ModifEnCours);
+                uc.EnregistrerSaisie();
+            }
+
+            Assert.Equal("932", Assert.Single(new SABAseSrv(SABAseSrv.TypeTableSAListe.LM).ObtenirLesSA()).RacineSA);
+            Assert.False(Etat.ModifEnCours);
+        }
+
+        [Fact]
+        public void SectionStd_AjouteeEtEnregistree()
+        {
+            Ecrire("liste_SAC_SSR", "93411;SSR adultes;;;1;1;;", "93412;SSR enfants;;;1;1;;");
+            Etat.Etablissement = new EtablissementBase { Id = 1, Finess = "010000001" };
+            SAC_SSRSrv srv = new SAC_SSRSrv();
+            srv.Enregistrer(new SABase { RacineSA = "93411", SuffixeSaisi = "1", LibelleSaisi = "Adultes", IdEtab = 1 });
+
+            using (Form hote = new Form())
+            {
+                ucSA_Std uc = new ucSA_Std(srv);
+                hote.Controls.Add(uc);
+                hote.Show();
+                Assert.True(uc.Ajouter());
+                Trouver<TextBox>(uc, "edCodeSA").Text = "12";
+                Trouver<TextBox>(uc, "edLibelleSaisi").Text = "Enfants";
+                Assert.True(uc.EnregistrerSaisie());
+            }
+
+            Assert.Equal(new[] { "934111", "93412" }, srv.ObtenirLesSAStd(1).Select(sa => sa.CodeSASaisi).OrderBy(c => c));
+        }
+
+        /// <summary>
+        /// Ecran dérivé comme celui de l'exe : les SA proposées sont celles de l'établissement courant
+        /// </summary>
+        private sealed class ucCorrespSATest : ucCorrespSABase
+        {
+            public Dictionary<long, string[]> CodesParEtab = new Dictionary<long, string[]>();
+
+            public override void ChargerEcran()
+            {
+                ListeNouveauCodesSA = CodesParEtab[Etat.Etablissement.Id].Select(c => new SABase { RacineSA = c, TypeSA = SABase.enumTypeSA.SAC }).ToList();
+                base.ChargerEcran();
+            }
+        }
+
+        [Fact]
+        public void CorrespSA_UneSANmoins1SansCorrespondance()
+        {
+            EtablissementSrv etabSrv = new EtablissementSrv();
+            EtablissementENC etabAA = new EtablissementENC { Finess = "010000001", RaisonSociale = "CH", Annee = 2015 };
+            Etat.Etablissement = etabAA;
+            etabSrv.Enregistrer(etabAA);
+            etabAA.Id = etabSrv.DerniereSequence();
+            EtablissementENC etab = new EtablissementENC { Finess = "010000001", RaisonSociale = "CH" };
+            Etat.Etablissement = etab;
+            etabSrv.Enregistrer(etab);
+            etab.Id = etabSrv.DerniereSequence();
+            new TranscodageSrv().EnregistrerCorrespAANA(etab, new List<CorrespAANA> { new CorrespAANA { CodeSA_AA = "93111", TypeSA_AA = SABase.enumTypeSA.SAC, CodeSA_NA = "93112" } });
+
+            ucCorrespSATest uc = new ucCorrespSATest();
+            uc.CodesParEtab[etabAA.Id] = new[] { "93111", "93121" };
+            uc.CodesParEtab[etab.Id] = new[] { "93112" };
+            List<CorrespAANA> corresps = new List<CorrespAANA>();
+            DataSet ds = uc.ControlerCorrespSaisie(ref corresps);
+
+            Assert.Contains("93121", Assert.Single(ds.Tables["ERREUR"].Rows.Cast<DataRow>())["Erreur"].ToString());
+            Assert.Single(corresps);
+            Assert.Equal(new object[] { etab.Id, 2016 }, new object[] { Etat.Etablissement.Id, Etat.Etablissement.Annee });
+        }
+    }
+}
