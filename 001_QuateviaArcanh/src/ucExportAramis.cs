@@ -72,8 +72,9 @@ namespace Quatevia.Arcanh
 
                     Cursor = Cursors.Default;
                     MessageEnc.MessageInfo(Etat.TitreProduit, "Le fichier " + fichier.FullName + " a été généré avec succès");
-                    // Opens the folder containing the archive in Windows Explorer.
-                    Process.Start(fichier.Directory.FullName + "\\");
+                    // Opens the folder containing the archive in Windows Explorer. Where no file browser can
+                    // open it (Mono), the export has still succeeded: nothing more is shown.
+                    try { Process.Start(fichier.Directory.FullName + "\\"); } catch (System.ComponentModel.Win32Exception) { }
                 }
             }
             catch (Exception ex)

@@ -23,8 +23,7 @@ namespace Quatevia.Arcanh
 		}
 
 		/// <summary>
-		/// Sources are appended in a fixed order, and that order is the list order. Duplicates
-		/// across sources are not removed. Without a current facility the list stays empty.
+		/// Without a current facility the list stays empty.
 		/// </summary>
 		public override void ChargerEcran()
 		{
@@ -32,50 +31,62 @@ namespace Quatevia.Arcanh
 			ListeNouveauCodesSA = new List<SABase>();
 			if (Etat.Etablissement != null)
 			{
-				// SAC MCO
-				SAC_MCOSrv SACMCOService = new SAC_MCOSrv();
-				foreach (SAC_MCO SACMCO in SACMCOService.ObtenirLesSAC())
-				{
-					ListeNouveauCodesSA.Add(SACMCO);
-				}
-				// SAMT
-				SAMT_Srv SAMTService = new SAMT_Srv();
-				foreach (SAMT SAMT in SAMTService.ObtenirLesSAMT())
-				{
-					ListeNouveauCodesSA.Add(SAMT);
-				}
-
-				// SAC SSR
-				SAC_SSRSrv SAC_SSRService = new SAC_SSRSrv();
-				foreach (SABase SAC_SSR in SAC_SSRService.ObtenirLesSAC_SSR())
-				{
-					ListeNouveauCodesSA.Add(SAC_SSR);
-				}
-
-				// SAMT Plateaux
-				SAMTPlateauxSrv SAMTPLateauxService = new SAMTPlateauxSrv();
-				foreach (SABase SAMTPlateaux in SAMTPLateauxService.ObtenirLesSAMTPlateaux(Etat.Etablissement.Id))
-				{
-					ListeNouveauCodesSA.Add(SAMTPlateaux);
-				}
-
-				// SAMT Metier
-				SAMTMetierSrv SAMTMetierService = new SAMTMetierSrv();
-				foreach (SABase SAMTMetier in SAMTMetierService.ObtenirLesSAMTMetiers())
-				{
-					ListeNouveauCodesSA.Add(SAMTMetier);
-				}
-
-				// SA Intervenants
-				SAIntervenantSrv SAIntervenantService = new SAIntervenantSrv();
-				foreach (SABase SAIntervenant in SAIntervenantService.ObtenirLesSAIntervenants())
-				{
-					ListeNouveauCodesSA.Add(SAIntervenant);
-				}
+				ListeNouveauCodesSA = ObtenirCodesSA(Etat.Etablissement.Id);
 				// The base screen is loaded only after every source has been appended. It is never
 				// called when no facility is loaded.
 				base.ChargerEcran();
 			}
+		}
+
+		/// <summary>
+		/// Sources are appended in a fixed order, and that order is the list order. Duplicates
+		/// across sources are not removed.
+		/// </summary>
+		public override List<SABase> ObtenirCodesSA(long idEtab)
+		{
+			List<SABase> codesSA = new List<SABase>();
+
+			// SAC MCO
+			SAC_MCOSrv SACMCOService = new SAC_MCOSrv();
+			foreach (SAC_MCO SACMCO in SACMCOService.ObtenirLesSAC(idEtab))
+			{
+				codesSA.Add(SACMCO);
+			}
+			// SAMT
+			SAMT_Srv SAMTService = new SAMT_Srv();
+			foreach (SAMT SAMT in SAMTService.ObtenirLesSAMT(idEtab))
+			{
+				codesSA.Add(SAMT);
+			}
+
+			// SAC SSR
+			SAC_SSRSrv SAC_SSRService = new SAC_SSRSrv();
+			foreach (SABase SAC_SSR in SAC_SSRService.ObtenirLesSAC_SSR(idEtab))
+			{
+				codesSA.Add(SAC_SSR);
+			}
+
+			// SAMT Plateaux
+			SAMTPlateauxSrv SAMTPLateauxService = new SAMTPlateauxSrv();
+			foreach (SABase SAMTPlateaux in SAMTPLateauxService.ObtenirLesSAMTPlateaux(idEtab))
+			{
+				codesSA.Add(SAMTPlateaux);
+			}
+
+			// SAMT Metier
+			SAMTMetierSrv SAMTMetierService = new SAMTMetierSrv();
+			foreach (SABase SAMTMetier in SAMTMetierService.ObtenirLesSAMTMetiers(idEtab))
+			{
+				codesSA.Add(SAMTMetier);
+			}
+
+			// SA Intervenants
+			SAIntervenantSrv SAIntervenantService = new SAIntervenantSrv();
+			foreach (SABase SAIntervenant in SAIntervenantService.ObtenirLesSAIntervenants(idEtab))
+			{
+				codesSA.Add(SAIntervenant);
+			}
+			return codesSA;
 		}
 
 		/// <summary>

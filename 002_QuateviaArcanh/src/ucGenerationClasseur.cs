@@ -60,7 +60,7 @@ namespace Quatevia.Arcanh
                 Stopwatch t = new Stopwatch();
                 t.Start();
 
-                ClasseurRTCSrv srv = new ClasseurRTCSrv();
+                ClasseurENCSrv srv = new ClasseurENCSrv();
                 // The callback forwards each step (total steps, current step, message) to the
                 // progress control inside the balloon.
                 var mtclasseur = srv.GenererClasseur(delegate (int nbEtapes, int etapeEnCours, string message)
@@ -132,32 +132,26 @@ namespace Quatevia.Arcanh
                 }
 
                 // Test des sections d'activité MCO
-                if (ArcanhBase.Domaine.Etat.Etablissement.SanitaireMCO == true && new SAC_MCOSrv().ObtenirLesSAC().Count == 0)
+                if (ArcanhBase.Domaine.Etat.Etablissement.EncMCO == true && new SAC_MCOSrv().ObtenirLesSAC().Count == 0)
                 {
                     messageErreur += " - Au moins une Section d'hospitalisation MCO\n";
                     this.Enabled = false;
                 }
 
                 // Test des sections d'activité SSR
-                if (ArcanhBase.Domaine.Etat.Etablissement.SanitaireSSR == true && new SAC_SSRSrv().ObtenirLesSAStd().Count == 0)
+                if (ArcanhBase.Domaine.Etat.Etablissement.EncSSR == true && new SAC_SSRSrv().ObtenirLesSAC_SSR().Count == 0)
                 {
                     messageErreur += " - Au moins une Section d'hospitalisation SSR\n";
                     this.Enabled = false;
                 }
 
                 // Test des sections d'activité PSY
-                if (ArcanhBase.Domaine.Etat.Etablissement.SanitairePSY == true && new SA_Std_Srv(ArcanhBase.Domaine.SABase.enumTypeSA.PSY).ObtenirLesSAStd().Count == 0)
+                if (ArcanhBase.Domaine.Etat.Etablissement.EnquetePsy == true && new SAC_PSYSrv().ObtenirLesSAStd().Count == 0)
                 {
                     messageErreur += " - Au moins une Section d'hospitalisation PSY\n";
                     this.Enabled = false;
                 }
 
-                // Test de la saisie des informations sur le secteur logistique
-                if (new LGG_RTCSrv().ObtenirLGG_RTC(ArcanhBase.Domaine.Etat.Etablissement.Id) == null)
-                {
-                    messageErreur += " - La section Logistique et gestion générale\n";
-                    this.Enabled = false;
-                }
             }
             else
             {
@@ -208,7 +202,7 @@ namespace Quatevia.Arcanh
 
                 if (selectRep.ShowDialog(this) == System.Windows.Forms.DialogResult.OK)
                 {
-                    new ClasseurRTCSrv().ExporterDonneesSaisies(selectRep.SelectedPath);
+                    new ClasseurENCSrv().ExporterDonneesSaisies(selectRep.SelectedPath);
                     MessageEnc.MessageInfo("Export données classeur", "Les fichiers ont été générés avec succès.");
                     // Opens the chosen folder in the shell once the export has succeeded.
                     Process.Start(selectRep.SelectedPath);

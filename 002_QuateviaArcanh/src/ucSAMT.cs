@@ -82,14 +82,6 @@ namespace Quatevia.Arcanh
                         ChargerListeSAMT();
                     }
 
-                    // Dialyse establishments get a notice, since some of these sections also
-                    // appear among the final functions.
-                    if (Etat.Etablissement.TypeLogiciel == Etat.EnumTypeLogicel.Dialyse)
-                    {
-                        lblInfo.Visible = true;
-                        lblInfo.Text = "Attention, certaines SAMT figureront parmi les fonctions définitives (cf. arbre analytique) ";
-                    }
-
                 }
             }
             catch (Exception ex)
@@ -119,18 +111,18 @@ namespace Quatevia.Arcanh
                         saSaisi.SuffixeSaisi = this.edSuffixe.Text.Trim();
                         saSaisi.LibelleSaisi = edLibelleSaisi.Text;
 
-                        // The unit nature saved is always the RTC one, read again from the
+                        // The unit nature saved is always the ENC one, read again from the
                         // official code at save time.
-                        saSaisi.NatureUO = this.RechercherLibelleOfficiel().NatureUoRTC;
+                        saSaisi.NatureUO = this.RechercherLibelleOfficiel().NatureUoENC;
 
                         //----enregistrer le type SAMT
                         if (this.rbAmbulatoire.Checked)
                         {
-                            saSaisi.TypeSAMT = SAMT.EnumTypeSAMT.SectionAmbulatoire ;
+                            saSaisi.TypeSAMT = SAMT.EnumTypeSAMT.Ambulatoire ;
                         }
                         else if (this.rbNonAmbulatoire.Checked)
                         {
-                            saSaisi.TypeSAMT = SAMT.EnumTypeSAMT.SectionNonAmbulatoire;
+                            saSaisi.TypeSAMT = SAMT.EnumTypeSAMT.NonAmbulatoire;
                         }
                         else if (this.rbNonConcerne.Checked)
                         {
@@ -232,7 +224,7 @@ namespace Quatevia.Arcanh
                             // bRC is set when the official code falls in the Dialyse/Radio/Urgence
                             // family. It decides which cap applies further down: the 50-section
                             // cap, or the mode caps of 100 and 20.
-                            if (saTest.EstSAMT_DialsyeRadioTUrgence)
+                            if (saTest.EstSAMT_DialsyeOURadioT || saTest.EstSAMT_SMUR)
                             {
                                 bRC = true;
                             }
@@ -334,7 +326,7 @@ namespace Quatevia.Arcanh
                         if ((bAvecEnregInitial && saTest.RacineSA != string.Empty)
                             || (!bAvecEnregInitial && saTest.CodeSASaisi != saEdit.CodeSASaisi))
                         {
-                            if (saTest.EstSAMT_DialsyeRadioTUrgence)
+                            if (saTest.EstSAMT_DialsyeOURadioT || saTest.EstSAMT_SMUR)
                             {
                                 intNbSAMTDialyRadioUrge ++;
                             }
@@ -356,7 +348,7 @@ namespace Quatevia.Arcanh
                         SAMT saNew = new SAMT();
                         saNew.RacineSA = tbRacine.Text + this.edCodeSA.Text.Trim();
 
-                        if (saNew.EstSAMT_DialsyeRadioTUrgence)
+                        if (saNew.EstSAMT_DialsyeOURadioT || saNew.EstSAMT_SMUR)
                         {
                             intNbSAMTDialyRadioUrge++;
                         }
@@ -619,7 +611,7 @@ namespace Quatevia.Arcanh
 
                     colonne = new DataGridViewTextBoxColumn();
                     colonne.HeaderText = "Nature d'UO";
-                    colonne.DataPropertyName = "NatureUoRTC";
+                    colonne.DataPropertyName = "NatureUoENC";
                     colonne.Width = 140;
                     colonne.SortMode = DataGridViewColumnSortMode.NotSortable;
                     _colonnesRecherche.Add(colonne);
@@ -674,10 +666,10 @@ namespace Quatevia.Arcanh
                     this.edSuffixe.Text = samt.SuffixeSaisi;
                     this.edLibelleSaisi.Text = samt.LibelleSaisi;
                     this.edLibelleOfficiel.Text = this.RechercherLibelleOfficiel().Libelle;
-                    this.tbNatureUO.Text = this.RechercherLibelleOfficiel().NatureUoRTC;
+                    this.tbNatureUO.Text = this.RechercherLibelleOfficiel().NatureUoENC;
 
-                    this.rbAmbulatoire.Checked = (samt.TypeSAMT == SAMT.EnumTypeSAMT.SectionAmbulatoire);
-                    this.rbNonAmbulatoire.Checked = (samt.TypeSAMT == SAMT.EnumTypeSAMT.SectionNonAmbulatoire);
+                    this.rbAmbulatoire.Checked = (samt.TypeSAMT == SAMT.EnumTypeSAMT.Ambulatoire);
+                    this.rbNonAmbulatoire.Checked = (samt.TypeSAMT == SAMT.EnumTypeSAMT.NonAmbulatoire);
                     this.rbNonConcerne.Checked = (samt.TypeSAMT == SAMT.EnumTypeSAMT.NonConcerne);
 
                     this.rbInterne.Checked = (samt.ModeSAMT == SAMT.EnumModeSAMT.Interne);
@@ -1205,7 +1197,7 @@ namespace Quatevia.Arcanh
                         this.edLibelleSaisi.Text = libellSA.Libelle;
 
                         // préchargement de la nature d'UO suivant le type de logiciel
-                        if (Etat.Etablissement.TypeLogiciel == Etat.EnumTypeLogicel.RTU)
+                        if (Etat.Etablissement.TypeLogiciel == Etat.EnumTypeLogicel.ENC)
                         {
                             this.tbNatureUO.Text = libellSA.NatureUoENC;
                         }

@@ -68,6 +68,7 @@ namespace Quatevia.Arcanh.Service
             StreamWriter sw = null;
             try
             {
+                if (progresssion != null) progresssion(3, 1, "Génération du fichier data.txt");
                 if (!Directory.Exists(Etat.CheminExportAramis))
                 {
                     Directory.CreateDirectory(Etat.CheminExportAramis);
@@ -103,6 +104,7 @@ namespace Quatevia.Arcanh.Service
                 swData.Close();
 
                 //Fic sa export Aramis
+                if (progresssion != null) progresssion(3, 2, "Génération du fichier SA_ARCANH.txt");
                 string cheminFic = Etat.CheminTravail + "SA_ARCANH.txt";
                 sw = new StreamWriter(cheminFic, false, Encoding.Default);
 
@@ -296,12 +298,14 @@ namespace Quatevia.Arcanh.Service
 
                 if (sw != null) sw.Close();
 
+                if (progresssion != null) progresssion(3, 3, "Création de l'archive pour Aramis");
                 FileInfo zipTransfere = CreerFichierExportAramis(Etat.CheminExportAramis, cheminFicData, cheminFic);
 
                 // The zip is built in the Aramis export folder and then copied, overwriting any
                 // file of the same name, into the user's folder. The returned info points at that
                 // copy.
                 zipTransfere.CopyTo(cheminExportUtil + "\\" + zipTransfere.Name, true);
+                if (progresssion != null) progresssion(0, 0, null);
 
                 return new FileInfo(cheminExportUtil + "\\" + zipTransfere.Name);
             }

@@ -73,6 +73,8 @@ namespace Quatevia.Outils.Forms
             bulle.Positionner();
             bulle.Show();
             bulle.Refresh();
+            // Refresh d'une fenêtre ne redessine pas ses contrôles sous Mono : chacun l'est
+            foreach (Control c in bulle.Controls) { c.Refresh(); foreach (Control e in c.Controls) e.Refresh(); }
             return bulle;
         }
 

@@ -183,11 +183,10 @@ namespace SpreadsheetGear
 
         public byte[] SaveToMemory(FileFormat fileFormat)
         {
-            using (MemoryStream ms = new MemoryStream())
-            {
-                Xl.SaveAs(ms);
-                return ms.ToArray();
-            }
+            // ClosedXML garde le flux d'un classeur ouvert depuis un flux et le relit à l'enregistrement suivant : pas de Dispose
+            MemoryStream ms = new MemoryStream();
+            Xl.SaveAs(ms);
+            return ms.ToArray();
         }
 
         public void Close()

@@ -54,6 +54,8 @@ namespace SpreadsheetGear.Windows.Forms
         private bool _chargement, _verrou;
 
         public event EventHandler<CellEndEditEventArgs> CellEndEdit;
+        /// <summary>L'utilisateur a changé de feuille par les onglets.</summary>
+        public event EventHandler ActiveSheetChanged;
 
         public WorkbookView()
         {
@@ -156,6 +158,7 @@ namespace SpreadsheetGear.Windows.Forms
             if (_chargement || _onglets.SelectedTab == null) return;
             ((IWorksheet)_onglets.SelectedTab.Tag).Select();
             ChargerGrille();
+            if (ActiveSheetChanged != null) ActiveSheetChanged(this, EventArgs.Empty);
         }
 
         private IRange Cellule(int ligne, int colonne) { return FeuilleActive.Cells[ligne, colonne]; }

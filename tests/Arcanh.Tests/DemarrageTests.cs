@@ -20,8 +20,8 @@ namespace Arcanh.Tests
     public class DemarrageTests : IDisposable
     {
         readonly string _racine = Path.Combine(Path.GetTempPath(), "arcanh_dem_" + Guid.NewGuid().ToString("N"));
-        readonly string _app, _config = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME"), _donnees = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
-        readonly AppDomain _domaine;
+        internal readonly string _app, _config = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME"), _donnees = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
+        internal readonly AppDomain _domaine;
 
         public DemarrageTests()
         {
@@ -46,14 +46,14 @@ namespace Arcanh.Tests
 
         public void Dispose()
         {
-            try { AppDomain.Unload(_domaine); } catch (CannotUnloadAppDomainException) { }
+            // pas de déchargement : libgdiplus, commun au processus, serait arrêté avec le domaine et bloquerait les tests suivants
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", _config);
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", _donnees);
             try { Directory.Delete(_racine, true); } catch (IOException) { }
         }
 
         /// <summary>Sur un fil STA, borné : une boîte de dialogue inattendue fait échouer le test au lieu de le bloquer.</summary>
-        static void Executer(ThreadStart action)
+        internal static void Executer(ThreadStart action)
         {
             Exception erreur = null;
             Thread fil = new Thread(() => { try { action(); } catch (Exception e) { erreur = e; } }) { IsBackground = true };
@@ -89,7 +89,7 @@ namespace Arcanh.Tests
         }
 
         /// <summary>Exécuté dans le domaine du programme ; les résultats reviennent par SetData.</summary>
-        static class DansLeProgramme
+        internal static class DansLeProgramme
         {
             public static void DossierDeLExe()
             {

@@ -14,7 +14,7 @@ namespace Arcanh.Tests
     public class EPmsiInfoTests
     {
         /// <summary>Serveur HTTP sur 127.0.0.1 (port libre) : une réponse de la file par requête, URL reçues notées.</summary>
-        private sealed class ServeurEPmsi : IDisposable
+        internal sealed class ServeurEPmsi : IDisposable
         {
             private readonly HttpListener _ecoute = new HttpListener();
             public readonly List<string> Urls = new List<string>();

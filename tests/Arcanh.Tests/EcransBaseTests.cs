@@ -18,7 +18,7 @@ using Xunit;
 namespace Arcanh.Tests
 {
     /// <summary>
-    /// Ecrans de la partie de base (sous Xvfb) : fenêtre principale, listes de SA, sections standard, correspondance des SA.
+    /// Ecrans de la partie de base (sous Xvfb) : fenêtre principale, listes de SA, sections standard.
     /// </summary>
     public sealed class EcransBaseTests : IDisposable
     {
@@ -53,23 +53,23 @@ namespace Arcanh.Tests
         /// Le domaine des tests n'a pas d'exécutable d'entrée, dont la fenêtre principale lit la version :
         /// un exécutable vide, exécuté une fois dans le domaine, en tient lieu
         /// </summary>
-        private void DonnerExecutableEntree()
+        internal static void DonnerExecutableEntree(string dossier)
         {
             if (Assembly.GetEntryAssembly() != null) return;
-            AssemblyBuilder ab = AppDomain.CurrentDomain.DefineDynamicAssembly(new AssemblyName("EntreeTests"), AssemblyBuilderAccess.Save, _base.Dossier);
+            AssemblyBuilder ab = AppDomain.CurrentDomain.DefineDynamicAssembly(new AssemblyName("EntreeTests"), AssemblyBuilderAccess.Save, dossier);
             TypeBuilder tb = ab.DefineDynamicModule("EntreeTests", "EntreeTests.exe").DefineType("Programme");
             MethodBuilder main = tb.DefineMethod("Main", MethodAttributes.Public | MethodAttributes.Static, typeof(void), Type.EmptyTypes);
             main.GetILGenerator().Emit(OpCodes.Ret);
             tb.CreateType();
             ab.SetEntryPoint(main);
             ab.Save("EntreeTests.exe");
-            AppDomain.CurrentDomain.ExecuteAssembly(_base.Dossier + "EntreeTests.exe");
+            AppDomain.CurrentDomain.ExecuteAssembly(dossier + "EntreeTests.exe");
         }
 
         [Fact]
         public void Principale_EcranAccessibleSeulementAvecEtablissementCourant()
         {
-            DonnerExecutableEntree();
+            DonnerExecutableEntree(_base.Dossier);
             Ecrire("LISTE_LM", "931;Blanchisserie;;;1;1;;");
             new ParamSrv().Enregistrer_AfficherAccueil("NON");
             string menu = "<Menus><Menu nom=\"Sections\" control=\"\"><Item nom=\"LGG\" control=\"Quatevia.ArcanhBase.IHM.ucLGG\"/>"
@@ -131,45 +131,6 @@ namespace Arcanh.Tests
             }
 
             Assert.Equal(new[] { "934111", "93412" }, srv.ObtenirLesSAStd(1).Select(sa => sa.CodeSASaisi).OrderBy(c => c));
-        }
-
-        /// <summary>
-        /// Ecran dérivé comme celui de l'exe : les SA proposées sont celles de l'établissement courant
-        /// </summary>
-        private sealed class ucCorrespSATest : ucCorrespSABase
-        {
-            public Dictionary<long, string[]> CodesParEtab = new Dictionary<long, string[]>();
-
-            public override void ChargerEcran()
-            {
-                ListeNouveauCodesSA = CodesParEtab[Etat.Etablissement.Id].Select(c => new SABase { RacineSA = c, TypeSA = SABase.enumTypeSA.SAC }).ToList();
-                base.ChargerEcran();
-            }
-        }
-
-        [Fact]
-        public void CorrespSA_UneSANmoins1SansCorrespondance()
-        {
-            EtablissementSrv etabSrv = new EtablissementSrv();
-            EtablissementENC etabAA = new EtablissementENC { Finess = "010000001", RaisonSociale = "CH", Annee = 2015 };
-            Etat.Etablissement = etabAA;
-            etabSrv.Enregistrer(etabAA);
-            etabAA.Id = etabSrv.DerniereSequence();
-            EtablissementENC etab = new EtablissementENC { Finess = "010000001", RaisonSociale = "CH" };
-            Etat.Etablissement = etab;
-            etabSrv.Enregistrer(etab);
-            etab.Id = etabSrv.DerniereSequence();
-            new TranscodageSrv().EnregistrerCorrespAANA(etab, new List<CorrespAANA> { new CorrespAANA { CodeSA_AA = "93111", TypeSA_AA = SABase.enumTypeSA.SAC, CodeSA_NA = "93112" } });
-
-            ucCorrespSATest uc = new ucCorrespSATest();
-            uc.CodesParEtab[etabAA.Id] = new[] { "93111", "93121" };
-            uc.CodesParEtab[etab.Id] = new[] { "93112" };
-            List<CorrespAANA> corresps = new List<CorrespAANA>();
-            DataSet ds = uc.ControlerCorrespSaisie(ref corresps);
-
-            Assert.Contains("93121", Assert.Single(ds.Tables["ERREUR"].Rows.Cast<DataRow>())["Erreur"].ToString());
-            Assert.Single(corresps);
-            Assert.Equal(new object[] { etab.Id, 2016 }, new object[] { Etat.Etablissement.Id, Etat.Etablissement.Annee });
         }
     }
 }

@@ -160,6 +160,13 @@ namespace Quatevia.ArcanhBase.Domaine
             get { return _enquetePsy; }
             set { _enquetePsy = value; }
         }
+        /// <summary>
+        /// Identification complète, comme l'écran Identification l'exige : Finess, raison sociale et au moins une activité sanitaire
+        /// </summary>
+        public bool ChampsObligatoiresSaisis
+        {
+            get { return !string.IsNullOrEmpty(_finess) && !string.IsNullOrEmpty(_raisonSociale) && (_sanitaireMCO == true || _sanitaireSSR == true || _sanitaireHAD == true || _sanitairePSY == true); }
+        }
         #endregion
         #endregion
 

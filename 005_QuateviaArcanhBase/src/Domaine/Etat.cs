@@ -301,7 +301,7 @@ namespace Quatevia.ArcanhBase.Domaine
 
             if (!string.IsNullOrEmpty(Quatevia.Outils.ParamRep.Properties.Settings.Default.RepertoireTravail))
             {
-                CheminArcanh = Quatevia.Outils.ParamRep.Properties.Settings.Default.RepertoireTravail;
+                CheminArcanh = Quatevia.Outils.ParamRep.Properties.Settings.Default.RepertoireTravail.TrimEnd('\\') + "\\"; // le '\' de fin peut manquer (frmParam)
             }
 
             // On failure a custom folder falls back to the default one; in both cases the method

@@ -111,9 +111,9 @@ namespace Quatevia.ArcanhBase.IHM
                         msgerr += "\nVersion du logiciel : " + versionSoft;
 
                         MessageEnc.MessageError("Problème de version du logiciel", msgerr);
-                        // Close in the constructor happens before the form is shown; the code
-                        // after it still runs, including taking the user lock.
+                        // Closed before it is shown: the user lock is not taken.
                         Close();
+                        return;
                     }
                 }
 
@@ -490,9 +490,18 @@ namespace Quatevia.ArcanhBase.IHM
             FileInfo fiExe = new FileInfo(Application.ExecutablePath);
             string manuelPath = fiExe.DirectoryName + "\\" + ConfigurationManager.AppSettings["FIC_MANUEL"];
 
-            if (File.Exists(manuelPath))
-                System.Diagnostics.Process.Start(manuelPath);
-
+            try
+            {
+                // Sous Linux (Mono), un document ne s'ouvre que par xdg-open, avec un chemin en '/'
+                if (File.Exists(manuelPath) && Environment.OSVersion.Platform == PlatformID.Unix)
+                    System.Diagnostics.Process.Start("xdg-open", "\"" + manuelPath.Replace('\\', '/') + "\"");
+                else if (File.Exists(manuelPath))
+                    System.Diagnostics.Process.Start(manuelPath);
+            }
+            catch (Exception ex)
+            {
+                this.AfficherErreur(ex);
+            }
         }
 
         public void miParametrage_Click(object sender, EventArgs e)
@@ -566,7 +575,9 @@ namespace Quatevia.ArcanhBase.IHM
                 Etat.CheminArcanh = rep.RepertoireTravail.TrimEnd('\\') + "\\";
                 // The base is rebuilt on the new path before it is locked, patched and the current
                 // screen reloaded.
+                Etat.BaseArcanh.FermetureBase();
                 Etat.BaseArcanh = null;
+                Etat.Etablissement = null;
                 Etat.BaseArcanh.CreationBase();
 
                 // On verrouille la nouvelle
@@ -679,14 +690,13 @@ namespace Quatevia.ArcanhBase.IHM
                     {
                         // Une nouvelle version est disponible, on demande à l'utilisateur si il souhaite être redirigé sur le site de téléchargement
                         string maj = "Nouvelle version disponible";
-                        if (MessageBox.Show("Une nouvelle version du logiciel est disponible sur le site de téléchargement \n Version : " + derniere.Version
+                        if ((DialogResult)this.Invoke(new Func<DialogResult>(() => MessageBox.Show("Une nouvelle version du logiciel est disponible sur le site de téléchargement \n Version : " + derniere.Version
                             + "\n\nSi vous souhaitez être redirigé sur l'espace de téléchargement pour procéder à la mise à jour du logiciel maintenant," +
-                             " cliquez sur « OK »", maj, MessageBoxButtons.OKCancel, MessageBoxIcon.Information) == DialogResult.OK)
+                             " cliquez sur « OK »", maj, MessageBoxButtons.OKCancel, MessageBoxIcon.Information))) == DialogResult.OK)
                         {
                             //Ouverture page web TDTF
                             System.Diagnostics.Process.Start("http://www.telechargement.example/plateformes-de-transmission-et-logiciels/logiciels-espace-de-telechargement#A");
-                            // Close is called from the background task, not from the UI thread.
-                            Close();
+                            this.Invoke(new Action(Close));
                         }
 
                     }

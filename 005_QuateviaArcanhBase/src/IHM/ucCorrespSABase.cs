@@ -13,14 +13,13 @@ namespace Quatevia.ArcanhBase.IHM
     /// <summary>
     /// Correspondance des SA de l'année N-1 (AA) vers celles de l'année N (NA) de l'établissement courant.
     /// Les SA proposées sont celles que l'écran dérivé place dans ListeNouveauCodesSA lors de ChargerEcran ;
-    /// les SA de N-1 sont obtenues de la même façon sur l'établissement de même Finess de l'année N-1.
+    /// les SA de N-1 sont celles que l'écran dérivé donne par ObtenirCodesSA pour l'établissement de même Finess de l'année N-1.
     /// </summary>
     public class ucCorrespSABase : cadreBase
     {
         #region ** Attributs
 
         private TranscodageSrv _transcoSrv = new TranscodageSrv();
-        private bool _lectureAnneePrecedente = false;
         private Dictionary<string, SABase> _nouveauxCodes = new Dictionary<string, SABase>();
         private Label lblTitre;
         private DataGridView grCorresp;
@@ -35,15 +34,26 @@ namespace Quatevia.ArcanhBase.IHM
         /// </summary>
         public List<SABase> ListeNouveauCodesSA { get; set; }
 
+        /// <summary>
+        /// Année N : celle de l'établissement courant, à défaut celle de l'application
+        /// </summary>
+        private static int AnneeNA
+        {
+            get { return Etat.Etablissement == null ? Etat.Annee : Etat.Etablissement.Annee; }
+        }
+
         #region ** Constructeur
 
         public ucCorrespSABase()
         {
-            this.lblTitre = new Label() { Dock = DockStyle.Top, Height = 31, Font = new Font("Tahoma", 11F, FontStyle.Bold | FontStyle.Underline), Text = "Correspondance des SA " + (Etat.Annee - 1) + " - " + Etat.Annee };
-            this.grCorresp = new DataGridView() { Location = new Point(0, 45), Size = new Size(800, 500), AllowUserToAddRows = false, AllowUserToDeleteRows = false, RowHeadersVisible = false, BackgroundColor = Color.Lavender, Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Bottom };
-            this.grCorresp.Columns.Add(new DataGridViewTextBoxColumn() { HeaderText = "SA " + (Etat.Annee - 1), ReadOnly = true, Width = 100 });
-            this.grCorresp.Columns.Add(new DataGridViewTextBoxColumn() { HeaderText = "Libellé", ReadOnly = true, Width = 300 });
-            this.colSA_NA = new DataGridViewComboBoxColumn() { HeaderText = "SA " + Etat.Annee, Width = 380, FlatStyle = FlatStyle.Flat };
+            // taille posée avant l'ajout des contrôles ancrés, dont les marges en dépendent
+            this.Size = new Size(835, 600);
+            this.lblTitre = new Label() { Dock = DockStyle.Top, Height = 31, Font = new Font("Tahoma", 11F, FontStyle.Bold | FontStyle.Underline), Text = "Correspondance des SA " + (AnneeNA - 1) + " - " + AnneeNA };
+            this.grCorresp = new DataGridView() { Location = new Point(0, 45), Size = new Size(800, 500), AllowUserToAddRows = false, AllowUserToDeleteRows = false, RowHeadersVisible = false, EditMode = DataGridViewEditMode.EditOnEnter, BackgroundColor = Color.Lavender, Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Bottom };
+            this.grCorresp.Columns.Add(new DataGridViewTextBoxColumn() { HeaderText = "SA " + (AnneeNA - 1), ReadOnly = true, Width = 100 });
+            this.grCorresp.Columns.Add(new DataGridViewTextBoxColumn() { HeaderText = "Libellé", ReadOnly = true, Width = 250 });
+            this.grCorresp.Columns.Add(new DataGridViewTextBoxColumn() { HeaderText = "Type", ReadOnly = true, Width = 70 });
+            this.colSA_NA = new DataGridViewComboBoxColumn() { HeaderText = "SA " + AnneeNA, Width = 360, FlatStyle = FlatStyle.Flat };
             this.grCorresp.Columns.Add(this.colSA_NA);
             this.btValider = new Button() { Text = "&Valider", Location = new Point(290, 555), Size = new Size(75, 23), ForeColor = Color.MidnightBlue, Anchor = AnchorStyles.Bottom };
             this.btAnnuler = new Button() { Text = "&Annuler", Location = new Point(440, 555), Size = new Size(75, 23), ForeColor = Color.MidnightBlue, Anchor = AnchorStyles.Bottom };
@@ -52,7 +62,6 @@ namespace Quatevia.ArcanhBase.IHM
             this.grCorresp.CurrentCellDirtyStateChanged += (s, e) => this.grCorresp.CommitEdit(DataGridViewDataErrorContexts.Commit);
             this.Controls.AddRange(new Control[] { this.grCorresp, this.btValider, this.btAnnuler, this.lblTitre });
             this.Text = this.lblTitre.Text;
-            this.Size = new Size(835, 600);
             this.Load += ucCorrespSABase_Load;
             GererEtatModif(this);
         }
@@ -92,9 +101,6 @@ namespace Quatevia.ArcanhBase.IHM
         /// </summary>
         public override void ChargerEcran()
         {
-            // appel de l'écran dérivé pendant la lecture des SA de N-1 : rien à afficher
-            if (_lectureAnneePrecedente) return;
-
             try
             {
                 List<SABase> nouveaux = ListeNouveauCodesSA ?? new List<SABase>();
@@ -124,7 +130,7 @@ namespace Quatevia.ArcanhBase.IHM
                             break;
                         }
                     }
-                    int index = this.grCorresp.Rows.Add(ancien.CodeSASaisi, ancien.LibelleSaisi, choix == null ? "" : choix.CodeSA_Type_Affichage);
+                    int index = this.grCorresp.Rows.Add(ancien.CodeSASaisi, ancien.LibelleSaisi, ancien.TypeSA.ToString(), choix == null ? "" : choix.CodeSA_Type_Affichage);
                     this.grCorresp.Rows[index].Tag = ancien;
                 }
                 Etat.ModifEnCours = false;
@@ -142,12 +148,13 @@ namespace Quatevia.ArcanhBase.IHM
         {
             try
             {
+                this.grCorresp.EndEdit();
                 List<CorrespAANA> corresps = new List<CorrespAANA>();
                 foreach (DataGridViewRow ligne in this.grCorresp.Rows)
                 {
                     SABase ancien = (SABase)ligne.Tag;
                     SABase choix;
-                    if (!_nouveauxCodes.TryGetValue(Convert.ToString(ligne.Cells[2].Value), out choix)) continue;
+                    if (!_nouveauxCodes.TryGetValue(Convert.ToString(ligne.Cells[3].Value), out choix)) continue;
 
                     corresps.Add(new CorrespAANA()
                     {
@@ -165,7 +172,7 @@ namespace Quatevia.ArcanhBase.IHM
                 Etat.ModifEnCours = false;
 
                 int nbSansCorresp = this.grCorresp.Rows.Count - corresps.Count;
-                MessageEnc.MessageInfo(this.Text, "Correspondances enregistrées." + (nbSansCorresp == 0 ? "" : "\n" + nbSansCorresp + " SA de " + (Etat.Annee - 1) + " restent sans correspondance."));
+                MessageEnc.MesssageToolTip(string.Empty, "Données enregistrées avec succès" + (nbSansCorresp == 0 ? "" : "\n " + nbSansCorresp + " SA de " + (AnneeNA - 1) + (nbSansCorresp > 1 ? " restent" : " reste") + " sans correspondance"), this.btValider);
                 return true;
             }
             catch (Exception ex)
@@ -197,40 +204,26 @@ namespace Quatevia.ArcanhBase.IHM
                 ligne++;
                 if (!corresps.Exists(c => c.CodeSA_AA == ancien.CodeSASaisi && c.TypeSA_AA == ancien.TypeSA && c.CodeSA_NA != ""))
                     ds.ERREUR.Rows.Add(0, "CORRESP_SA", "Correspondance des SA",
-                        "La SA " + ancien.CodeSASaisi + " (" + ancien.LibelleSaisi + ") de " + (Etat.Annee - 1) + " n'a pas de correspondance en " + Etat.Annee, true, ligne);
+                        "La SA " + ancien.CodeSASaisi + " (" + ancien.LibelleSaisi + ") de " + (AnneeNA - 1) + " n'a pas de correspondance en " + AnneeNA, true, ligne);
             }
             return ds;
         }
 
         /// <summary>
-        /// SA de l'établissement de même Finess en N-1 : l'écran dérivé les lit pendant que
-        /// l'établissement courant porte l'Id et l'année de celui de N-1 ; ListeNouveauCodesSA est rétablie
+        /// SA de l'établissement d'Id donné ; l'écran de base n'en connaît aucune, l'écran dérivé les lit de ses services
+        /// </summary>
+        public virtual List<SABase> ObtenirCodesSA(long idEtab)
+        {
+            return new List<SABase>();
+        }
+
+        /// <summary>
+        /// SA de l'établissement de même Finess en N-1
         /// </summary>
         private List<SABase> ObtenirAnciensCodesSA()
         {
-            EtablissementBase etab = Etat.Etablissement;
-            long idAA = etab == null ? -1 : _transcoSrv.ObtenirIdEtablissementAA(etab);
-            if (idAA == -1) return new List<SABase>();
-
-            long id = etab.Id;
-            int annee = etab.Annee;
-            List<SABase> nouveaux = ListeNouveauCodesSA;
-            try
-            {
-                _lectureAnneePrecedente = true;
-                etab.Id = idAA;
-                etab.Annee = annee - 1;
-                ListeNouveauCodesSA = null;
-                ChargerEcran();
-                return ListeNouveauCodesSA ?? new List<SABase>();
-            }
-            finally
-            {
-                etab.Id = id;
-                etab.Annee = annee;
-                ListeNouveauCodesSA = nouveaux;
-                _lectureAnneePrecedente = false;
-            }
+            long idAA = Etat.Etablissement == null ? -1 : _transcoSrv.ObtenirIdEtablissementAA(Etat.Etablissement);
+            return idAA == -1 ? new List<SABase>() : ObtenirCodesSA(idAA);
         }
 
         #endregion

@@ -30,8 +30,10 @@ namespace Quatevia.ArcanhBase.IHM
             this.pbProgression.Maximum = Math.Max(nbEtapes, 1);
             this.pbProgression.Value = Math.Max(0, Math.Min(etapeEnCours, this.pbProgression.Maximum));
             this.lblMessage.Text = message ?? "";
-            // le traitement tourne sur le fil de l'interface : on redessine tout de suite
-            this.Refresh();
+            // le traitement tourne sur le fil de l'interface : on redessine tout de suite chaque contrôle
+            // (Refresh du parent seul ne redessine pas ses enfants sous Mono)
+            this.lblMessage.Refresh();
+            this.pbProgression.Refresh();
         }
     }
 }

@@ -586,9 +586,9 @@ namespace Quatevia.Arcanh
                     }
                     else
                     {
-                        // An unsaved row only exists in the grid, so it is removed without
+                        // An unsaved row is not stored, so it is removed from the list without
                         // confirmation. If that leaves the grid empty, a new blank row is added.
-                        grSAC.Rows.RemoveAt(grSAC.CurrentRow.Index);
+                        _listeSA.RemoveAt(grSAC.CurrentRow.Index);
                     
                         //On met la ligne courante sur la nouvelle ligne courante. S'il n'y a plus de ligne
                         //On ajoute une nouvelle ligne
@@ -619,8 +619,8 @@ namespace Quatevia.Arcanh
         {
             try
             {
-                // With no current row or an empty list, the form is cleared like a new row.
-                SABase sa = (grSAC.CurrentRow != null) && (_listeSA !=  null) && (_listeSA.Count > 0) ? _listeSA[grSAC.CurrentRow.Index] : null;
+                // With no current row, or a row no longer in the list, the form is cleared like a new row.
+                SABase sa = (grSAC.CurrentRow != null) && (_listeSA !=  null) && (grSAC.CurrentRow.Index < _listeSA.Count) ? _listeSA[grSAC.CurrentRow.Index] : null;
                 // _validating is set while the fields are filled from the list, so
                 // edCodeSA_RequireData does not open a lookup for text set by code. It is cleared
                 // in finally even when display fails.

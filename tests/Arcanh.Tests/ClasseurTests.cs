@@ -1,0 +1,152 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text;
+using Quatevia.Arcanh.Domaine;
+using Quatevia.Arcanh.Service;
+using Quatevia.ArcanhBase.Common;
+using Quatevia.ArcanhBase.Domaine;
+using Quatevia.ArcanhBase.Service;
+using Quatevia.ArcanhBase.Service.ImportFichier;
+using SpreadsheetGear;
+using Xunit;
+
+namespace Arcanh.Tests
+{
+    /// <summary>
+    /// Classeur ENC sur le modèle livré (resources\) : génération, enregistrement en base, import, effacement, patchs.
+    /// </summary>
+    public sealed class ClasseurTests : IDisposable
+    {
+        private readonly BaseTemporaire _base = new BaseTemporaire();
+        private readonly string _ressources = Etat.CheminRessources;
+
+        public ClasseurTests()
+        {
+            Etat.CheminRessources = _base.Dossier;
+            Etat.TypeLogicel = Etat.EnumTypeLogicel.ENC;
+            Etat.VersionProduit = "2016.5.0.0";
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "resources", Etat.NomFichierEtapesComptables), _base.Dossier + Etat.NomFichierEtapesComptables);
+            Ecrire("liste_SAC_MCO", "93111;Médecine;;;1;1;;");
+            Ecrire("liste_SAMT", "93211;Blocs;ICR;ICR;1;1;;", "93311;Dialyse;Séance;Séance;1;1;;");
+            Ecrire("liste_SAC_SSR", "93411;SSR adultes;;;1;1;;");
+            foreach (string liste in new[] { "liste_SAMT_PRR", "liste_SA_metRR", "Liste_SA_Intervenants", "LISTE_ActSpecMCO", "LISTE_ActSpecSSR", "LISTE_BudgetsAnnexes", "LISTE_ConsultSoinsExt", "LISTE_LM", "LISTE_ActSubs" })
+                Ecrire(liste, "1;Sans objet;;;1;1;;");
+        }
+
+        public void Dispose()
+        {
+            Etat.CheminRessources = _ressources;
+            _base.Dispose();
+        }
+
+        private void Ecrire(string nom, params string[] lignes)
+        {
+            File.WriteAllLines(_base.Dossier + nom + (nom.Contains(".") ? "" : ".TXT"), lignes, Encoding.GetEncoding(1252));
+        }
+
+        private static EtablissementENC NouvelEtablissement()
+        {
+            EtablissementENC etab = new EtablissementENC { Finess = "010000001", RaisonSociale = "CH d'essai", StatutEtab = EtablissementENC.EnumStatutEtab.Public };
+            etab.SanitaireMCO = etab.SanitaireSSR = etab.EncMCO = etab.EncSSR = true;
+            Etat.Etablissement = etab;
+            EtablissementSrv srv = new EtablissementSrv();
+            srv.Enregistrer(etab);
+            etab.Id = srv.DerniereSequence();
+            new SAC_MCOSrv().Enregistrer(new SAC_MCO { IdEtab = etab.Id, RacineSA = "93111", SuffixeSaisi = "01", LibelleSaisi = "Médecine" });
+            new SAC_SSRSrv().Enregistrer(new SAC_SSR { IdEtab = etab.Id, RacineSA = "93411", SuffixeSaisi = "1", LibelleSaisi = "SSR" });
+            new SAMT_Srv().Enregistrer(new SAMT { IdEtab = etab.Id, RacineSA = "93311", LibelleSaisi = "Dialyse", TypeSAMT = SAMT.EnumTypeSAMT.Ambulatoire, ModeSAMT = SAMT.EnumModeSAMT.Interne, NatureUO = "Séance" });
+            return etab;
+        }
+
+        private static IWorksheet Feuille(IWorkbook classeur, string nom) { return (IWorksheet)classeur.Sheets[nom]; }
+
+        [Fact]
+        public void Classeur_GenereEnregistreEtRouvert()
+        {
+            NouvelEtablissement();
+            ClasseurENCSrv srv = new ClasseurENCSrv();
+            IWorkbook classeur = srv.GenererClasseur(null);
+
+            IWorksheet da = Feuille(classeur, "1-DA");
+            string[] codes = Enumerable.Range(8, 60).Select(c => da.Cells[3, c].Text).Where(t => t != "").ToArray();
+            Assert.Contains("9311101", codes);
+            Assert.Contains("934111", codes);
+            Assert.Contains("93311", codes);
+            Assert.Equal("010000001", Feuille(classeur, "Identification").Cells["O7"].Text);
+
+            Feuille(classeur, "2-PCE").Cells[5, 8].Value = "12,5";
+            Assert.True(srv.EnregistrerClasseur());
+            // un deuxième enregistrement du même classeur ouvert (sans sauvegarde : elle irait dans le même dossier horodaté)
+            Feuille(classeur, "2-PCE").Cells[6, 8].Value = 3;
+            Assert.True(srv.EnregistrerClasseur(false));
+
+            IWorkbook relu = new ClasseurENCSrv().OuvrirClasseurCourant();
+            Assert.Equal(new object[] { 12.5, 3.0 }, new[] { Feuille(relu, "2-PCE").Cells[5, 8].Value, Feuille(relu, "2-PCE").Cells[6, 8].Value });
+            Assert.Equal("Version 2016.5.0.0", Feuille(relu, "Identification").Cells["O9"].Text);
+        }
+
+        /// <summary>
+        /// Fichier d'onglet (code ligne;code colonne;valeur) : la cellule verrouillée (racine de la SA) est signalée, l'autre
+        /// importée ; puis l'effacement de l'onglet actif vide la saisie et garde les lignes écrites par la génération.
+        /// </summary>
+        [Fact]
+        public void Onglet_ImportSignaleLaCelluleVerrouilleePuisEffacement()
+        {
+            NouvelEtablissement();
+            ClasseurENCSrv srv = new ClasseurENCSrv();
+            IWorksheet da = Feuille(srv.GenererClasseur(null), "1-DA");
+            int col = 8;
+            while (da.Cells[3, col].Text != "9311101") col++;
+            Ecrire("Onglet_1-DA.txt", "1DA_L001;9311101;12.5", "1DA_L019;9311101;5");
+
+            da.Select();
+            dsControle ds = new dsControle();
+            srv.Importer("TEXT", _base.Dossier + "Onglet_1-DA.txt", ref ds);
+            Assert.Equal("C110", Assert.Single(ds.ERREUR.Rows.Cast<dsControle.ERREURRow>()).CodeControle);
+            Assert.Equal(12.5, da.Cells[5, col].Value);
+            Assert.Equal("93111", da.Cells[23, col].Text);
+
+            Assert.True(srv.SupprimerDonneesFeuille());
+            Assert.Null(da.Cells[5, col].Value);
+            Assert.Equal("93111", da.Cells[23, col].Text);
+        }
+
+        [Fact]
+        public void Enregistrement_TexteDansUneCelluleNumeriqueRefuse()
+        {
+            EtablissementENC etab = NouvelEtablissement();
+            ClasseurENCSrv srv = new ClasseurENCSrv();
+            Feuille(srv.GenererClasseur(null), "2-PCE").Cells["I7"].Value = "douze";
+
+            ArcanhInfoException ex = Assert.Throws<ArcanhInfoException>(() => srv.EnregistrerClasseur());
+            Assert.StartsWith("La cellule 'I7' de l'onglet '2-PCE' doit être au format numérique.", ex.Message);
+            Assert.False(srv.ClasseurExist(etab.Id));
+        }
+
+        /// <summary>
+        /// Classeur enregistré en version 2016.1 : au démarrage suivant, chaque patch 2016.x le met à sa version et l'inscrit dans PATCH.
+        /// </summary>
+        [Fact]
+        public void Patch_ClasseurDUneVersionAnterieureMisAJour()
+        {
+            EcransBaseTests.DonnerExecutableEntree(_base.Dossier);
+            EtablissementENC etab = NouvelEtablissement();
+            ClasseurENCSrv srv = new ClasseurENCSrv();
+            Feuille(srv.GenererClasseur(null), "2-PCE").Cells["I7"].Value = 4;
+            srv.SetVersionClasseurRTC("2016.1.0.0");
+            Assert.True(srv.EnregistrerClasseur(false));
+            new ParamSrv().EnregistrerVersionLogiciel("2016.1.0.0");
+
+            PatcheurENCSrv patcheur = new PatcheurENCSrv();
+            Assert.True(patcheur.Patcher());
+
+            Assert.Equal(new[] { "2016.2.0.0", "2016.3.0.0", "2016.4.0.0", "2016.5.0.0" }, patcheur.ObtenirLesPatchs().Where(p => p.Fait && p.Description.EndsWith("1 classeur(s) patché(s)")).Select(p => p.Version));
+            Assert.Equal("2016.5.0.0", srv.ObtenirVersionClasseur(etab.Id));
+            Etat.Etablissement = etab;
+            IWorkbook relu = new ClasseurENCSrv().OuvrirClasseurCourant();
+            Assert.Equal("Version 2016.5.0.0", Feuille(relu, "Identification").Cells["O9"].Text);
+            Assert.Equal(4.0, Feuille(relu, "2-PCE").Cells["I7"].Value);
+        }
+    }
+}
