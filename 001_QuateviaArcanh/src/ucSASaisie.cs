@@ -24,7 +24,7 @@ namespace Quatevia.Arcanh
     {
         #region déclarations
 
-        protected QuateviaList<T> _listeSA = new QuateviaList<T>();
+        private QuateviaList<T> _listeSA = new QuateviaList<T>();
         private List<DataGridViewColumn> _colonnesRecherche = new List<DataGridViewColumn>();
         private bool _validating;
 
@@ -177,7 +177,7 @@ namespace Quatevia.Arcanh
 
         #region Construction des contrôles
 
-        protected static C Placer<C>(Control parent, C controle, int x, int y, int largeur, int hauteur = 21) where C : Control
+        private static C Placer<C>(Control parent, C controle, int x, int y, int largeur, int hauteur = 21) where C : Control
         {
             controle.Bounds = new Rectangle(x, y, largeur, hauteur);
             parent.Controls.Add(controle);
@@ -577,8 +577,7 @@ namespace Quatevia.Arcanh
                 else
                 {
                     // seules les erreurs bloquantes font échouer l'import
-                    bool echec = resultImport.ERREUR.Rows.Cast<dsControle.ERREURRow>().Any(r => r.Bloquant);
-                    MessageEnc.MessageInfo("Information", echec ? "Echec de l'import (voir rapport d'erreur)" : "Import réussi avec erreurs non bloquantes");
+                    MessageEnc.MessageInfo("Information", resultImport.NombreErreurBloquante > 0 ? "Echec de l'import (voir rapport d'erreur)" : "Import réussi avec erreurs non bloquantes");
                     new frmReportView
                     {
                         ModuleRapport = frmReportView.Module.Erreur,

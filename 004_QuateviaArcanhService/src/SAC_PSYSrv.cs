@@ -59,11 +59,11 @@ namespace Quatevia.Arcanh.Service
             StreamReader srFichier = null;
             // The name is fixed for each establishment, so each run overwrites the previous run's
             // valid lines.
-            string nomTempFile = Etat.CheminTravailEtab + "SAC_IMPORT_TEMP.txt";       // On conserve ici la liste des Sa "propres" (sans erreurs)
+            string nomTempFile = Etat.CheminTravail + "SAC_IMPORT_TEMP.txt";       // On conserve ici la liste des Sa "propres" (sans erreurs)
 
             // Création du répertoire le cas échéaant
-            if (!Directory.Exists(Etat.CheminTravailEtab))
-                Directory.CreateDirectory(Etat.CheminTravailEtab);
+            if (!Directory.Exists(Etat.CheminTravail))
+                Directory.CreateDirectory(Etat.CheminTravail);
 
             // Ouvture du fihcier temporaire (celui des lignes valides)
             StreamWriter swTemp = new StreamWriter(nomTempFile, false, System.Text.Encoding.Default);

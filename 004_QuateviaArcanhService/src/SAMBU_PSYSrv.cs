@@ -62,11 +62,11 @@ namespace Quatevia.Arcanh.Service
             StreamReader srFichier = null;
             // The working file name is fixed for each establishment, so every run overwrites the
             // previous run's valid lines.
-            string nomTempFile = Etat.CheminTravailEtab + SABase.enumTypeSA.SAMBU_PSY + "_TEMP.txt";       // On conserve ici la liste des Sa "propres" (sans erreurs)
+            string nomTempFile = Etat.CheminTravail + SABase.enumTypeSA.SAMBU_PSY + "_TEMP.txt";       // On conserve ici la liste des Sa "propres" (sans erreurs)
 
             // Création du répertoire le cas échéaant
-            if (!Directory.Exists(Etat.CheminTravailEtab))
-                Directory.CreateDirectory(Etat.CheminTravailEtab);
+            if (!Directory.Exists(Etat.CheminTravail))
+                Directory.CreateDirectory(Etat.CheminTravail);
 
             // Ouvture du fihcier temporaire (celui des lignes valides)
             StreamWriter swTemp = new StreamWriter(nomTempFile, false, System.Text.Encoding.Default);

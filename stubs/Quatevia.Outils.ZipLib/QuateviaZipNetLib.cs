@@ -1,7 +1,6 @@
 // Stand-in : remplace la bibliothèque Quatevia.Outils.ZipLib (QuateviaZipNetLib), qu'on ne peut pas se procurer.
 // Zip standard (PKZIP) par System.IO.Compression ; seuls les membres appelés par le programme sont écrits.
 using System.IO;
-using System.Linq;
 using System.IO.Compression;
 
 namespace Quatevia.Outils.ZipLib
@@ -21,24 +20,16 @@ namespace Quatevia.Outils.ZipLib
         /// <summary>Zippe tout FolderToZip (noms relatifs au répertoire) ; une archive existante est remplacée.</summary>
         public void ZipFolder()
         {
-            if (File.Exists(ZipFileName)) File.Delete(ZipFileName);
-            string cible = CheminComplet(ZipFileName);
             using (ZipArchive za = new ZipArchive(File.Create(ZipFileName), ZipArchiveMode.Create))
-                AjouterRepertoire(za, FolderToZip, "", cible);
+                AjouterRepertoire(za, FolderToZip, "");
         }
 
-        private static void AjouterRepertoire(ZipArchive za, string rep, string prefixe, string cible)
+        private static void AjouterRepertoire(ZipArchive za, string rep, string prefixe)
         {
             foreach (string f in Directory.GetFiles(rep))
-                if (CheminComplet(f) != cible)
-                    za.CreateEntryFromFile(f, prefixe + Path.GetFileName(f), CompressionLevel.Optimal);
+                za.CreateEntryFromFile(f, prefixe + Path.GetFileName(f), CompressionLevel.Optimal);
             foreach (string d in Directory.GetDirectories(rep))
-                AjouterRepertoire(za, d, prefixe + Path.GetFileName(d) + "/", cible);
-        }
-
-        private static string CheminComplet(string chemin)
-        {
-            return Path.GetFullPath(chemin.Replace('\\', Path.DirectorySeparatorChar));
+                AjouterRepertoire(za, d, prefixe + Path.GetFileName(d) + "/");
         }
 
         /// <summary>Décompresse ZipFileName dans OutputFolder ; les fichiers existants sont remplacés.</summary>

@@ -3,18 +3,15 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.IO.Compression;
 using Quatevia.ePOP3.Network;
 
 namespace Quatevia.ePOP3
 {
     public class Basket
     {
-        private readonly string _nom;
-
+        /// <param name="nom">non employé (toujours vide) : le panier exporté prend un nom daté</param>
         public Basket(string nom)
         {
-            _nom = nom;
         }
 
         #region Propriétés
@@ -47,15 +44,11 @@ namespace Quatevia.ePOP3
             Transmitter = new Transmitter();
         }
 
-        /// <summary>Écrit le panier dans le dossier : BasketPath + ".pop.zip" (le fichier lui-même s'il est seul, sinon un zip des fichiers).</summary>
+        /// <summary>Écrit le panier (une seule archive, déjà zippée) dans le dossier : BasketPath + ".pop.zip".</summary>
         public void Export(string dossier)
         {
-            BasketPath = Path.Combine(dossier, string.IsNullOrEmpty(_nom) ? "panier_" + DateTime.Now.ToString("yyyyMMdd_HHmmss_fff") : _nom);
-            string cible = BasketPath + ".pop.zip";
-            if (Fichiers.Count == 1) { File.Copy(Fichiers[0], cible, true); return; }
-            if (File.Exists(cible)) File.Delete(cible);
-            using (ZipArchive za = ZipFile.Open(cible, ZipArchiveMode.Create))
-                foreach (string f in Fichiers) za.CreateEntryFromFile(f, EPOPClientConfiguration.NomFichier(f), CompressionLevel.Optimal);
+            BasketPath = Path.Combine(dossier, "panier_" + DateTime.Now.ToString("yyyyMMdd_HHmmss_fff"));
+            File.Copy(Fichiers[0], BasketPath + ".pop.zip", true);
         }
         #endregion
     }

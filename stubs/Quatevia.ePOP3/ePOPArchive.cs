@@ -26,7 +26,7 @@ namespace Quatevia.ePOP3
         public string SignatureApplicationGeneratrice { get; set; }
         public string NbPartiesArchive { get; set; }
         public string NumeroArchive { get; set; }
-        public string DatafileName { get; set; } = "Data.zip";
+        public string DatafileName { get; set; }
         public string ArchiveID { get; set; }
         /// <summary>Chemin de l'archive construite (hors descripteur).</summary>
         public string ArchiveFilePath { get; set; }
@@ -79,17 +79,16 @@ namespace Quatevia.ePOP3
             }
         }
 
-        /// <summary>Remet l'archive à vide (fichiers, fichier temporaire) ; peut être appelée plusieurs fois.</summary>
+        /// <summary>Remet l'archive à vide (fichiers, fichier temporaire) ; peut être appelée plusieurs fois, même avant toute construction.</summary>
         public void razArchive()
         {
             _fichiers.Clear();
-            string data = CheminData();
-            if (File.Exists(data)) File.Delete(data);
+            if (RepertoireTemporaire != null && File.Exists(CheminData())) File.Delete(CheminData());
         }
 
         private string CheminData()
         {
-            return Path.Combine(string.IsNullOrEmpty(RepertoireTemporaire) ? Path.GetTempPath() : RepertoireTemporaire, DatafileName);
+            return Path.Combine(RepertoireTemporaire, DatafileName);
         }
         #endregion
     }

@@ -96,8 +96,6 @@ namespace SpreadsheetGear
             Liste.Add(c);
             return c;
         }
-
-        public IEnumerator GetEnumerator() { return Liste.ToList().GetEnumerator(); }
     }
 
     internal class Classeur : IWorkbook
@@ -213,11 +211,6 @@ namespace SpreadsheetGear
             }
         }
 
-        public IWorksheet this[int index]
-        {
-            get { return _classeur.Feuille(_classeur.Xl.Worksheets.OrderBy(w => w.Position).ElementAt(index)); }
-        }
-
         public IEnumerator GetEnumerator()
         {
             return _classeur.Xl.Worksheets.OrderBy(w => w.Position).Select(w => (IWorksheet)_classeur.Feuille(w)).ToList().GetEnumerator();
@@ -246,7 +239,6 @@ namespace SpreadsheetGear
         public SheetVisibility Visible
         {
             get { return Xl.Visibility == XLWorksheetVisibility.Visible ? SheetVisibility.Visible : Xl.Visibility == XLWorksheetVisibility.Hidden ? SheetVisibility.Hidden : SheetVisibility.VeryHidden; }
-            set { Xl.Visibility = value == SheetVisibility.Visible ? XLWorksheetVisibility.Visible : value == SheetVisibility.Hidden ? XLWorksheetVisibility.Hidden : XLWorksheetVisibility.VeryHidden; }
         }
 
         public void Select() { Classeur.Activer(this); }

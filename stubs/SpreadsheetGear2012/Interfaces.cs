@@ -11,13 +11,9 @@ namespace SpreadsheetGear
     public enum PasteType { All, Formats }
     public enum PasteOperation { None }
     public enum SheetVisibility { Visible, Hidden, VeryHidden }
-    public enum NumberFormatType { None, General, Number, Currency, Date, DateTime, Time, Percent, Fraction, Scientific, Text }
+    public enum NumberFormatType { General, Number, Currency, Date, DateTime, Time, Percent, Fraction, Scientific, Text }
     public enum ValueType { Empty, Number, Text, Logical, Error }
     public enum ValidationType { InputOnly, WholeNumber, Decimal, List, Date, Time, TextLength, Custom }
-    public enum FindLookIn { Formulas, Values }
-    public enum LookAt { Whole, Part }
-    public enum SearchOrder { ByRows, ByColumns }
-    public enum SearchDirection { Next, Previous }
 
     #endregion
 
@@ -31,7 +27,7 @@ namespace SpreadsheetGear
         void ReleaseLock();
     }
 
-    public interface IWorkbooks : IEnumerable
+    public interface IWorkbooks
     {
         IWorkbook this[int index] { get; }
         IWorkbook this[string name] { get; }
@@ -60,13 +56,12 @@ namespace SpreadsheetGear
     public interface IWorksheets : IEnumerable
     {
         IWorksheet this[string name] { get; }
-        IWorksheet this[int index] { get; }
     }
 
     public interface ISheet
     {
         string Name { get; }
-        SheetVisibility Visible { get; set; }
+        SheetVisibility Visible { get; }
         IWorkbook Workbook { get; }
         void Select();
         void Delete();
@@ -100,8 +95,6 @@ namespace SpreadsheetGear
         IRange this[int row1, int column1, int row2, int column2] { get; }
         IRange this[string address] { get; }
         IRange Cells { get; }
-        IRange Columns { get; }
-        IRange Rows { get; }
         IRange EntireRow { get; }
         IRange EntireColumn { get; }
         IRange MergeArea { get; }
@@ -119,8 +112,7 @@ namespace SpreadsheetGear
         bool Locked { get; set; }
         bool Hidden { get; set; }
         bool MergeCells { get; }
-        double ColumnWidth { get; set; }
-        string NumberFormat { get; set; }
+        string NumberFormat { set; }
         NumberFormatType NumberFormatType { get; }
         ValueType ValueType { get; }
         bool HasValidation { get; }
@@ -129,7 +121,6 @@ namespace SpreadsheetGear
         void ClearContents();
         void Select();
         void Copy(IRange destination, PasteType pasteType, PasteOperation pasteOperation, bool skipBlanks, bool transpose);
-        IRange Find(string what, IRange after, FindLookIn lookIn, LookAt lookAt, SearchOrder searchOrder, SearchDirection searchDirection, bool matchCase);
     }
 
     public interface IValidation

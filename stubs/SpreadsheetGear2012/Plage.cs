@@ -60,9 +60,6 @@ namespace SpreadsheetGear
         }
 
         public IRange Cells { get { return this; } }
-        // Seul usage : Columns.Hidden / Rows.Hidden, état des colonnes ou lignes de la plage
-        public IRange Columns { get { return EntireColumn; } }
-        public IRange Rows { get { return EntireRow; } }
         public IRange EntireRow { get { return new Plage(Feuille, R1, 0, R2, DerniereColonne); } }
         public IRange EntireColumn { get { return new Plage(Feuille, 0, C1, DerniereLigne, C2); } }
 
@@ -119,10 +116,9 @@ namespace SpreadsheetGear
             }
             set
             {
-                object[,] t = value as object[,];
-                for (int r = 0; r < RowCount; r++)
-                    for (int c = 0; c < ColumnCount; c++)
-                        Saisie.EcrireValeur(Cellule(R1 + r, C1 + c), t == null ? value : r < t.GetLength(0) && c < t.GetLength(1) ? t[r, c] : null, Culture);
+                for (int r = R1; r <= R2; r++)
+                    for (int c = C1; c <= C2; c++)
+                        Saisie.EcrireValeur(Cellule(r, c), value, Culture);
             }
         }
 
@@ -182,7 +178,6 @@ namespace SpreadsheetGear
 
         public string NumberFormat
         {
-            get { IXLNumberFormat f = Premiere.Style.NumberFormat; return string.IsNullOrEmpty(f.Format) ? (f.NumberFormatId == 0 ? "General" : f.NumberFormatId == 49 ? "@" : "") : f.Format; }
             set { Style(s => s.NumberFormat.Format = value); }
         }
 
@@ -216,12 +211,6 @@ namespace SpreadsheetGear
             }
         }
 
-        public double ColumnWidth
-        {
-            get { return Feuille.Xl.Column(C1 + 1).Width; }
-            set { Feuille.Xl.Columns(C1 + 1, C2 + 1).Width = value; }
-        }
-
         public IInterior Interior { get { return new Fond(Premiere); } }
 
         #endregion
@@ -233,7 +222,7 @@ namespace SpreadsheetGear
 
         #endregion
 
-        #region Sélection, copie, recherche
+        #region Sélection, copie
 
         /// <summary>Rend la première cellule active sur sa feuille (pour la grille).</summary>
         public void Select()
@@ -245,26 +234,6 @@ namespace SpreadsheetGear
         public void Copy(IRange destination, PasteType pasteType, PasteOperation pasteOperation, bool skipBlanks, bool transpose)
         {
             Copie.Copier(this, (Plage)destination, pasteType);
-        }
-
-        /// <summary>Cherche ligne par ligne après « after » (en repartant du début) ; null si rien.</summary>
-        public IRange Find(string what, IRange after, FindLookIn lookIn, LookAt lookAt, SearchOrder searchOrder, SearchDirection searchDirection, bool matchCase)
-        {
-            StringComparison comp = matchCase ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase;
-            Plage apres = after as Plage;
-            List<IXLCell> cellules = CellulesXl.Where(c => !c.Value.IsBlank || c.HasFormula)
-                .OrderBy(c => searchOrder == SearchOrder.ByRows ? c.Address.RowNumber : c.Address.ColumnNumber)
-                .ThenBy(c => searchOrder == SearchOrder.ByRows ? c.Address.ColumnNumber : c.Address.RowNumber).ToList();
-            if (searchDirection == SearchDirection.Previous) cellules.Reverse();
-            int debut = apres == null ? 0 : cellules.FindIndex(c => c.Address.RowNumber == apres.R1 + 1 && c.Address.ColumnNumber == apres.C1 + 1) + 1;
-            for (int i = 0; i < cellules.Count; i++)
-            {
-                IXLCell c = cellules[(debut + i) % cellules.Count];
-                string texte = lookIn == FindLookIn.Formulas ? Saisie.Entree(c, false, Culture) : Saisie.Texte(c, Culture);
-                if (lookAt == LookAt.Whole ? string.Equals(texte, what, comp) : texte.IndexOf(what, comp) >= 0)
-                    return new Plage(Feuille, c.Address.RowNumber - 1, c.Address.ColumnNumber - 1, c.Address.RowNumber - 1, c.Address.ColumnNumber - 1);
-            }
-            return null;
         }
 
         #endregion

@@ -23,7 +23,6 @@ namespace SpreadsheetGear
             else if (valeur is string s) cell.Value = LireNombre(s, culture, out d) ? (XLCellValue)d : s;
             else if (valeur is bool b) cell.Value = b;
             else if (valeur is DateTime dt) cell.Value = dt;
-            else if (valeur is TimeSpan ts) cell.Value = ts;
             else if (valeur is XLError err) cell.Value = err;
             else if (valeur is IConvertible && !(valeur is char)) cell.Value = Convert.ToDouble(valeur, CultureInfo.InvariantCulture);
             else EcrireValeur(cell, valeur.ToString(), culture);

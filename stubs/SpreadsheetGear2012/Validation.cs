@@ -17,6 +17,7 @@ namespace SpreadsheetGear
         {
             _plage = plage;
             _cell = plage.Premiere;
+            // Sans règle, null : le programme ne lit la règle qu'après HasValidation, et Delete n'en a pas besoin
             _dv = _cell.HasDataValidation ? _cell.GetDataValidation() : null;
         }
 
@@ -24,7 +25,7 @@ namespace SpreadsheetGear
         {
             get
             {
-                switch (_dv == null ? XLAllowedValues.AnyValue : _dv.AllowedValues)
+                switch (_dv.AllowedValues)
                 {
                     case XLAllowedValues.WholeNumber: return ValidationType.WholeNumber;
                     case XLAllowedValues.Decimal: return ValidationType.Decimal;
@@ -38,14 +39,14 @@ namespace SpreadsheetGear
             }
         }
 
-        public string ErrorMessage { get { return _dv == null ? "" : _dv.ErrorMessage ?? ""; } }
+        public string ErrorMessage { get { return _dv.ErrorMessage ?? ""; } }
 
         /// <summary>Comme Excel : constante telle quelle, liste littérale sans guillemets, référence ou formule précédée de « = ».</summary>
         public string Formula1
         {
             get
             {
-                string v = _dv == null ? "" : (_dv.MinValue ?? "").TrimStart('=');
+                string v = (_dv.MinValue ?? "").TrimStart('=');
                 double d;
                 if (v.Length == 0 || double.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out d)) return v;
                 if (v.StartsWith("\"") && v.EndsWith("\"") && v.Length > 1) return v.Substring(1, v.Length - 2);
@@ -63,7 +64,6 @@ namespace SpreadsheetGear
         {
             get
             {
-                if (_dv == null) return true;
                 XLCellValue v = Saisie.ValeurCalculee(_cell);
                 if (v.IsBlank) return _dv.IgnoreBlanks;
                 switch (_dv.AllowedValues)

@@ -35,24 +35,21 @@ namespace ComponentAce.Compression.ZipForge
         public ArchiverOptions Options { get; } = new ArchiverOptions();
         public SpanningMode SpanningMode { get; set; }
         public SpanningOptions SpanningOptions { get; } = new SpanningOptions();
+        /// <summary>Sans effet : le fichier ajouté est donné par son chemin complet.</summary>
         public string BaseDir { get; set; }
         #endregion
 
         #region Méthodes
-        /// <summary>Ouvre l'archive FileName, ou la crée si elle n'existe pas.</summary>
+        /// <summary>Crée l'archive FileName (le programme a supprimé l'ancienne juste avant).</summary>
         public void OpenArchive()
         {
-            bool existe = File.Exists(FileName);
-            _archive = new ZipArchive(File.Open(FileName, FileMode.OpenOrCreate), existe ? ZipArchiveMode.Update : ZipArchiveMode.Create);
+            _archive = new ZipArchive(File.Create(FileName), ZipArchiveMode.Create);
         }
 
         /// <summary>Ajoute le fichier, sous son seul nom (texte après le dernier / ou \ du chemin).</summary>
         public void AddFiles(string fichier)
         {
-            if (!Path.IsPathRooted(fichier) && !string.IsNullOrEmpty(BaseDir)) fichier = Path.Combine(BaseDir, fichier);
-            string nom = fichier.Substring(fichier.LastIndexOfAny(new[] { '/', '\\' }) + 1);
-            if (_archive.Mode == ZipArchiveMode.Update) _archive.GetEntry(nom)?.Delete();
-            _archive.CreateEntryFromFile(fichier, nom, CompressionLevel.Optimal);
+            _archive.CreateEntryFromFile(fichier, fichier.Substring(fichier.LastIndexOfAny(new[] { '/', '\\' }) + 1), CompressionLevel.Optimal);
         }
 
         /// <summary>Écrit le répertoire central et ferme l'archive.</summary>

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Text;
 using Quatevia.Arcanh.Domaine;
 using Quatevia.Arcanh.Service;
 using Quatevia.ArcanhBase.Common;
@@ -19,33 +18,24 @@ namespace Arcanh.Tests
     public sealed class ClasseurTests : IDisposable
     {
         private readonly BaseTemporaire _base = new BaseTemporaire();
-        private readonly string _ressources = Etat.CheminRessources;
 
         public ClasseurTests()
         {
-            Etat.CheminRessources = _base.Dossier;
-            Etat.TypeLogicel = Etat.EnumTypeLogicel.ENC;
             Etat.VersionProduit = "2016.5.0.0";
             File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "resources", Etat.NomFichierEtapesComptables), _base.Dossier + Etat.NomFichierEtapesComptables);
-            Ecrire("liste_SAC_MCO", "93111;Médecine;;;1;1;;");
-            Ecrire("liste_SAMT", "93211;Blocs;ICR;ICR;1;1;;", "93311;Dialyse;Séance;Séance;1;1;;");
-            Ecrire("liste_SAC_SSR", "93411;SSR adultes;;;1;1;;");
-            foreach (string liste in new[] { "liste_SAMT_PRR", "liste_SA_metRR", "Liste_SA_Intervenants", "LISTE_ActSpecMCO", "LISTE_ActSpecSSR", "LISTE_BudgetsAnnexes", "LISTE_ConsultSoinsExt", "LISTE_LM", "LISTE_ActSubs" })
-                Ecrire(liste, "1;Sans objet;;;1;1;;");
+            _base.Ecrire("liste_SAC_MCO", "93111;Médecine;;;1;1;;");
+            _base.Ecrire("liste_SAMT", "93211;Blocs;ICR;ICR;1;1;;", "93311;Dialyse;Séance;Séance;1;1;;");
+            _base.Ecrire("liste_SAC_SSR", "93411;SSR adultes;;;1;1;;");
+            _base.SansObjet("liste_SAMT_PRR", "liste_SA_metRR", "Liste_SA_Intervenants", "LISTE_ActSpecMCO", "LISTE_ActSpecSSR", "LISTE_BudgetsAnnexes", "LISTE_ConsultSoinsExt", "LISTE_LM", "LISTE_ActSubs");
         }
 
         public void Dispose()
         {
-            Etat.CheminRessources = _ressources;
             _base.Dispose();
         }
 
-        private void Ecrire(string nom, params string[] lignes)
-        {
-            File.WriteAllLines(_base.Dossier + nom + (nom.Contains(".") ? "" : ".TXT"), lignes, Encoding.GetEncoding(1252));
-        }
-
-        private static EtablissementENC NouvelEtablissement()
+        /// <summary>Etablissement MCO et SSR (établissement courant) et une section SAC MCO, SAC SSR, SAMT dialyse</summary>
+        internal static EtablissementENC NouvelEtablissement()
         {
             EtablissementENC etab = new EtablissementENC { Finess = "010000001", RaisonSociale = "CH d'essai", StatutEtab = EtablissementENC.EnumStatutEtab.Public };
             etab.SanitaireMCO = etab.SanitaireSSR = etab.EncMCO = etab.EncSSR = true;
@@ -98,7 +88,7 @@ namespace Arcanh.Tests
             IWorksheet da = Feuille(srv.GenererClasseur(null), "1-DA");
             int col = 8;
             while (da.Cells[3, col].Text != "9311101") col++;
-            Ecrire("Onglet_1-DA.txt", "1DA_L001;9311101;12.5", "1DA_L019;9311101;5");
+            _base.Ecrire("Onglet_1-DA.txt", "1DA_L001;9311101;12.5", "1DA_L019;9311101;5");
 
             da.Select();
             dsControle ds = new dsControle();

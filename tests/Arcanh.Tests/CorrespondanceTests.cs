@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Data;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -20,29 +19,17 @@ namespace Arcanh.Tests
     public sealed class CorrespondanceTests : IDisposable
     {
         private readonly BaseTemporaire _base = new BaseTemporaire();
-        private readonly string _ressources = Etat.CheminRessources;
 
         public CorrespondanceTests()
         {
-            Etat.CheminRessources = _base.Dossier;
-            Etat.TypeLogicel = Etat.EnumTypeLogicel.ENC;
-            Etat.ModifEnCours = false;
-            Ecrire("liste_SAC_MCO", "93111;Médecine;;;1;1;;", "93121;Chirurgie;;;1;1;;", "93131;Gynécologie;;;1;1;;");
-            Ecrire("liste_SAMT", "93211;Blocs;ICR;ICR;1;1;;");
-            foreach (string liste in new[] { "liste_SAC_SSR", "liste_SAMT_PRR", "liste_SA_metRR", "Liste_SA_Intervenants", "LISTE_ActSpecMCO", "LISTE_ActSpecSSR", "LISTE_BudgetsAnnexes", "LISTE_ConsultSoinsExt" })
-                Ecrire(liste, "1;Sans objet;;;1;1;;");
+            _base.Ecrire("liste_SAC_MCO", "93111;Médecine;;;1;1;;", "93121;Chirurgie;;;1;1;;", "93131;Gynécologie;;;1;1;;");
+            _base.Ecrire("liste_SAMT", "93211;Blocs;ICR;ICR;1;1;;");
+            _base.SansObjet("liste_SAC_SSR", "liste_SAMT_PRR", "liste_SA_metRR", "Liste_SA_Intervenants", "LISTE_ActSpecMCO", "LISTE_ActSpecSSR", "LISTE_BudgetsAnnexes", "LISTE_ConsultSoinsExt");
         }
 
         public void Dispose()
         {
-            Etat.ModifEnCours = false;
-            Etat.CheminRessources = _ressources;
             _base.Dispose();
-        }
-
-        private void Ecrire(string liste, params string[] lignes)
-        {
-            File.WriteAllLines(_base.Dossier + liste + ".TXT", lignes, Encoding.GetEncoding(1252));
         }
 
         private static int NombreErreurs()
@@ -68,11 +55,9 @@ namespace Arcanh.Tests
             change.RacineSA = "93131";
             new SAC_MCOSrv().Enregistrer(change);
 
-            using (Form hote = new Form())
+            using (EcranHote ecran = new EcranHote())
             {
-                ucCorrespSA uc = new ucCorrespSA();
-                hote.Controls.Add(uc);
-                hote.Show();
+                ucCorrespSA uc = ecran.Ouvrir(new ucCorrespSA());
                 DataGridView grille = uc.Controls.OfType<DataGridView>().Single();
                 Assert.Equal(new[] { "93111 (SAC) - SA 93111", "", "93211 (SAMT) - Blocs" }, grille.Rows.Cast<DataGridViewRow>().Select(l => l.Cells[3].Value));
                 Assert.True(uc.EnregistrerSaisie());

@@ -97,6 +97,12 @@ namespace Arcanh.Tests
                 Etat.CheminRessources = Etat.CheminApplication + System.Configuration.ConfigurationManager.AppSettings["REP_RESSOURCES"];
             }
 
+            /// <summary>Menu ENC de l'exe (ressource MenuArcanhENC)</summary>
+            internal static string Menu()
+            {
+                return (string)Assembly.GetEntryAssembly().GetType("Quatevia.Arcanh.Properties.Resources").GetProperty("MenuArcanhENC", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            }
+
             public static void Signature()
             {
                 AppDomain.CurrentDomain.SetData("signature", Etat.CalculerSignatureProduit(""));
@@ -106,22 +112,21 @@ namespace Arcanh.Tests
             {
                 AppDomain d = AppDomain.CurrentDomain;
                 Assembly exe = Assembly.GetEntryAssembly();
-                string menu = (string)exe.GetType("Quatevia.Arcanh.Properties.Resources").GetProperty("MenuArcanhENC", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
                 RoutineInitBase initBase = (RoutineInitBase)Delegate.CreateDelegate(typeof(RoutineInitBase), exe.GetType("Quatevia.Arcanh.Program").GetMethod("InitBase"));
                 new ParamSrv().Enregistrer_AfficherAccueil("N");
-                frmPrincipale f = new frmPrincipale(menu, initBase, new PatcheurENCSrv());
+                frmPrincipale f = new frmPrincipale(Menu(), initBase, new PatcheurENCSrv());
                 f.Show();
                 Application.DoEvents();
-                d.SetData("menu", ((TreeView)f.Controls.Find("trvMenu", true)[0]).Nodes[0].Nodes[0].Text.Trim());
+                d.SetData("menu", EcranHote.Champ<TreeView>(f, "trvMenu").Nodes[0].Nodes[0].Text.Trim());
 
                 ucIdentification id = (ucIdentification)f.CadreCourant;
-                Champ<TextBox>(id, "edFiness").Text = "010000001";
-                Champ<ComboBox>(id, "cbStatut").SelectedIndex = 0;
-                Champ<CheckBox>(id, "cbMCO").Checked = true;
-                Champ<CheckBox>(id, "cbEncMCO").Checked = true;
+                EcranHote.Champ<TextBox>(id, "edFiness").Text = "010000001";
+                EcranHote.Champ<ComboBox>(id, "cbStatut").SelectedIndex = 0;
+                EcranHote.Champ<CheckBox>(id, "cbMCO").Checked = true;
+                EcranHote.Champ<CheckBox>(id, "cbEncMCO").Checked = true;
                 Etat.ModifEnCours = true;
                 d.SetData("sansRaisonSociale", id.EnregistrerSaisie());
-                Champ<TextBox>(id, "edRaisonSociale").Text = "Centre hospitalier d'essai";
+                EcranHote.Champ<TextBox>(id, "edRaisonSociale").Text = "Centre hospitalier d'essai";
                 Etat.ModifEnCours = true;
                 d.SetData("valide", id.EnregistrerSaisie());
                 d.SetData("titre", f.Text);
@@ -131,11 +136,6 @@ namespace Arcanh.Tests
                 initBase();
                 d.SetData("auRedemarrage", Etat.Etablissement.Finess + " " + Etat.Etablissement.EncMCO);
                 f.Close();
-            }
-
-            static T Champ<T>(Control ecran, string nom) where T : Control
-            {
-                return (T)ecran.Controls.Find(nom, true)[0];
             }
         }
     }

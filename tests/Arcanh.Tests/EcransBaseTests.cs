@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Reflection.Emit;
-using System.Text;
 using System.Windows.Forms;
 using Quatevia.Arcanh;
 using Quatevia.Arcanh.Domaine;
@@ -23,30 +21,10 @@ namespace Arcanh.Tests
     public sealed class EcransBaseTests : IDisposable
     {
         private readonly BaseTemporaire _base = new BaseTemporaire();
-        private readonly string _ressources = Etat.CheminRessources;
-
-        public EcransBaseTests()
-        {
-            Etat.CheminRessources = _base.Dossier;
-            Etat.TypeLogicel = Etat.EnumTypeLogicel.ENC;
-            Etat.ModifEnCours = false;
-        }
 
         public void Dispose()
         {
-            Etat.ModifEnCours = false;
-            Etat.CheminRessources = _ressources;
             _base.Dispose();
-        }
-
-        private void Ecrire(string liste, params string[] lignes)
-        {
-            File.WriteAllLines(_base.Dossier + liste + ".TXT", lignes, Encoding.GetEncoding(1252));
-        }
-
-        private static T Trouver<T>(Control parent, string nom) where T : Control
-        {
-            return (T)parent.Controls.Find(nom, true)[0];
         }
 
         /// <summary>
@@ -70,7 +48,7 @@ namespace Arcanh.Tests
         public void Principale_EcranAccessibleSeulementAvecEtablissementCourant()
         {
             DonnerExecutableEntree(_base.Dossier);
-            Ecrire("LISTE_LM", "931;Blanchisserie;;;1;1;;");
+            _base.Ecrire("LISTE_LM", "931;Blanchisserie;;;1;1;;");
             new ParamSrv().Enregistrer_AfficherAccueil("NON");
             string menu = "<Menus><Menu nom=\"Sections\" control=\"\"><Item nom=\"LGG\" control=\"Quatevia.ArcanhBase.IHM.ucLGG\"/>"
                 + "<Item nom=\"Logistique médicale\" control=\"Quatevia.ArcanhBase.IHM.ucLogistMedicale\"/></Menu></Menus>";
@@ -81,7 +59,7 @@ namespace Arcanh.Tests
                 Assert.Equal("Impossible d'accéder à cette rubrique, vous devez sélectionner un établissement courant", Assert.IsType<ucMessage>(frm.CadreCourant).Controls[0].Text);
 
                 Etat.Etablissement = new EtablissementBase { Id = 1, Finess = "010000001" };
-                TreeView arbre = Trouver<TreeView>(frm, "trvMenu");
+                TreeView arbre = EcranHote.Champ<TreeView>(frm, "trvMenu");
                 arbre.SelectedNode = arbre.Nodes[0].Nodes[1];
                 Assert.Equal("Logistique médicale", Assert.IsType<ucSAListCheckBox>(frm.CadreCourant).Text);
                 frm.Close();
@@ -93,14 +71,12 @@ namespace Arcanh.Tests
         {
             // plus de 16 lignes : la liste garde l'ordre du fichier (Mono retrierait à chaque ajout si le tri était posé)
             string[] codes = Enumerable.Range(10, 20).Select(i => "93" + (30 - i)).ToArray();
-            Ecrire("LISTE_LM", codes.Select(c => c + ";Libellé " + c + ";;;1;1;;").ToArray());
+            _base.Ecrire("LISTE_LM", codes.Select(c => c + ";Libellé " + c + ";;;1;1;;").ToArray());
             Etat.Etablissement = new EtablissementBase { Id = 1, Finess = "010000001" };
 
-            using (Form hote = new Form())
+            using (EcranHote ecran = new EcranHote())
             {
-                ucSAListCheckBox uc = new ucSAListCheckBox(SABAseSrv.TypeTableSAListe.LM, "Logistique médicale");
-                hote.Controls.Add(uc);
-                hote.Show();
+                ucSAListCheckBox uc = ecran.Ouvrir(new ucSAListCheckBox(SABAseSrv.TypeTableSAListe.LM, "Logistique médicale"));
                 Assert.Equal(codes, uc.ListeViewSA.Items.Cast<ListViewItem>().Select(i => i.Text));
                 uc.ListeViewSA.Items.Cast<ListViewItem>().Single(i => i.Text == "932").Checked = true;
                 Assert.True(Etat.ModifEnCours);
@@ -114,19 +90,17 @@ namespace Arcanh.Tests
         [Fact]
         public void SectionStd_AjouteeEtEnregistree()
         {
-            Ecrire("liste_SAC_SSR", "93411;SSR adultes;;;1;1;;", "93412;SSR enfants;;;1;1;;");
+            _base.Ecrire("liste_SAC_SSR", "93411;SSR adultes;;;1;1;;", "93412;SSR enfants;;;1;1;;");
             Etat.Etablissement = new EtablissementBase { Id = 1, Finess = "010000001" };
             SAC_SSRSrv srv = new SAC_SSRSrv();
             srv.Enregistrer(new SABase { RacineSA = "93411", SuffixeSaisi = "1", LibelleSaisi = "Adultes", IdEtab = 1 });
 
-            using (Form hote = new Form())
+            using (EcranHote ecran = new EcranHote())
             {
-                ucSA_Std uc = new ucSA_Std(srv);
-                hote.Controls.Add(uc);
-                hote.Show();
+                ucSA_Std uc = ecran.Ouvrir(new ucSA_Std(srv));
                 Assert.True(uc.Ajouter());
-                Trouver<TextBox>(uc, "edCodeSA").Text = "12";
-                Trouver<TextBox>(uc, "edLibelleSaisi").Text = "Enfants";
+                EcranHote.Champ<TextBox>(uc, "edCodeSA").Text = "12";
+                EcranHote.Champ<TextBox>(uc, "edLibelleSaisi").Text = "Enfants";
                 Assert.True(uc.EnregistrerSaisie());
             }
 

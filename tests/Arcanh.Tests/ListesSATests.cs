@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using Quatevia.Arcanh;
 using Quatevia.Arcanh.Domaine;
@@ -20,49 +19,18 @@ namespace Arcanh.Tests
     public sealed class ListesSATests : IDisposable
     {
         private readonly BaseTemporaire _base = new BaseTemporaire();
-        private readonly string _ressources = Etat.CheminRessources;
-        private readonly Form _hote = new Form();
-        private readonly Timer _repondeur = new Timer { Interval = 50 };
-        private string _fichier;
+        private readonly EcranHote _ecran = new EcranHote();
 
         public ListesSATests()
         {
             Etat.CheminRessources = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "resources") + Path.DirectorySeparatorChar;
-            Etat.TypeLogicel = Etat.EnumTypeLogicel.ENC;
             Etat.Etablissement = new EtablissementENC { Id = 1, Finess = "010000001", SanitaireSSR = true, EncSSR = true };
-            _repondeur.Tick += delegate
-            {
-                foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal && f.Visible).ToList())
-                {
-                    ComboBox nom = f.Controls.OfType<ComboBox>().FirstOrDefault(c => c.DropDownStyle == ComboBoxStyle.DropDown);
-                    if (nom == null) f.DialogResult = DialogResult.Yes;
-                    else { nom.Text = _fichier; ((Button)f.AcceptButton).PerformClick(); }
-                }
-            };
-            _repondeur.Start();
-            _hote.Show();
         }
 
         public void Dispose()
         {
-            foreach (Form f in Application.OpenForms.OfType<frmReportView>().ToList()) f.Dispose();
-            _repondeur.Dispose();
-            _hote.Dispose();
-            Etat.ModifEnCours = false;
-            Etat.CheminRessources = _ressources;
+            _ecran.Dispose();
             _base.Dispose();
-        }
-
-        private T Ouvrir<T>(T uc) where T : Control
-        {
-            _hote.Controls.Clear();
-            _hote.Controls.Add(uc);
-            return uc;
-        }
-
-        private static void Cliquer(Control uc, string bouton)
-        {
-            ((Button)uc.Controls.Find(bouton, true)[0]).PerformClick();
         }
 
         private static IEnumerable<string> Coches(ucSAListCheckBox uc)
@@ -73,11 +41,11 @@ namespace Arcanh.Tests
         [Fact]
         public void ActivitesSSR_CochesValideesRetrouveesEnTeteALaReouverture()
         {
-            ucActivitesSpecifiques_SSR uc = Ouvrir(new ucActivitesSpecifiques_SSR());
+            ucActivitesSpecifiques_SSR uc = _ecran.Ouvrir(new ucActivitesSpecifiques_SSR());
             foreach (ListViewItem i in uc.ListeViewSA.Items) i.Checked = i.Text == "936612" || i.Text == "HORSMCO";
-            Cliquer(uc, "btValider");
+            EcranHote.Cliquer(uc, "btValider");
 
-            uc = Ouvrir(new ucActivitesSpecifiques_SSR());
+            uc = _ecran.Ouvrir(new ucActivitesSpecifiques_SSR());
             Assert.Equal(new[] { "936612", "HORSMCO", "936611" }, uc.ListeViewSA.Items.Cast<ListViewItem>().Take(3).Select(i => i.Text));
             Assert.Equal(new[] { "936612", "HORSMCO" }, Coches(uc));
         }
@@ -85,10 +53,10 @@ namespace Arcanh.Tests
         [Fact]
         public void Import_CodeInconnuDansLeRapportEtRienDEnregistre()
         {
-            _fichier = _base.Dossier + "import.txt";
-            File.WriteAllLines(_fichier, new[] { "936611", "", "INCONNU" });
-            ucActivitesSpecifiques_SSR uc = Ouvrir(new ucActivitesSpecifiques_SSR());
-            Cliquer(uc, "btImporter");
+            _ecran.Fichier = _base.Dossier + "import.txt";
+            _base.Ecrire("import.txt", "936611", "", "INCONNU");
+            ucActivitesSpecifiques_SSR uc = _ecran.Ouvrir(new ucActivitesSpecifiques_SSR());
+            EcranHote.Cliquer(uc, "btImporter");
 
             string rapport = File.ReadAllText(Etat.CheminEtablissement + "/ErreurImportActSpecSSR.html");
             Assert.Contains("<td>CG003</td>", rapport);
@@ -96,6 +64,7 @@ namespace Arcanh.Tests
             Assert.Contains("<td>3</td>", rapport);
             Assert.Empty(Coches(uc));
             Assert.Empty(new SABAseSrv(SABAseSrv.TypeTableSAListe.ActSpecSSR).ObtenirLesSA());
+            Assert.Equal(1, Etat.BaseArcanh.SelectionCount("SELECT COUNT(*) FROM ERREUR WHERE CodeControle = 'CG003'"));
         }
 
         /// <summary>
@@ -105,11 +74,11 @@ namespace Arcanh.Tests
         [Fact]
         public void Impression_LesCodesEnregistresDansLeHtml()
         {
-            ucSAListCheckBox uc = Ouvrir(new ucSAListCheckBox(SABAseSrv.TypeTableSAListe.LM, "Logistique médicale"));
+            ucSAListCheckBox uc = _ecran.Ouvrir(new ucSAListCheckBox(SABAseSrv.TypeTableSAListe.LM, "Logistique médicale"));
             foreach (ListViewItem i in uc.ListeViewSA.Items) i.Checked = i.Text != "93712";
-            Cliquer(uc, "btValider");
+            EcranHote.Cliquer(uc, "btValider");
             uc.ListeViewSA.Items[0].Checked = false;
-            Cliquer(uc, "btnImprimer");
+            EcranHote.Cliquer(uc, "btnImprimer");
 
             frmReportView imprime = Application.OpenForms.OfType<frmReportView>().Single();
             Assert.EndsWith(@"\IHM\SA.xslt", imprime.NomfichierXsltPerso);
@@ -136,15 +105,14 @@ namespace Arcanh.Tests
         {
             public static void ActivitesSSR()
             {
-                Assembly exe = Assembly.GetEntryAssembly();
-                string menu = (string)exe.GetType("Quatevia.Arcanh.Properties.Resources").GetProperty("MenuArcanhENC", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+                string menu = DemarrageTests.DansLeProgramme.Menu();
                 new ParamSrv().Enregistrer_AfficherAccueil("N");
                 EtablissementENC etab = new EtablissementENC { Id = 1, Finess = "010000001", SanitaireSSR = true };
                 Etat.Etablissement = etab;
                 using (frmPrincipale f = new frmPrincipale(menu, null, null))
                 {
                     f.Show();
-                    TreeView arbre = (TreeView)f.Controls.Find("trvMenu", true)[0];
+                    TreeView arbre = EcranHote.Champ<TreeView>(f, "trvMenu");
                     TreeNode ssr = arbre.Nodes.Cast<TreeNode>().SelectMany(n => n.Nodes.Cast<TreeNode>()).Single(n => n.Text.Trim() == "Activités spécifiques SSR");
                     arbre.SelectedNode = ssr;
                     string ecran = f.CadreCourant.GetType().FullName;

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
-using System.Text;
 using System.Windows.Forms;
 using Quatevia.Arcanh;
 using Quatevia.Arcanh.Domaine;
@@ -22,117 +20,57 @@ namespace Arcanh.Tests
     public sealed class SectionsStdTests : IDisposable
     {
         private readonly BaseTemporaire _base = new BaseTemporaire();
-        private readonly string _ressources = Etat.CheminRessources;
-        private readonly Form _hote = new Form();
-        private readonly Timer _repondeur = new Timer { Interval = 50 };
-        private readonly List<string> _fenetres = new List<string>();
-        private readonly Dictionary<Form, int> _vues = new Dictionary<Form, int>();
-        private readonly List<frmReportView> _rapports = new List<frmReportView>();
-        private DialogResult _reponse = DialogResult.Yes;
-        private string _fichier;
+        private readonly EcranHote _ecran = new EcranHote();
 
         public SectionsStdTests()
         {
-            Etat.CheminRessources = _base.Dossier;
-            Etat.TypeLogicel = Etat.EnumTypeLogicel.ENC;
-            Etat.ModifEnCours = false;
             Etat.Etablissement = new EtablissementBase { Id = 1, Finess = "010000001" };
-            File.WriteAllLines(_base.Dossier + "liste_SAC_SSR.TXT", new[] { "93421;SSR adultes;;;1;1;;", "93422;SSR enfants;;;1;1;;" }, Encoding.GetEncoding(1252));
-            // à chaque tic, la fenêtre du dessus : titre relevé une fois, fichier donné, réponse cliquée ; fermée si elle reste
-            _repondeur.Tick += delegate
-            {
-                Form f = Application.OpenForms.Cast<Form>().LastOrDefault(o => o != _hote && o.Visible);
-                if (f == null) return;
-                int tics;
-                _vues.TryGetValue(f, out tics);
-                _vues[f] = ++tics;
-                if (tics == 1)
-                {
-                    _fenetres.Add(f.Text);
-                    if (f is frmReportView) _rapports.Add((frmReportView)f);
-                }
-                List<Control> controles = Tous(f).ToList();
-                ComboBox nomFichier = controles.OfType<ComboBox>().FirstOrDefault(o => o.DropDownStyle == ComboBoxStyle.DropDown);
-                if (nomFichier != null)
-                    nomFichier.Text = _fichier;
-                Button b = controles.OfType<Button>().FirstOrDefault(o => nomFichier != null ? o.Text == "Open" : o.DialogResult == _reponse)
-                    ?? controles.OfType<Button>().FirstOrDefault();
-                f.BeginInvoke(new Action(() => { if (b != null && tics < 40) b.PerformClick(); else f.Close(); }));
-            };
-            _repondeur.Start();
-            _hote.Show();
+            _base.Ecrire("liste_SAC_SSR", "93421;SSR adultes;;;1;1;;", "93422;SSR enfants;;;1;1;;");
         }
 
         public void Dispose()
         {
-            _repondeur.Dispose();
-            _hote.Dispose();
-            Etat.ModifEnCours = false;
-            Etat.CheminRessources = _ressources;
+            _ecran.Dispose();
             _base.Dispose();
-        }
-
-        private static IEnumerable<Control> Tous(Control parent)
-        {
-            foreach (Control c in parent.Controls)
-            {
-                yield return c;
-                foreach (Control enfant in Tous(c))
-                    yield return enfant;
-            }
         }
 
         private ucSAC_SSR Ouvrir()
         {
-            _hote.Controls.Clear();
-            ucSAC_SSR uc = new ucSAC_SSR();
-            _hote.Controls.Add(uc);
-            return uc;
-        }
-
-        private static T Champ<T>(Control uc, string nom) where T : Control
-        {
-            return (T)uc.Controls.Find(nom, true)[0];
-        }
-
-        private static void Cliquer(Control uc, string bouton)
-        {
-            Champ<Button>(uc, bouton).PerformClick();
-            Application.DoEvents();
+            return _ecran.Ouvrir(new ucSAC_SSR());
         }
 
         [Fact]
         public void SAC_SSR_CodeSaisiValideRelueAnnuleeEtSupprimee()
         {
             ucSAC_SSR uc = Ouvrir();
-            TextBox code = Champ<TextBox>(uc, "edCodeSA");
+            TextBox code = EcranHote.Champ<TextBox>(uc, "edCodeSA");
             code.Focus();
             code.Text = "22";
-            Champ<TextBox>(uc, "edSuffixe").Focus();
-            Assert.Equal("SSR enfants", Champ<TextBox>(uc, "edLibelleSaisi").Text);
-            Cliquer(uc, "btValider");
+            EcranHote.Champ<TextBox>(uc, "edSuffixe").Focus();
+            Assert.Equal("SSR enfants", EcranHote.Champ<TextBox>(uc, "edLibelleSaisi").Text);
+            EcranHote.Cliquer(uc, "btValider");
 
             uc = Ouvrir();
-            DataGridView grille = Champ<DataGridView>(uc, "grSAC");
-            Assert.Equal("SSR enfants", Champ<TextBox>(uc, "edLibelleOfficiel").Text);
-            Cliquer(uc, "btAjouter");
+            DataGridView grille = EcranHote.Champ<DataGridView>(uc, "grSAC");
+            Assert.Equal("SSR enfants", EcranHote.Champ<TextBox>(uc, "edLibelleOfficiel").Text);
+            EcranHote.Cliquer(uc, "btAjouter");
             Assert.Equal(2, grille.Rows.Count);
-            Cliquer(uc, "btAnnuler");
+            EcranHote.Cliquer(uc, "btAnnuler");
             Assert.Equal(1, grille.Rows.Count);
             Assert.Equal("93422", Assert.Single(new SAC_SSRSrv().ObtenirLesSAStd(1)).CodeSASaisi);
 
-            Cliquer(uc, "btSupprimer");
+            EcranHote.Cliquer(uc, "btSupprimer");
             Assert.Empty(new SAC_SSRSrv().ObtenirLesSAStd(1));
-            Assert.Equal(new[] { "Sections d'hospitalisations SSR" }, _fenetres);
+            Assert.Equal(new[] { "Sections d'hospitalisations SSR" }, _ecran.Titres);
         }
 
         [Fact]
         public void SAC_SSR_SuffixeNonEntierRefuse()
         {
             ucSAC_SSR uc = Ouvrir();
-            Champ<TextBox>(uc, "edCodeSA").Text = "21";
-            Champ<TextBox>(uc, "edSuffixe").Text = "1a";
-            Champ<TextBox>(uc, "edLibelleSaisi").Text = "SSR adultes";
+            EcranHote.Champ<TextBox>(uc, "edCodeSA").Text = "21";
+            EcranHote.Champ<TextBox>(uc, "edSuffixe").Text = "1a";
+            EcranHote.Champ<TextBox>(uc, "edLibelleSaisi").Text = "SSR adultes";
 
             Assert.False(uc.EnregistrerSaisie());
             Assert.Equal("Suffixe SA invalide : entier attendu, 6 caractères maxi.", new SAC_SSRSrv().ControlerSuffixeErreur("1a"));
@@ -142,14 +80,14 @@ namespace Arcanh.Tests
         [Fact]
         public void SAC_SSR_ImportAvecLigneEnErreurAuRapport()
         {
-            _fichier = _base.Dossier + "import.txt";
-            File.WriteAllLines(_fichier, new[] { "93421;1;SSR adultes", "93499;1;Inconnue" });
-            _reponse = DialogResult.No;
+            _ecran.Fichier = _base.Dossier + "import.txt";
+            _base.Ecrire("import.txt", "93421;1;SSR adultes", "93499;1;Inconnue");
+            _ecran.Reponse = DialogResult.No;
             ucSAC_SSR uc = Ouvrir();
 
-            Cliquer(uc, "btImporter");
+            EcranHote.Cliquer(uc, "btImporter");
 
-            Assert.Equal(new[] { "Import", "Information", "Résultat de l'import" }, _fenetres.Skip(1));
+            Assert.Equal(new[] { "Import", "Information", "Résultat de l'import" }, _ecran.Titres.Skip(1));
             Assert.Contains("93499;1;Inconnue", File.ReadAllText(Etat.CheminEtablissement + "\\ErreurImportSA.html"));
             Assert.Empty(new SAC_SSRSrv().ObtenirLesSAStd(1));
         }
@@ -160,10 +98,10 @@ namespace Arcanh.Tests
             new SAC_SSRSrv().Enregistrer(new SABase { Id = -1, IdEtab = 1, RacineSA = "93421", SuffixeSaisi = "2", LibelleSaisi = "Adultes & rééducation" });
             ucSAC_SSR uc = Ouvrir();
 
-            Cliquer(uc, "btnImprimer");
+            EcranHote.Cliquer(uc, "btnImprimer");
 
             // Application.StartupPath est ici le dossier de l'hôte des tests : le rapport demandé est refait avec la feuille livrée
-            frmReportView demande = _rapports.Single();
+            frmReportView demande = _ecran.Vues.OfType<frmReportView>().Single();
             Assert.EndsWith("\\IHM\\SAC_STD.xslt", demande.NomfichierXsltPerso);
             using (frmReportView rapport = new frmReportView { ModuleRapport = demande.ModuleRapport, RepertoireTravail = demande.RepertoireTravail, Nomfichierhtml = demande.Nomfichierhtml,
                 NomDataTable = demande.NomDataTable, DataSetXml = demande.DataSetXml, TitreFenetre = demande.TitreFenetre, NomfichierXsltPerso = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "IHM", "SAC_STD.xslt") })
@@ -190,8 +128,7 @@ namespace Arcanh.Tests
         {
             public static void OuvrirLesNoeuds()
             {
-                Assembly exe = Assembly.GetEntryAssembly();
-                string menu = (string)exe.GetType("Quatevia.Arcanh.Properties.Resources").GetProperty("MenuArcanhENC", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+                string menu = DemarrageTests.DansLeProgramme.Menu();
                 new ParamSrv().Enregistrer_AfficherAccueil("N");
                 EtablissementSrv etabSrv = new EtablissementSrv();
                 EtablissementENC etab = new EtablissementENC { Finess = "010000001", RaisonSociale = "CH", EncSSR = true, SanitaireSSR = true, SanitairePSY = true };
@@ -202,20 +139,20 @@ namespace Arcanh.Tests
                 using (frmPrincipale f = new frmPrincipale(menu, null, null))
                 {
                     f.Show();
-                    TreeView arbre = Champ<TreeView>(f, "trvMenu");
+                    TreeView arbre = EcranHote.Champ<TreeView>(f, "trvMenu");
                     // chaque noeud ouvert deux fois : une section saisie puis enregistrée, puis relue
                     foreach (string noeud in new[] { "SAMT plateaux techniques SSR", "SAC PSY", "SAMT plateaux techniques SSR", "SAC PSY" })
                     {
                         arbre.SelectedNode = arbre.Nodes.Cast<TreeNode>().SelectMany(n => n.Nodes.Cast<TreeNode>()).Single(n => n.Text.Trim() == noeud);
                         ucSA_Std uc = (ucSA_Std)f.CadreCourant;
-                        DataGridView grille = Champ<DataGridView>(uc, "grSAC");
+                        DataGridView grille = EcranHote.Champ<DataGridView>(uc, "grSAC");
                         if (grille.Rows[0].Cells[0].Value.ToString() != "")
                         {
                             resultat.Add(uc.GetType().Name + " " + uc.Text + " " + string.Join(",", grille.Rows.Cast<DataGridViewRow>().Select(r => r.Cells[0].Value)));
                             continue;
                         }
-                        Champ<TextBox>(uc, "edCodeSA").Text = "1";
-                        Champ<TextBox>(uc, "edLibelleSaisi").Text = noeud;
+                        EcranHote.Champ<TextBox>(uc, "edCodeSA").Text = "1";
+                        EcranHote.Champ<TextBox>(uc, "edLibelleSaisi").Text = noeud;
                         uc.EnregistrerSaisie();
                     }
                     f.Close();

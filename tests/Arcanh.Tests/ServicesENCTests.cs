@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Text;
 using Quatevia.Arcanh.Domaine;
 using Quatevia.Arcanh.Service;
 using Quatevia.ArcanhBase.Domaine;
@@ -20,33 +19,23 @@ namespace Arcanh.Tests
     public sealed class ServicesENCTests : IDisposable
     {
         private readonly BaseTemporaire _base = new BaseTemporaire();
-        private readonly string _ressources = Etat.CheminRessources;
         private readonly EtablissementSrv _etabSrv = new EtablissementSrv();
 
         public ServicesENCTests()
         {
-            Etat.CheminRessources = _base.Dossier;
-            Etat.TypeLogicel = Etat.EnumTypeLogicel.ENC;
-            Ecrire("liste_SAC_MCO", "93111;Médecine;;;1;1;;");
-            Ecrire("liste_SAMT", "93211;Blocs;ICR;ICR;1;1;;", "93311;Dialyse;Séance;Séance;1;1;;");
-            Ecrire("liste_SAC_SSR", "93411;SSR adultes;;;1;1;;");
-            Ecrire("liste_SAMT_PRR", "932711;Balnéothérapie;;;1;1;;");
-            Ecrire("liste_SA_metRR", "93272;Kinésithérapie;;;1;1;;");
-            Ecrire("Liste_SA_Intervenants", "93531;Infirmiers;;;1;1;;");
-            Ecrire("LISTE_ActSpecMCO", "HORSSSR;Activité hors SSR;;;1;1;;");
-            foreach (string liste in new[] { "LISTE_ActSpecSSR", "LISTE_BudgetsAnnexes", "LISTE_ConsultSoinsExt" })
-                Ecrire(liste, "1;Sans objet;;;1;1;;");
+            _base.Ecrire("liste_SAC_MCO", "93111;Médecine;;;1;1;;");
+            _base.Ecrire("liste_SAMT", "93211;Blocs;ICR;ICR;1;1;;", "93311;Dialyse;Séance;Séance;1;1;;");
+            _base.Ecrire("liste_SAC_SSR", "93411;SSR adultes;;;1;1;;");
+            _base.Ecrire("liste_SAMT_PRR", "932711;Balnéothérapie;;;1;1;;");
+            _base.Ecrire("liste_SA_metRR", "93272;Kinésithérapie;;;1;1;;");
+            _base.Ecrire("Liste_SA_Intervenants", "93531;Infirmiers;;;1;1;;");
+            _base.Ecrire("LISTE_ActSpecMCO", "HORSSSR;Activité hors SSR;;;1;1;;");
+            _base.SansObjet("LISTE_ActSpecSSR", "LISTE_BudgetsAnnexes", "LISTE_ConsultSoinsExt");
         }
 
         public void Dispose()
         {
-            Etat.CheminRessources = _ressources;
             _base.Dispose();
-        }
-
-        private void Ecrire(string nom, params string[] lignes)
-        {
-            File.WriteAllLines(_base.Dossier + nom + (nom.Contains(".") ? "" : ".TXT"), lignes, Encoding.GetEncoding(1252));
         }
 
         private EtablissementENC NouvelEtablissement(string finess, bool? enc)
@@ -145,7 +134,7 @@ namespace Arcanh.Tests
             };
             foreach (var c in cas)
             {
-                Ecrire("import.txt", c.Item1);
+                _base.Ecrire("import.txt", c.Item1);
                 dsControle ds = c.Item2(_base.Dossier + "import.txt");
                 dsControle.ERREURRow erreur = Assert.Single(ds.ERREUR.Rows.Cast<dsControle.ERREURRow>());
                 Assert.True(erreur.Bloquant);

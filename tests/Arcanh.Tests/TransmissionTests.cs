@@ -25,64 +25,35 @@ namespace Arcanh.Tests
     public sealed class TransmissionTests : IDisposable
     {
         private readonly BaseTemporaire _base = new BaseTemporaire();
-        private readonly string _ressources = Etat.CheminRessources;
         private readonly string _configEPop = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ePOP3.config");
-        private readonly Timer _repondeur = new Timer { Interval = 50 };
-        private readonly List<string> _boites = new List<string>();
+        private readonly EcranHote _ecran = new EcranHote { Reponse = DialogResult.OK };
 
         public TransmissionTests()
         {
-            Etat.CheminRessources = _base.Dossier;
-            Etat.TypeLogicel = Etat.EnumTypeLogicel.ENC;
             Etat.VersionProduit = "2016.5.0.0";
-            Etat.ModifEnCours = false;
             File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "resources", Etat.NomFichierEtapesComptables), _base.Dossier + Etat.NomFichierEtapesComptables);
-            Ecrire("liste_SAC_MCO", "93111;Médecine;;;1;1;;");
-            Ecrire("liste_SAMT", "93311;Dialyse;Séance;Séance;1;1;;");
-            Ecrire("liste_SAC_SSR", "93411;SSR adultes;;;1;1;;");
-            Ecrire("liste_SAMT_PRR", "932711;Balnéothérapie;;;1;1;;");
-            Ecrire("liste_SA_metRR", "93272;Kinésithérapie;;;1;1;;");
-            Ecrire("Liste_SA_Intervenants", "93531;Infirmiers;;;1;1;;");
-            Ecrire("LISTE_ActSpecSSR", "936612;Activité spécifique;;;1;1;;");
-            foreach (string liste in new[] { "LISTE_ActSpecMCO", "LISTE_BudgetsAnnexes", "LISTE_ConsultSoinsExt", "LISTE_LM", "LISTE_ActSubs" })
-                Ecrire(liste, "1;Sans objet;;;1;1;;");
-            _repondeur.Tick += delegate
-            {
-                foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal && f.Visible).ToList())
-                {
-                    _boites.Add(f.Text);
-                    f.DialogResult = DialogResult.OK;
-                }
-            };
-            _repondeur.Start();
+            _base.Ecrire("liste_SAC_MCO", "93111;Médecine;;;1;1;;");
+            _base.Ecrire("liste_SAMT", "93311;Dialyse;Séance;Séance;1;1;;");
+            _base.Ecrire("liste_SAC_SSR", "93411;SSR adultes;;;1;1;;");
+            _base.Ecrire("liste_SAMT_PRR", "932711;Balnéothérapie;;;1;1;;");
+            _base.Ecrire("liste_SA_metRR", "93272;Kinésithérapie;;;1;1;;");
+            _base.Ecrire("Liste_SA_Intervenants", "93531;Infirmiers;;;1;1;;");
+            _base.Ecrire("LISTE_ActSpecSSR", "936612;Activité spécifique;;;1;1;;");
+            _base.SansObjet("LISTE_ActSpecMCO", "LISTE_BudgetsAnnexes", "LISTE_ConsultSoinsExt", "LISTE_LM", "LISTE_ActSubs");
         }
 
         public void Dispose()
         {
-            _repondeur.Dispose();
+            _ecran.Dispose();
             File.Delete(_configEPop);
-            Etat.CheminRessources = _ressources;
             _base.Dispose();
         }
 
-        private void Ecrire(string nom, params string[] lignes)
-        {
-            File.WriteAllLines(_base.Dossier + nom + ".TXT", lignes, Encoding.GetEncoding(1252));
-        }
-
-        /// <summary>Etablissement MCO et SSR, une section de chaque sorte ; classeur enregistré (1-DA : 7 unités d'œuvre MCO à la SAMT) si demandé.</summary>
+        /// <summary>Etablissement du classeur (ClasseurTests) et une section de chaque autre sorte ; classeur enregistré (1-DA : 7 unités d'œuvre MCO à la SAMT) si demandé.</summary>
         private EtablissementENC NouvelEtablissement(bool classeur)
         {
-            EtablissementENC etab = new EtablissementENC { Finess = "010000001", RaisonSociale = "CH d'essai", StatutEtab = EtablissementENC.EnumStatutEtab.Public };
-            etab.SanitaireMCO = etab.SanitaireSSR = etab.EncMCO = etab.EncSSR = true;
-            Etat.Etablissement = etab;
-            EtablissementSrv srv = new EtablissementSrv();
-            srv.Enregistrer(etab);
-            etab.Id = srv.DerniereSequence();
+            EtablissementENC etab = ClasseurTests.NouvelEtablissement();
             typeof(ParamSrv).GetMethod("Enregistrer", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(new ParamSrv(), new object[] { "ENVIRONNEMENT_PMSI", "VALID" });
-            new SAC_MCOSrv().Enregistrer(new SAC_MCO { IdEtab = etab.Id, RacineSA = "93111", SuffixeSaisi = "01", LibelleSaisi = "Médecine" });
-            new SAC_SSRSrv().Enregistrer(new SAC_SSR { IdEtab = etab.Id, RacineSA = "93411", SuffixeSaisi = "1", LibelleSaisi = "SSR" });
-            new SAMT_Srv().Enregistrer(new SAMT { IdEtab = etab.Id, RacineSA = "93311", LibelleSaisi = "Dialyse", TypeSAMT = SAMT.EnumTypeSAMT.Ambulatoire, ModeSAMT = SAMT.EnumModeSAMT.Interne, NatureUO = "Séance" });
             new SAMTMetierSrv().Enregistrer(new SAMTMetier { IdEtab = etab.Id, RacineSA = "93272", SuffixeSaisi = "01", LibelleSaisi = "Kiné" });
             new SAMTPlateauxSrv().Enregistrer(new SAMTPlateaux { IdEtab = etab.Id, RacineSA = "932711", LibelleSaisi = "Balnéo" });
             new SAIntervenantSrv().Enregistrer(new SAIntervenant { IdEtab = etab.Id, RacineSA = "93531", SuffixeSaisi = "1", LibelleSaisi = "IDE", TypeIntervenant = 1, SuiviSejour = 1 });
@@ -139,25 +110,20 @@ namespace Arcanh.Tests
 
             Assert.Equal(new[] { "010000001.arcmco.2016.pop.zip", "010000001.arcssr.2016.pop.zip" }, Directory.GetFiles(Path.Combine(depot, "VALID")).Select(Path.GetFileName).OrderBy(n => n));
             Assert.Contains("Transmission terminée", File.ReadAllText(Etat.CheminEPMSI + "JournalTransmission.txt"));
-            Assert.Equal(2, _boites.Count); // l'avis de l'identification demandée à chaque champ
+            Assert.Equal(2, _ecran.Titres.Count); // l'avis de l'identification demandée à chaque champ
         }
 
         [Fact]
         public void EcranEnvoi_InactifSansClasseurEnregistre()
         {
             NouvelEtablissement(false);
-            using (Form hote = new Form())
-            {
-                ucEnvoiENC ecran = new ucEnvoiENC();
-                hote.Controls.Add(ecran);
-                hote.Show();
-                Application.DoEvents();
+            ucEnvoiENC ecran = _ecran.Ouvrir(new ucEnvoiENC());
+            Application.DoEvents();
 
-                Assert.Equal(new[] { "Envoi vers la plateforme" }, _boites);
-                Assert.False(ecran.Enabled);
-                Assert.False(ecran.Controls.OfType<ucEnvoiEPMSI>().Single().Enabled);
-                Assert.Equal("Envoi de l'ENC vers la plateforme - VALID", ecran.Text);
-            }
+            Assert.Equal(new[] { "Envoi vers la plateforme" }, _ecran.Titres);
+            Assert.False(ecran.Enabled);
+            Assert.False(ecran.Controls.OfType<ucEnvoiEPMSI>().Single().Enabled);
+            Assert.Equal("Envoi de l'ENC vers la plateforme - VALID", ecran.Text);
         }
 
         [Fact]

@@ -138,14 +138,6 @@ namespace Quatevia.ArcanhBase.Domaine
             }
         }
 
-        /// <summary>
-        /// Répertoire de travail de l'établissement courant (imports des sections standard)
-        /// </summary>
-        public static string CheminTravailEtab
-        {
-            get { return CheminTravail; }
-        }
-
         public static string CheminEPMSI
         {
             get

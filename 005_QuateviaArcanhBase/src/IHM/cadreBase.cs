@@ -18,14 +18,6 @@ namespace Quatevia.ArcanhBase.IHM
 
         #endregion
 
-        #region ** Constructeur
-
-        public cadreBase()
-        {
-        }
-
-        #endregion
-
         #region ** Méthodes à surcharger par les écrans
 
         public virtual void ChargerEcran() { }
@@ -58,11 +50,6 @@ namespace Quatevia.ArcanhBase.IHM
         public void AfficherErreur(Exception ex)
         {
             frmBase.AfficherException(ex, null);
-        }
-
-        public void AfficherErreur(Exception ex, string message)
-        {
-            frmBase.AfficherException(ex, message);
         }
 
         /// <summary>

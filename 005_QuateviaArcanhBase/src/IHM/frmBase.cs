@@ -10,14 +10,6 @@ namespace Quatevia.ArcanhBase.IHM
     /// </summary>
     public class frmBase : Form
     {
-        #region ** Constructeur
-
-        public frmBase()
-        {
-        }
-
-        #endregion
-
         #region ** Gestion des erreurs
 
         public void AfficherErreur(Exception ex)

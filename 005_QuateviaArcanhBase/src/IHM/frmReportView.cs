@@ -18,7 +18,7 @@ namespace Quatevia.ArcanhBase.IHM
     {
         #region ** Propriétés
 
-        public enum Module { Erreur, Personnalise, ErreurImport, RapportImport, Import, Libelle }
+        public enum Module { Erreur, Personnalise, RapportImport, Import, Libelle }
 
         /// <summary>
         /// Personnalise utilise la feuille NomfichierXsltPerso ; les autres modules une feuille en tableau

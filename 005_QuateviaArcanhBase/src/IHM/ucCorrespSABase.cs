@@ -203,7 +203,7 @@ namespace Quatevia.ArcanhBase.IHM
             {
                 ligne++;
                 if (!corresps.Exists(c => c.CodeSA_AA == ancien.CodeSASaisi && c.TypeSA_AA == ancien.TypeSA && c.CodeSA_NA != ""))
-                    ds.ERREUR.Rows.Add(0, "CORRESP_SA", "Correspondance des SA",
+                    new ControlerSrv().AjouterErreurDsControl(ref ds, "CORRESP_SA", "Correspondance des SA",
                         "La SA " + ancien.CodeSASaisi + " (" + ancien.LibelleSaisi + ") de " + (AnneeNA - 1) + " n'a pas de correspondance en " + AnneeNA, true, ligne);
             }
             return ds;

@@ -63,11 +63,6 @@ namespace Quatevia.ArcanhBase.Service.ImportFichier
                 Columns.Add("Ligne", typeof(int));
             }
 
-            public ERREURRow NewERREURRow()
-            {
-                return (ERREURRow)NewRow();
-            }
-
             protected override Type GetRowType()
             {
                 return typeof(ERREURRow);
