@@ -45,7 +45,7 @@ namespace Quatevia.Arcanh
             mnuImporterExcel.Click += (s, e) => Importer("EXCEL", "Classeur Excel|*.xlsx");
             mnuImporterImmo.Click += (s, e) => Importer("IMMO", "Classeur Excel|*.xlsx");
             btSupprimer.Click += btSupprimer_Click;
-            btEnregistrer.Click += (s, e) => Enregistrer();
+            btEnregistrer.Click += (s, e) => { wbvClasseur.TerminerSaisie(); Enregistrer(); };
             btFermer.Click += (s, e) => Close();
             wbvClasseur.CellEndEdit += wbvClasseur_CellEndEdit;
             wbvClasseur.ActiveSheetChanged += (s, e) => GererBoutons();
@@ -73,6 +73,7 @@ namespace Quatevia.Arcanh
 
         private void btSupprimer_Click(object sender, EventArgs e)
         {
+            wbvClasseur.TerminerSaisie();
             if (!MessageEnc.MessageAsk("Suppression des données", "Voulez-vous supprimer les données saisies dans l'onglet '" + wbvClasseur.ActiveWorkbook.ActiveSheet.Name + "' ?")) return;
             try
             {
@@ -92,6 +93,7 @@ namespace Quatevia.Arcanh
         // Les modifications en attente sont proposées à l'enregistrement ; un enregistrement refusé garde la fenêtre ouverte
         private void frmClasseur_FormClosing(object sender, FormClosingEventArgs e)
         {
+            wbvClasseur.TerminerSaisie();
             if (!_modifie) return;
             DialogResult reponse = MessageBox.Show(this, "Le classeur a été modifié. Voulez-vous l'enregistrer ?", "Fermeture du classeur", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question);
             e.Cancel = reponse == DialogResult.Cancel || (reponse == DialogResult.Yes && !Enregistrer());
@@ -112,7 +114,7 @@ namespace Quatevia.Arcanh
         private void Rafraichir()
         {
             Cursor.Current = Cursors.Default;
-            wbvClasseur.Refresh();
+            wbvClasseur.Recharger();
             GererBoutons();
         }
 
@@ -121,6 +123,7 @@ namespace Quatevia.Arcanh
         /// </summary>
         private void Importer(string typeImport, string filtre)
         {
+            wbvClasseur.TerminerSaisie();
             OpenFileDialog ofDial = new OpenFileDialog() { Filter = filtre, Title = "Sélectionnez le fichier à importer" };
             if (ofDial.ShowDialog(this) != DialogResult.OK) return;
             try

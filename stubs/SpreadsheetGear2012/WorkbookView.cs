@@ -79,20 +79,27 @@ namespace SpreadsheetGear.Windows.Forms
         public IWorkbook ActiveWorkbook
         {
             get { return _classeur; }
-            set { _classeur = value; Refresh(); }
+            set { _classeur = value; Recharger(); }
         }
 
         public CommandManager ActiveCommandManager { get { return _commandes; } }
 
         /// <summary>Tant que le code tient le verrou de la vue, la grille n'est pas relue (le classeur change sous elle).</summary>
         public void GetLock() { _verrou = true; }
-        public void ReleaseLock() { _verrou = false; Refresh(); }
+        public void ReleaseLock() { _verrou = false; Recharger(); }
 
-        public override void Refresh()
+        /// <summary>
+        /// Relit la grille quand le contenu du classeur a changé (pas depuis Refresh : Mono l'appelle autour des fenêtres
+        /// modales, parfois pendant que la grille valide une saisie).
+        /// </summary>
+        public void Recharger()
         {
             if (IsHandleCreated && !_verrou) Charger();
-            base.Refresh();
+            Invalidate();
         }
+
+        /// <summary>Termine la saisie en cours dans la grille : elle est contrôlée et écrite comme une saisie validée.</summary>
+        public void TerminerSaisie() { _grille.EndEdit(); }
 
         protected override void OnHandleCreated(EventArgs e)
         {
@@ -192,7 +199,8 @@ namespace SpreadsheetGear.Windows.Forms
             }
             catch (ArgumentException ex)
             {
-                MessageBox.Show(this, ex.Message, "Saisie", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                // Saisie refusée, la cellule garde sa valeur ; l'avertissement attend la fin de la validation par la grille
+                BeginInvoke((Action)(() => MessageBox.Show(this, ex.Message, "Saisie", MessageBoxButtons.OK, MessageBoxIcon.Warning)));
                 return;
             }
             FeuilleActive.LigneActive = e.RowIndex;

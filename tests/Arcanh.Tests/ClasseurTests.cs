@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Windows.Forms;
+using Quatevia.Arcanh;
 using Quatevia.Arcanh.Domaine;
 using Quatevia.Arcanh.Service;
 using Quatevia.ArcanhBase.Common;
@@ -8,6 +10,7 @@ using Quatevia.ArcanhBase.Domaine;
 using Quatevia.ArcanhBase.Service;
 using Quatevia.ArcanhBase.Service.ImportFichier;
 using SpreadsheetGear;
+using SpreadsheetGear.Windows.Forms;
 using Xunit;
 
 namespace Arcanh.Tests
@@ -51,6 +54,16 @@ namespace Arcanh.Tests
 
         private static IWorksheet Feuille(IWorkbook classeur, string nom) { return (IWorksheet)classeur.Sheets[nom]; }
 
+        /// <summary>Texte tapé dans une cellule de la grille de la fenêtre du classeur, validé ou non</summary>
+        private static void Taper(DataGridView grille, int ligne, int colonne, string texte, bool valider)
+        {
+            grille.CurrentCell = grille[colonne, ligne];
+            grille.BeginEdit(false);
+            grille.EditingControl.Text = texte;
+            if (valider) grille.EndEdit();
+            Application.DoEvents();
+        }
+
         [Fact]
         public void Classeur_GenereEnregistreEtRouvert()
         {
@@ -65,8 +78,22 @@ namespace Arcanh.Tests
             Assert.Contains("93311", codes);
             Assert.Equal("010000001", Feuille(classeur, "Identification").Cells["O7"].Text);
 
-            Feuille(classeur, "2-PCE").Cells[5, 8].Value = "12,5";
-            Assert.True(srv.EnregistrerClasseur());
+            // dans la fenêtre du classeur : une formule invalide est refusée, une valeur tapée et non validée est enregistrée
+            using (EcranHote ecran = new EcranHote())
+            {
+                Feuille(classeur, "2-PCE").Select();
+                frmClasseur frm = new frmClasseur(classeur, srv);
+                frm.Show();
+                DataGridView grille = frm.Controls.OfType<WorkbookView>().Single().Controls.OfType<DataGridView>().Single();
+                Taper(grille, 6, 8, "=SUM(I6:", true);
+                Assert.Null(Feuille(classeur, "2-PCE").Cells[6, 8].Value);
+                Taper(grille, 5, 8, "12,5", false);
+                frm.Controls.OfType<ToolStrip>().Single().Items.Cast<ToolStripItem>().Single(b => b.Text == "&Enregistrer").PerformClick();
+                Taper(grille, 7, 8, "7", false);
+                ecran.Reponse = DialogResult.No;
+                frm.Close();
+                Assert.Equal(new[] { "Saisie", "Enregistrement du classeur", "Fermeture du classeur" }, ecran.Titres);
+            }
             // un deuxième enregistrement du même classeur ouvert (sans sauvegarde : elle irait dans le même dossier horodaté)
             Feuille(classeur, "2-PCE").Cells[6, 8].Value = 3;
             Assert.True(srv.EnregistrerClasseur(false));
