@@ -67,8 +67,8 @@ namespace Quatevia.Arcanh
             cbStatut.Text = "";
             // Année
             cbAnnee2.Items.Clear();
-            // The year list holds only the working year, so a new establishment is always created
-            // for that year.
+            // The year list starts with the working year, given to a new establishment;
+            // AfficherEtablissement adds the year of the row shown, which is saved back unchanged.
             cbAnnee2.Items.Add(Etat.Annee);
             
             InitialiserColonnes();
@@ -311,6 +311,7 @@ namespace Quatevia.Arcanh
                 {
                     edFiness.Text = _etabEnCours.Finess;
                     edRaisonSociale.Text = _etabEnCours.RaisonSociale;
+                    if (!cbAnnee2.Items.Contains(_etabEnCours.Annee)) cbAnnee2.Items.Add(_etabEnCours.Annee);
                     cbAnnee2.Text = _etabEnCours.Annee.ToString();
                     // The combo's items are filled in enum order, so index = enum value minus 1;
                     // this assumes the enum starts at 1 with no gaps. Example: a status whose

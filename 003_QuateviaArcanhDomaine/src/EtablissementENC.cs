@@ -35,6 +35,14 @@ namespace Quatevia.Arcanh.Domaine
                 EtablissementPublic = (value == EnumStatutEtab.Public || value == EnumStatutEtab.PrivéNonLucratif);
             }
         }
+
+        /// <summary>
+        /// Etablissement courant (Etat.Etablissement, même Id) : colonne "Etablissement en cours" de l'écran d'identification
+        /// </summary>
+        public bool EtabCourant
+        {
+            get { return Etat.Etablissement != null && Etat.Etablissement.Id == Id; }
+        }
         #endregion
     }
 }

@@ -109,7 +109,7 @@ namespace Quatevia.Arcanh.Service
                     Etat.BaseArcanh.DemarrerTransaction();
 
                 //Nettoyage pour import propre
-                SupprimerParametrage((EtablissementENC)Etat.Etablissement, true);
+                SupprimerParametrage((EtablissementENC)Etat.Etablissement, null, true);
 
                 //Sections MCO
                 if (File.Exists(cheminTravail + "Param_SAC_MCO.txt"))
@@ -282,6 +282,10 @@ namespace Quatevia.Arcanh.Service
                 if (isTransactionLocale)
                     Etat.BaseArcanh.DemarrerTransaction();
                 CreationTable();
+                // The stored row, read before the update, is the state before the save.
+                EtablissementENC etabAvant = etab;
+                foreach (EtablissementENC item in ObtenirLesEtablissements())
+                    if (item.Id == etab.Id) etabAvant = item;
 
                 //On prépare le format de l'enregistrement
                 FormatFichier f = new FormatFichier();
@@ -314,7 +318,7 @@ namespace Quatevia.Arcanh.Service
                 // enrolled are removed after the update. New establishments have no sections to
                 // clean yet.
                 if(etab.Id>-1)
-                    SupprimerParametrage(etab,false);
+                    SupprimerParametrage(etab,etabAvant,false);
 
                 if (isTransactionLocale)
                     Etat.BaseArcanh.ValiderTransaction();                        
@@ -364,7 +368,7 @@ namespace Quatevia.Arcanh.Service
             return isModif;
         }
 
-        private void SupprimerParametrage(EtablissementENC etab, bool forcerTousChamp)
+        private void SupprimerParametrage(EtablissementENC etab, EtablissementENC etabAvant, bool forcerTousChamp)
         {
             try
             {
@@ -390,7 +394,7 @@ namespace Quatevia.Arcanh.Service
                         new SAMTPlateauxSrv().SupprimerParIdEtablissement(etab.Id);
                         new SABAseSrv(SABAseSrv.TypeTableSAListe.ActSpecSSR).SupprimerParIdEtablissement(etab.Id);
                     }
-                    else if (LibelleOfficielSrv.ListeActSpeSSRFiltre(etab).Count < LibelleOfficielSrv.ListeActSpeSSRFiltre(Etat.Etablissement).Count)
+                    else if (LibelleOfficielSrv.ListeActSpeSSRFiltre(etab).Count < LibelleOfficielSrv.ListeActSpeSSRFiltre(etabAvant).Count)
                     {
                         new SABAseSrv(SABAseSrv.TypeTableSAListe.ActSpecSSR).SupprimerParIdEtablissement(etab.Id);
                     }
@@ -401,14 +405,14 @@ namespace Quatevia.Arcanh.Service
                         new SAMT_Srv().SupprimerSAMTParIdEtablissement(etab.Id);
 
                     //Compte tenu que la dépendance est forte entre MCO et CAE, il peut donc être parfois nécessaire de forcer la suppression à ces deux niveaux sur l'un ou l'autre 
-                    if (forcerTousChamp || LibelleOfficielSrv.ListeActSpeMCOFiltre(etab).Count < LibelleOfficielSrv.ListeActSpeMCOFiltre(Etat.Etablissement).Count)
+                    if (forcerTousChamp || LibelleOfficielSrv.ListeActSpeMCOFiltre(etab).Count < LibelleOfficielSrv.ListeActSpeMCOFiltre(etabAvant).Count)
                         new SABAseSrv(SABAseSrv.TypeTableSAListe.ActSpecMCO).SupprimerParIdEtablissement(etab.Id);
                 }
 
                 // Transcoding links are removed when a survey field that was enrolled on the
-                // current establishment is not enrolled on etab. For example, EncMCO true before
+                // stored row (etabAvant) is not enrolled on etab. For example, EncMCO true before
                 // and false now triggers it.
-                if (forcerTousChamp || (Etat.Etablissement.EncMCO == true && etab.EncMCO == false) || (Etat.Etablissement.EncSSR == true && etab.EncSSR == false) || (Etat.Etablissement.EncHAD == true && etab.EncHAD == false))
+                if (forcerTousChamp || (etabAvant.EncMCO == true && etab.EncMCO == false) || (etabAvant.EncSSR == true && etab.EncSSR == false) || (etabAvant.EncHAD == true && etab.EncHAD == false))
                     new TranscodageSrv().SupprimerCorrespAANA(etab);
                     
             }

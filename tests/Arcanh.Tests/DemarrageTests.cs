@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -86,6 +87,7 @@ namespace Arcanh.Tests
             Assert.Equal(true, _domaine.GetData("valide"));
             Assert.EndsWith("- 010000001 Centre hospitalier d'essai", (string)_domaine.GetData("titre"));
             Assert.Equal("010000001 True", _domaine.GetData("auRedemarrage"));
+            Assert.Equal("2016 2017", _domaine.GetData("annees"));
         }
 
         /// <summary>Exécuté dans le domaine du programme ; les résultats reviennent par SetData.</summary>
@@ -135,7 +137,20 @@ namespace Arcanh.Tests
                 Etat.Etablissement = null;
                 initBase();
                 d.SetData("auRedemarrage", Etat.Etablissement.Finess + " " + Etat.Etablissement.EncMCO);
-                f.Close();
+
+                // la copie pour 2017, validée à l'écran, reste en 2017 (EcranHote répond à la boîte « Etablissement courant »)
+                EtablissementSrv etabSrv = new EtablissementSrv();
+                etabSrv.DupliquerEtablissement(etabSrv.ObtenirLesEtablissements()[0], 2017);
+                id.ChargerEcran();
+                DataGridView grille = EcranHote.Champ<DataGridView>(id, "grEtablissements");
+                grille.CurrentCell = grille.Rows[1].Cells[0];
+                Etat.ModifEnCours = true;
+                using (new EcranHote())
+                {
+                    id.EnregistrerSaisie();
+                    d.SetData("annees", string.Join(" ", etabSrv.ObtenirLesEtablissements().Select(e => e.Annee)));
+                    f.Close();
+                }
             }
         }
     }

@@ -37,7 +37,11 @@ namespace Arcanh.Tests
         [Fact]
         public void Demarrage_BaseTenueParUnAutreUtilisateur()
         {
-            Assert.Equal("Conflit utilisateur|Suppression du conflit utilisateur/AUTRE\\collegue/True", Executer(DansLeProgramme.Conflit));
+            // Oui : le conflit est supprimé, l'utilisateur courant prend le verrou ; Non : le programme se ferme sur le conflit
+            _programme._domaine.SetData("reponse", DialogResult.Yes);
+            Assert.Equal("Conflit utilisateur|Suppression du conflit utilisateur/" + System.Security.Principal.WindowsIdentity.GetCurrent().Name + "/False/False", Executer(DansLeProgramme.Conflit));
+            _programme._domaine.SetData("reponse", DialogResult.Cancel); // le bouton Non de la boîte de Mono
+            Assert.Equal("Conflit utilisateur|Suppression du conflit utilisateur/AUTRE\\collegue/True/True", Executer(DansLeProgramme.Conflit));
         }
 
         [Fact]
@@ -127,9 +131,9 @@ namespace Arcanh.Tests
             public static void Conflit()
             {
                 new ParamSrv().EnregistrerUtilEnCours("AUTRE\\collegue");
-                List<string> titres = Repondre(DialogResult.Yes);
+                List<string> titres = Repondre((DialogResult)AppDomain.CurrentDomain.GetData("reponse"));
                 frmPrincipale f = Ouvrir(null);
-                Resultat(string.Join("|", titres), new ParamSrv().ObtenirUtilEnCours(), f.IsDisposed);
+                Resultat(string.Join("|", titres), new ParamSrv().ObtenirUtilEnCours(), f.IsDisposed, Etat.ConflitUtilisateur);
             }
 
             public static void BasePlusRecente()

@@ -70,6 +70,13 @@ namespace Arcanh.Tests
             Assert.Equal("9311101", sac.CodeSASaisi);
             Assert.Equal("Hospitalisation partielle", sac.TypeHospitLibelle);
 
+            // la copie, enregistrée sans ENC HAD quand un autre établissement (ENC HAD) est courant, garde sa correspondance N-1/N
+            Etat.Etablissement = new EtablissementENC { EncHAD = true };
+            new TranscodageSrv().EnregistrerCorrespAANA(copie, new List<CorrespAANA> { new CorrespAANA() });
+            copie.EncHAD = false;
+            _etabSrv.Enregistrer(copie);
+            Assert.Single(new TranscodageSrv().ObtenirLesCorrespAANA(copie));
+
             _etabSrv.SupprimerParId(copie.Id);
             Assert.Equal(etab.Id, Assert.Single(_etabSrv.ObtenirLesEtablissements()).Id);
             Assert.Empty(new SAC_MCOSrv().ObtenirLesSAC(copie.Id));

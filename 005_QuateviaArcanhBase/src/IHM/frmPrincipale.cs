@@ -541,11 +541,11 @@ namespace Quatevia.ArcanhBase.IHM
                 MessageEnc.MessageInfo("Conflit utilisateur", msgFinal);
 
                 // Ctrl and Shift held together skip the confirmation below; without both keys the
-                // user is asked whether to give up, and accepting closes the window with
+                // user is asked whether to remove the conflict, and refusing closes the window with
                 // ConflitUtilisateur set.
                 if ((ModifierKeys & Keys.Control) != Keys.Control || (ModifierKeys & Keys.Shift) != Keys.Shift)
                 {
-                    if (MessageEnc.MessageAsk("Suppression du conflit utilisateur", "ATTENTION : la suppression du conflit utilisateur est a utiliser seulement si vous avez la certitude que la personne concernée ne travaille plus sur les données du logiciel.\nSinon des incohérences et des écrasements de données pourraient survenir.\n\nEtes vous certains de vouloir continuer ?"))
+                    if (!MessageEnc.MessageAsk("Suppression du conflit utilisateur", "ATTENTION : la suppression du conflit utilisateur est a utiliser seulement si vous avez la certitude que la personne concernée ne travaille plus sur les données du logiciel.\nSinon des incohérences et des écrasements de données pourraient survenir.\n\nEtes vous certains de vouloir continuer ?"))
                     {
                         // Setting ConflitUtilisateur keeps FormClosed from clearing the other
                         // user's name from the stored lock, and keeps the constructor from storing
