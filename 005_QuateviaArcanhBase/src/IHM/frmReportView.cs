@@ -21,7 +21,7 @@ namespace Quatevia.ArcanhBase.IHM
         public enum Module { Erreur, Personnalise, RapportImport, Import, Libelle }
 
         /// <summary>
-        /// Personnalise utilise la feuille NomfichierXsltPerso ; les autres modules une feuille en tableau
+        /// La feuille NomfichierXsltPerso, quand l'appelant en nomme une, quel que soit le module ; à défaut une feuille en tableau
         /// </summary>
         public Module ModuleRapport { get; set; }
         public string RepertoireTravail { get; set; }
@@ -76,7 +76,7 @@ namespace Quatevia.ArcanhBase.IHM
         private string GenererHtml()
         {
             XslCompiledTransform xslt = new XslCompiledTransform();
-            if (ModuleRapport == Module.Personnalise && !string.IsNullOrEmpty(NomfichierXsltPerso))
+            if (!string.IsNullOrEmpty(NomfichierXsltPerso))
             {
                 using (XmlReader lecteur = XmlReader.Create(File.OpenRead(NomfichierXsltPerso)))
                     xslt.Load(lecteur);
