@@ -74,6 +74,10 @@ namespace Arcanh.Tests
             Assert.True(new TranscodageSrv().Fichier_ADND(_base.Dossier + "00adnd.txt"));
             Assert.Equal(new[] { "93111>93111", "93121>93131", "93211>93211" },
                 File.ReadAllLines(_base.Dossier + "00adnd.txt", Encoding.Default).Select(l => l.Split(';')).Select(c => c[0] + ">" + c[3] + c[4]));
+
+            change.RacineSA = "93121";
+            new SAC_MCOSrv().Enregistrer(change);
+            Assert.Equal(1, NombreErreurs());
         }
     }
 }

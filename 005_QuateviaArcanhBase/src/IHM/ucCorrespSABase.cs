@@ -187,7 +187,7 @@ namespace Quatevia.ArcanhBase.IHM
         #region ** Contrôle
 
         /// <summary>
-        /// Contrôle que chaque SA de N-1 a une correspondance en N. Une liste vide est remplie des
+        /// Contrôle que chaque SA de N-1 a une correspondance vers une SA de N existante. Une liste vide est remplie des
         /// correspondances enregistrées. Renvoie une table ERREUR avec une ligne par SA sans correspondance.
         /// </summary>
         public DataSet ControlerCorrespSaisie(ref List<CorrespAANA> corresps)
@@ -198,11 +198,12 @@ namespace Quatevia.ArcanhBase.IHM
             if (corresps == null || corresps.Count == 0)
                 corresps = _transcoSrv.ObtenirLesCorrespAANA(Etat.Etablissement);
 
+            List<SABase> nouveaux = ObtenirCodesSA(Etat.Etablissement.Id);
             int ligne = 0;
             foreach (SABase ancien in ObtenirAnciensCodesSA())
             {
                 ligne++;
-                if (!corresps.Exists(c => c.CodeSA_AA == ancien.CodeSASaisi && c.TypeSA_AA == ancien.TypeSA && c.CodeSA_NA != ""))
+                if (!corresps.Exists(c => c.CodeSA_AA == ancien.CodeSASaisi && c.TypeSA_AA == ancien.TypeSA && nouveaux.Exists(sa => sa.RacineSA == c.CodeSA_NA && sa.SuffixeSaisi == c.SuffixeSA_NA)))
                     new ControlerSrv().AjouterErreurDsControl(ref ds, "CORRESP_SA", "Correspondance des SA",
                         "La SA " + ancien.CodeSASaisi + " (" + ancien.LibelleSaisi + ") de " + (AnneeNA - 1) + " n'a pas de correspondance en " + AnneeNA, true, ligne);
             }
