@@ -69,6 +69,8 @@ namespace SpreadsheetGear.Windows.Forms
             _grille.CellValuePushed += Grille_CellValuePushed;
             _grille.CellBeginEdit += Grille_CellBeginEdit;
             _grille.CellFormatting += Grille_CellFormatting;
+            // Sous Mono, la grille ne reprend pas le clavier au clic après une boîte modale : elle le prend au clic.
+            _grille.MouseDown += (s, e) => _grille.Focus();
             _onglets.Dock = DockStyle.Bottom;
             _onglets.Height = 24;
             _onglets.SelectedIndexChanged += Onglets_SelectedIndexChanged;
