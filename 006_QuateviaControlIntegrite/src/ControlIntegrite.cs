@@ -40,7 +40,7 @@ namespace Quatevia.ControlIntegrite
 
           try
           {
-		         objFileOri=new FileStream(sFilesPath[i],FileMode.Open);
+		         objFileOri=new FileStream(sFilesPath[i],FileMode.Open,FileAccess.Read);
 					
              byte[] ABytes=new byte[objFileOri.Length];
 
@@ -71,9 +71,9 @@ namespace Quatevia.ControlIntegrite
 		}
     finally
     {
-			if (objTempDir != null) objTempDir.Delete();
 			if (objFileDes != null) objFileDes.Close();
 			if (objFileOri != null) objFileOri.Close();
+			if (objTempDir != null) objTempDir.Delete();
 		}
 
 		}
@@ -220,8 +220,8 @@ namespace Quatevia.ControlIntegrite
 		}
     finally
     {
-			if (objTempDir != null) objTempDir.Delete();
 			if (objSW != null) objSW.Close();
+			if (objTempDir != null) objTempDir.Delete();
 		}
 
 	  }

@@ -26,5 +26,17 @@ namespace Arcanh.Tests
 
             Assert.ThrowsAny<Exception>(() => ControlIntegrite.CalculVersion(new[] { a, Path.Combine(rep, "absent.dll") }));
         }
+
+        [Fact]
+        public void CalculHashFiles_lit_un_fichier_deja_ouvert_en_lecture()
+        {
+            string a = Path.GetTempFileName(), b = Path.GetTempFileName();
+            File.WriteAllBytes(a, new byte[] { 1, 2, 3 });
+            File.WriteAllBytes(b, new byte[] { 4, 5, 6 });
+            using (new FileStream(b, FileMode.Open, FileAccess.Read, FileShare.Read))
+            {
+                Assert.Equal(ControlIntegrite.CalculHashBuf(new byte[] { 1, 2, 3, 4, 5, 6 }), ControlIntegrite.CalculHashFiles(new[] { a, b }));
+            }
+        }
     }
 }
