@@ -335,9 +335,12 @@ namespace Quatevia.ePmsiInfo
                         if ((Exweb.Response is HttpWebResponse))
                         {//On stocke le code message retourné par le serveur
                             HttpWebResponse response = (HttpWebResponse)Exweb.Response;
+                            // La réponse d'erreur est fermée pour libérer la connexion avant une nouvelle tentative
+                            HttpStatusCode codeRetour = response.StatusCode;
+                            response.Close();
                             //On teste le code de retour du serveur.
                             // On vérifie si l'authentification NT est requise
-                            if (response.StatusCode.Equals(HttpStatusCode.ProxyAuthenticationRequired))
+                            if (codeRetour.Equals(HttpStatusCode.ProxyAuthenticationRequired))
                             {//Authentification requise
                                 // The dialog is expected to set the proxy credentials that the
                                 // next attempt sends; the loop then rebuilds the request from
@@ -351,9 +354,9 @@ namespace Quatevia.ePmsiInfo
                                 }
                                 else 
                                 {
-                                    // The failed response is in the exception, not in
-                                    // responseServer, so this only closes a response left by an
-                                    // earlier attempt.
+                                    // The failed response, held by the exception, is closed
+                                    // above; this only closes a response left by an earlier
+                                    // attempt.
                                     if (responseServer != null) responseServer.Close();
                                     if (myRequest != null) myRequest = null;
                                     //On retente le coup
@@ -363,7 +366,7 @@ namespace Quatevia.ePmsiInfo
                             else 
                             {
                                 // On sollicite l'utilisateur pour savoir s'il veut renouveler la requete
-                                if (MessageBox.Show("Le code retour du serveur est : " + response.StatusCode.ToString() + "." +
+                                if (MessageBox.Show("Le code retour du serveur est : " + codeRetour.ToString() + "." +
                                                     "Voulez-vous ré-essayer d'interroger le serveur ?", "Interrogation serveur e-PMSI",
                                                      MessageBoxButtons.YesNo, MessageBoxIcon.Warning)
                                                      == DialogResult.Yes)
@@ -451,7 +454,10 @@ namespace Quatevia.ePmsiInfo
                 _proxyParam = _proxyParam ?? new WebProxy(WebRequest.DefaultWebProxy.GetProxy(new Uri(RenseigneUrl())));
                 _proxyParam.Credentials = authenticationForm.Accreditations;
             }
-            return authenticationForm.DialogResult;
+            // La fenêtre montrée par ShowDialog n'est pas libérée à sa fermeture
+            DialogResult resultat = authenticationForm.DialogResult;
+            authenticationForm.Dispose();
+            return resultat;
         }
 
         /// <summary>
@@ -555,8 +561,8 @@ namespace Quatevia.ePmsiInfo
         /// </summary>
         public bool TesterConnexionPMSI()
         {
-            // Also opens the proxy login dialog on a 407, but never retries and returns false
-            // whatever the user answers.
+            // Also opens the proxy login dialog on a 407; the test is run again when the user
+            // gives credentials or asks for a retry, and false is returned otherwise.
             WebResponse responseServer = null;
 
             WebRequest myRequest = null;
@@ -580,9 +586,12 @@ namespace Quatevia.ePmsiInfo
                 {
                     //On stocke le code message retourné par le serveur
                     HttpWebResponse response = (HttpWebResponse)Exweb.Response;
+                    // La réponse d'erreur est fermée pour libérer la connexion avant une nouvelle tentative
+                    HttpStatusCode codeRetour = response.StatusCode;
+                    response.Close();
                     //On teste le code de retour du serveur.
                     // On vérifie si l'authentification NT est requise
-                    if (response.StatusCode.Equals(HttpStatusCode.ProxyAuthenticationRequired))
+                    if (codeRetour.Equals(HttpStatusCode.ProxyAuthenticationRequired))
                     {
                         //Authentification requise
                         DialogResult result = Authenticate();
@@ -595,20 +604,20 @@ namespace Quatevia.ePmsiInfo
                             if (responseServer != null) responseServer.Close();
                             if (myRequest != null) myRequest = null;
                             //On retente le coup
-                            return false; ;
+                            return TesterConnexionPMSI();
                         }
                     }
                     else
                     {
                         // On sollicite l'utilisateur pour savoir s'il veut renouveler la requete
-                        if (MessageBox.Show("Le code retour du serveur est : " + response.StatusCode.ToString() + "." +"Voulez-vous ré-essayer d'interroger le serveur ?", "Interrogation serveur e-PMSI",
+                        if (MessageBox.Show("Le code retour du serveur est : " + codeRetour.ToString() + "." +"Voulez-vous ré-essayer d'interroger le serveur ?", "Interrogation serveur e-PMSI",
                                             MessageBoxButtons.YesNo, MessageBoxIcon.Warning)
                                             == DialogResult.Yes)
                         {
                             if (responseServer != null) responseServer.Close();
                             if (myRequest != null) myRequest = null;
                             //On retente le coup
-                            return false;
+                            return TesterConnexionPMSI();
                         }
                         else
                         {
