@@ -185,7 +185,11 @@ namespace Quatevia.Arcanh.Service
                 _listeSambuPSYBase = _listeSAMBU_PSY.Convertir<SABase>(SABAseSrv.ConvertirEnSABase);
 
                 // Each SAMT goes into exactly one list. The dialysis, radiotherapy and emergency
-                // flag comes before the internal or subcontracted mode.
+                // flag comes before the internal or subcontracted mode. The lists are emptied
+                // first, as InitVariables runs again on the same instance (import, export).
+                _listeSAMT_DEF.Clear();
+                _listeSAMT_INT.Clear();
+                _listeSAMT_ST.Clear();
                 foreach (SAMT sa in _listeSAMTotale)
                 {
                     if (sa.EstSAMT_DialsyeRadioTUrgence)
@@ -207,15 +211,16 @@ namespace Quatevia.Arcanh.Service
                 _listeSAMT_ST_Base = _listeSAMT_ST.Convertir<SABase>(SABAseSrv.ConvertirEnSABase);
 
                 // SMUR codes (prefix Q02) are moved to their own list. Lines marked "NE PAS ISOLER
-                // LES CHARGES" are removed, so these sections get no column of their own.
-                _listeActSpecMCO_SMUR = _listeActSpecMCO.FindAll(o => o.CodeSASaisi.StartsWith("Q02"));
+                // LES CHARGES" are removed, so these sections get no column of their own. The SMUR
+                // list is kept from the first call, after which _listeActSpecMCO holds no Q02 code.
+                _listeActSpecMCO_SMUR = _listeActSpecMCO_SMUR ?? _listeActSpecMCO.FindAll(o => o.CodeSASaisi.StartsWith("Q02"));
                 _listeActSpecMCO.RemoveAll(o => o.CodeSASaisi.StartsWith("Q02") || o.LibOfficiel.InfoRTC.ToUpper() == "NE PAS ISOLER LES CHARGES");
 
                 _listeConsultSSR = _listeConsult.FindAll(o => o.CodeSASaisi.StartsWith("93472"));
 
-                this._listeActSpecSSR.RemoveAll(o => o.LibOfficiel.InfoRTC.ToUpper() == "NE PAS ISOLER LES CHARGES");
+                this._listeActSpecSSR.RemoveAll(o => this._listePRRTous.Contains(o) || o.LibOfficiel.InfoRTC.ToUpper() == "NE PAS ISOLER LES CHARGES");
                 // The plateau sections are appended to the SSR specific activities, so they share
-                // the ACTSPE_SSR columns.
+                // the ACTSPE_SSR columns; those appended by an earlier call were removed just above.
                 this._listeActSpecSSR.AddRange(this._listePRRTous);
 
                 _listeLGGBase = new List<SABase>();
@@ -1447,7 +1452,7 @@ namespace Quatevia.Arcanh.Service
             }
             finally
             {
-                if (_classeurTIC.WorkbookSet.HasLock)
+                if (_classeurTIC != null && _classeurTIC.WorkbookSet.HasLock)
                 {
                     _classeurTIC.WorkbookSet.ReleaseLock();
                 }
@@ -1930,8 +1935,8 @@ namespace Quatevia.Arcanh.Service
                     {
                         string cpte = sheetDGFIP.Cells[i, 0].Text.Trim();
 
-                        // A workbook is read until five empty account cells have been met; they do
-                        // not have to be consecutive. Reading also stops at row 100000.
+                        // A workbook is read until five consecutive empty account cells have been
+                        // met. Reading also stops at row 100000.
                         if (nbLigVide >= 5)
                         {
                             break;
@@ -1941,7 +1946,8 @@ namespace Quatevia.Arcanh.Service
                             nbLigVide += 1;
                             continue;
                         }
-                        else if (cpte.StartsWith("6") || cpte.StartsWith("7"))
+                        nbLigVide = 0;
+                        if (cpte.StartsWith("6") || cpte.StartsWith("7"))
                         {
                             double mont1 = 0;
                             double mont2 = 0;
@@ -1979,11 +1985,11 @@ namespace Quatevia.Arcanh.Service
                                 {
                                     double mont1 = 0;
                                     double mont2 = 0;
-                                    // The comma is replaced with a point before parsing, but
-                                    // TryParse uses the current culture, so the way a decimal
-                                    // value is read depends on the machine settings.
-                                    Double.TryParse(colonnes[10].Trim().Replace(",", "."), out mont1);
-                                    Double.TryParse(colonnes[11].Trim().Replace(",", "."), out mont2);
+                                    // The comma is replaced with a point before parsing, and
+                                    // the value is read with the invariant culture, whatever the
+                                    // machine settings.
+                                    Double.TryParse(colonnes[10].Trim().Replace(",", "."), NumberStyles.Float, CultureInfo.InvariantCulture, out mont1);
+                                    Double.TryParse(colonnes[11].Trim().Replace(",", "."), NumberStyles.Float, CultureInfo.InvariantCulture, out mont2);
                                     double montant = mont1 + mont2;
                                     fe.WriteLine(colonnes[0].Trim() + ";montant;" + montant);
                                 }
