@@ -79,6 +79,9 @@ namespace Quatevia.Arcanh.Service
         /// </summary>
         public bool PatcherClasseur(EtablissementBase etabSpecifique = null)
         {
+            //Sauvegarde l'etab courant.
+            EtablissementBase etabSauvegarde = Etat.Etablissement;
+
             try
             {
                 ParamSrv srv = new ParamSrv();
@@ -153,9 +156,6 @@ namespace Quatevia.Arcanh.Service
                     Etat.BaseArcanh.ExecuterRequete("DROP TABLE IF EXISTS DATA_STREAM;");
                 }
 
-                //Sauvegarde l'etab courant.
-                EtablissementBase etabSauvegarde = Etat.Etablissement;
-
                 // Each facility's workbook version is loaded up front because the patch steps
                 // compare against it and update it in memory as they go.
                 _listeEtab = new EtablissementSrv().ObtenirLesEtablissements();
@@ -175,9 +175,6 @@ namespace Quatevia.Arcanh.Service
                 {
                     if (PatchV2016_2_1_x(etabSpecifique))
                     {
-                        // The saved current facility is restored only on full success; each step
-                        // may have left it null or pointing at the last patched facility.
-                        Etat.Etablissement = etabSauvegarde;
                         isExcel = true;
                     }
                 }
@@ -200,6 +197,9 @@ namespace Quatevia.Arcanh.Service
             }
             finally
             {
+                // The saved current facility is restored whatever the outcome; each step may have
+                // left it null or pointing at the last patched facility.
+                Etat.Etablissement = etabSauvegarde;
                 this.FermerClasseurModele();
             }
 
@@ -249,13 +249,15 @@ namespace Quatevia.Arcanh.Service
                                 _classeurEtab = clsrv.OuvrirClasseurCourant(false); //false
 
                                 // A corrupt workbook is regenerated from scratch instead of
-                                // patched and counted as patched; the finally-like disposal below
-                                // is skipped by continue.
+                                // patched and counted as patched; continue skips the disposal
+                                // below, so the regenerated workbook set is disposed here.
                                 if (ClasseurBaseSrv.EstClasseurCorrompu)
                                 {
                                     _classeurEtab = clsrv.GenererClasseur();
                                     clsrv.EnregistrerClasseur();
                                     nbClasseursPatches++;
+                                    _classeurEtab.WorkbookSet.Dispose();
+                                    _classeurEtab = null;
                                     continue;
                                 }
 
@@ -418,6 +420,8 @@ namespace Quatevia.Arcanh.Service
                                     _classeurEtab = clsrv.GenererClasseur();
                                     clsrv.EnregistrerClasseur();
                                     nbClasseursPatches++;
+                                    _classeurEtab.WorkbookSet.Dispose();
+                                    _classeurEtab = null;
                                     continue;
                                 }
 
