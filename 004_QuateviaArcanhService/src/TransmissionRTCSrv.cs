@@ -54,10 +54,9 @@ namespace Quatevia.Arcanh.Service
 
             try
             {
-                // There are four progress steps: the workbook, the transmission files, the AANA
-                // files and the archive. FichierImport_ZIP also increments the counter, so the
-                // counter reaches 5 while the total stays 4.
-                _nbEtapes = 4;
+                // There are five progress steps: the workbook, the transmission files, the
+                // import_data.zip file (FichierImport_ZIP), the AANA files and the archive.
+                _nbEtapes = 5;
                 _compteurEtapes = 0;
 
                 if (_progression != null)
@@ -217,8 +216,11 @@ namespace Quatevia.Arcanh.Service
             }
             finally
             {
-                // The workbook is closed only while the lock is still held.
-                if (_workBook != null && _workBook.WorkbookSet.HasLock)
+                // The lock is taken again when the sheet exports have released it, then the
+                // workbook is closed.
+                if (_workBook != null && !_workBook.WorkbookSet.HasLock)
+                    _workBook.WorkbookSet.GetLock();
+                if (_workBook != null)
                     _workBook.Close();
             }
         }
@@ -362,10 +364,10 @@ namespace Quatevia.Arcanh.Service
                     {
                         // Each series uses the marker rows held in LignesCodeSortie under the keys
                         // "LIG_SORTIE_1" to "LIG_SORTIE_n". Series 1 runs from TabLigneDeb to the
-                        // LIG_SORTIE_2 marker row. A middle series k runs from marker k + 1 to
+                        // LIG_SORTIE_2 marker row - 1. A middle series k runs from marker k + 1 to
                         // marker k+1 - 1. The last series runs from marker n + 1 to TabLigneFin.
                         // For example, with markers 10, 30 and 50, TabLigneDeb 5 and TabLigneFin
-                        // 80, the series cover rows 5-30, 31-49 and 51-80. Exactly one marker
+                        // 80, the series cover rows 5-29, 31-49 and 51-80. Exactly one marker
                         // would make series 1 also the last, and it would look up the missing key
                         // "LIG_SORTIE_2".
                         for (int NumSerie = 1; NumSerie <= feuilleRTC.LignesCodeSortie.Keys.Count; NumSerie++)
@@ -374,7 +376,7 @@ namespace Quatevia.Arcanh.Service
                             if (NumSerie == 1)
                             {
                                 debut = feuilleRTC.TabLigneDeb;
-                                fin = feuilleRTC.LignesCodeSortie["LIG_SORTIE_" + (NumSerie + 1)];
+                                fin = feuilleRTC.LignesCodeSortie["LIG_SORTIE_" + (NumSerie + 1)] - 1;
                             }
                             else if (NumSerie == feuilleRTC.LignesCodeSortie.Keys.Count)
                             {
