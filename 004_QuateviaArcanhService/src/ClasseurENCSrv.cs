@@ -530,7 +530,8 @@ namespace Quatevia.Arcanh.Service
             try
             { 
                 // This covers the case where the method is called before GenererClasseur, in which
-                // case the facility and the workbook may not be loaded yet.
+                // case the facility and the workbook may not be loaded yet and the sheet wrappers
+                // are built on the workbook just opened.
                 if (_etab == null)
                 { 
                     _etab = (EtablissementENC)Etat.Etablissement;
@@ -538,7 +539,7 @@ namespace Quatevia.Arcanh.Service
                 if (_workbook == null)
                  {
                      _workbook = OuvrirClasseurCourant();
-
+                     InitVariables();
                  }
                 if (!_workbook.WorkbookSet.HasLock)
                 {

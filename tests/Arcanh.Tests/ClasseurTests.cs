@@ -101,6 +101,10 @@ namespace Arcanh.Tests
             IWorkbook relu = new ClasseurENCSrv().OuvrirClasseurCourant();
             Assert.Equal(new object[] { 12.5, 3.0 }, new[] { Feuille(relu, "2-PCE").Cells[5, 8].Value, Feuille(relu, "2-PCE").Cells[6, 8].Value });
             Assert.Equal("Version 2016.5.0.0", Feuille(relu, "Identification").Cells["O9"].Text);
+
+            // export des données saisies par un service neuf, le classeur n'étant pas encore chargé
+            new ClasseurENCSrv().ExporterDonneesSaisies(_base.Dossier + "export");
+            Assert.StartsWith("2PCE_L001;C1;12.5\n2PCE_L002;C1;3\n", File.ReadAllText(_base.Dossier + "export/Onglet_2-PCE.txt"));
         }
 
         /// <summary>
