@@ -145,7 +145,7 @@ namespace Quatevia.Arcanh.Service
                         if (!erreur)
                         {
                             // On verifie que  le listeCodeEnCours ne contient pas trop de codes
-                            if (listeCodeEnCours.Count > NB_MAX_SA)
+                            if (listeCodeEnCours.Count >= NB_MAX_SA)
                             {
                                 // The count covers existing sections and earlier valid lines, but
                                 // not the current line, because it is checked before the line is

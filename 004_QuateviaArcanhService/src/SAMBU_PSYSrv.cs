@@ -149,7 +149,7 @@ namespace Quatevia.Arcanh.Service
                         if (!erreur)
                         {
                             // On verifie que  le listeCodeEnCours ne contient pas trop de codes
-                            if (listeCodeEnCours.Count > NB_MAX_SA)
+                            if (listeCodeEnCours.Count >= NB_MAX_SA)
                             {
                                 // The count includes existing sections and earlier valid lines,
                                 // but not the current line, because the check runs before the line

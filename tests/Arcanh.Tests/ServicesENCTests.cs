@@ -150,5 +150,21 @@ namespace Arcanh.Tests
                 Assert.Equal(0, c.Item3());
             }
         }
+
+        /// <summary>
+        /// Fichier de 51 sections PSY valides : la 51e dépasse le maximum de 50 et rien n'est importé.
+        /// </summary>
+        [Fact]
+        public void SAC_PSY_ImportAuDelaDuMaximumRefuse()
+        {
+            NouvelEtablissement("010000001", true);
+            _base.Ecrire("liste_SAC_PSY", "93441;Psychiatrie générale;;;1;1;;");
+            _base.Ecrire("import.txt", Enumerable.Range(1, 51).Select(i => "93441;" + i + ";Adultes " + i).ToArray());
+
+            dsControle ds = new SAC_PSYSrv().ImporterSA(_base.Dossier + "import.txt", false, false);
+            dsControle.ERREURRow erreur = Assert.Single(ds.ERREUR.Rows.Cast<dsControle.ERREURRow>());
+            Assert.Equal(new object[] { "CG010", 51 }, new object[] { erreur.CodeControle, erreur.Ligne });
+            Assert.Empty(new SAC_PSYSrv().ObtenirLesSAStd());
+        }
     }
 }
