@@ -322,9 +322,9 @@ namespace Quatevia.Arcanh.Service
                         }
                         #endregion
                         #region CC05                        
-                        // The duplicate check runs only when every earlier check passed, so a line
-                        // that fails several rules never reserves its code and cannot cause a
-                        // later valid line to be flagged as a duplicate.
+                        // The duplicate check runs only when every earlier check passed. The code
+                        // is reserved only once the whole line is accepted (below), so a rejected
+                        // line cannot cause a later valid line to be flagged as a duplicate.
                         if (!nonConforme)
                         {                                 
                             // The duplicate key is root plus suffix, compared against codes
@@ -336,10 +336,6 @@ namespace Quatevia.Arcanh.Service
                             {
                                 AjouterErreurDsControl(ref datasetRapport, "CC05", "Code SA déjà existante", content, true, ligne);
                                 nonConforme = true;
-                            }
-                            else
-                            {
-                                listeSA.Add(codeSA);
                             }
                         }
                         #endregion
@@ -409,8 +405,9 @@ namespace Quatevia.Arcanh.Service
                         if (!nonConforme)
                         {
                             // Only fully valid lines go to the temp file, written exactly as read
-                            // so the importer reads the same columns.
+                            // so the importer reads the same columns, and reserve their code.
                             sw.WriteLine(content);
+                            listeSA.Add(decoupe[iSA] + decoupe[iLib]);
                         }
                     }
                     #endregion

@@ -166,5 +166,19 @@ namespace Arcanh.Tests
             Assert.Equal(new object[] { "CG010", 51 }, new object[] { erreur.CodeControle, erreur.Ligne });
             Assert.Empty(new SAC_PSYSrv().ObtenirLesSAStd());
         }
+
+        /// <summary>
+        /// Import N-1 des SA intervenants : une ligne sans libellé, rejetée, puis la même ligne corrigée, qui est importée.
+        /// </summary>
+        [Fact]
+        public void SAIntervenants_ImportN1LigneCorrigeeApresUneLigneRejetee()
+        {
+            NouvelEtablissement("010000001", true);
+            _base.Ecrire("import.txt", "93531;1;;1;1", "93531;1;IDE;1;1");
+
+            dsControle ds = new SAIntervenantSrv().ImporterSAIntervenant(_base.Dossier + "import.txt", false, true);
+            Assert.Equal("CC06", Assert.Single(ds.ERREUR.Rows.Cast<dsControle.ERREURRow>()).CodeControle);
+            Assert.Equal("IDE", Assert.Single(new SAIntervenantSrv().ObtenirLesSAIntervenants()).LibelleSaisi);
+        }
     }
 }
