@@ -203,21 +203,15 @@ namespace Quatevia.Arcanh.Service
                                 if (listeCodeEnCours.Contains(TabParametre[cCodeSa] + TabParametre[cSuffixe]))
                                 {
                                     // A duplicate is checked only on lines with no earlier error.
-                                    // A key accepted here is kept even if the label check below
-                                    // fails.
+                                    // A key is recorded only when its line is written below.
                                     AjouterErreurDsControl(ref datasetRapport, "CC04", "Code SA déjà existante", ligneFichier, true, nLigne);
                                     erreur = true;
                                 }
-                                else
-                                    listeCodeEnCours.Add(TabParametre[cCodeSa] + TabParametre[cSuffixe]);    //On l'ajoute en mémoire a la liste des codes
                             }
                             
                             // CONTROLE DU LIBELLE ?
                             if (!controlChampNonNull(TabParametre[cLibelle]))
                             {
-                                // Because this check runs after the key was recorded, a later line
-                                // with the same code and suffix is reported as a duplicate even
-                                // when this line was rejected.
                                 AjouterErreurDsControl(ref datasetRapport, "CC05", "Libellé SA obligatoire", ligneFichier, true, nLigne);
                                 erreur = true;
                             }
@@ -229,6 +223,7 @@ namespace Quatevia.Arcanh.Service
                                 // Only lines with no error of any kind reach the working file, and
                                 // they are written exactly as read.
                                 swTemp.WriteLine(ligneFichier);
+                                listeCodeEnCours.Add(TabParametre[cCodeSa] + TabParametre[cSuffixe]);    //On l'ajoute en mémoire a la liste des codes
                             }
                         }
 

@@ -206,22 +206,17 @@ namespace Quatevia.Arcanh.Service
                                 // Recherche du doublon
                                 if (listeCodeEnCours.Contains(TabParametre[cCodeSa] + TabParametre[cSuffixe]))
                                 {
-                                    // A duplicate is checked only on lines with no earlier error,
-                                    // so rejected lines never reserve a key. A key accepted here
-                                    // is kept even if the label check below fails.
+                                    // A duplicate is checked only on lines with no earlier error.
+                                    // A key is recorded only when its line is written below, so
+                                    // rejected lines never reserve a key.
                                     AjouterErreurDsControl(ref datasetRapport, "CC03", "Code SA déjà existante", ligneFichier, true, nLigne);
                                     erreur = true;
                                 }
-                                else
-                                    listeCodeEnCours.Add(TabParametre[cCodeSa] + TabParametre[cSuffixe]);    //On l'ajoute en mémoire a la liste des codes
                             }
                             
                             // CONTROLE DU LIBELLE ?
                             if (!controlChampNonNull(TabParametre[cLibelle]))
                             {
-                                // The label check runs after the key has been recorded, so a later
-                                // line with the same code and suffix is reported as a duplicate
-                                // even when this line failed on its label.
                                 AjouterErreurDsControl(ref datasetRapport, "CC05", "Libellé SA obligatoire", ligneFichier, true, nLigne);
                                 erreur = true;
                             }
@@ -233,6 +228,7 @@ namespace Quatevia.Arcanh.Service
                                 // Only lines with no error of any kind reach the working file.
                                 // They are written exactly as read.
                                 swTemp.WriteLine(ligneFichier);
+                                listeCodeEnCours.Add(TabParametre[cCodeSa] + TabParametre[cSuffixe]);    //On l'ajoute en mémoire a la liste des codes
                             }
                         }
 
