@@ -86,6 +86,10 @@ namespace Quatevia.Arcanh.Service
 
                 foreach (SAMTMetier sa in lstSAMT)
                 {
+                    // Every row of the establishment was deleted above, so each entry, even one
+                    // read from the database (which carries no IdEtab), is inserted again for it.
+                    sa.Id = -1;
+                    sa.IdEtab = Etat.Etablissement.Id;
                     this.Enregistrer(sa);
                 }
                 Etat.BaseArcanh.ValiderTransaction();
@@ -427,21 +431,19 @@ namespace Quatevia.Arcanh.Service
                                 this.AjouterErreurDsControl(ref datasetRapport, "CC04", "Code SA déjà existant", line, true, numLigne);
                                 isErreurLigne = true;
                             }
-                            else
-                            {
-                                // The key is recorded whenever it is new, even if this line fails
-                                // another check. It then counts toward the limit and the duplicate
-                                // check for later lines.
-                                listFormat.Add(tab[SACODE] + tab[SASUFFIXE]);
-                            }
                             if (!this.controlChampNonNull(tab[LIBELLE]))
                             {
                                 this.AjouterErreurDsControl(ref datasetRapport, "CC05", "Libellé SA obligatoire", line, true, numLigne);
                                 isErreurLigne = true;
                             }
 
+                            // Only an accepted line records its key, which then counts toward
+                            // the limit and the duplicate check for later lines.
                             if (!isErreurLigne)
+                            {
                                 fichierTempo.WriteLine(line);
+                                listFormat.Add(tab[SACODE] + tab[SASUFFIXE]);
+                            }
                         }
                         // A single rejected line marks the whole file as failed.
                         isErreurFichier |= isErreurLigne;

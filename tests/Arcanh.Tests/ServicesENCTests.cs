@@ -180,5 +180,18 @@ namespace Arcanh.Tests
             Assert.Equal("CC06", Assert.Single(ds.ERREUR.Rows.Cast<dsControle.ERREURRow>()).CodeControle);
             Assert.Equal("IDE", Assert.Single(new SAIntervenantSrv().ObtenirLesSAIntervenants()).LibelleSaisi);
         }
+
+        [Fact]
+        public void SAMTMetier_ListeRelueCompleteeEtReenregistree()
+        {
+            EtablissementENC etab = NouvelEtablissement("010000001", true);
+            SAMTMetierSrv srv = new SAMTMetierSrv();
+            srv.Enregistrer(new SAMTMetier { IdEtab = etab.Id, RacineSA = "93272", SuffixeSaisi = "01", LibelleSaisi = "Kiné" });
+            QuateviaList<SAMTMetier> liste = srv.ObtenirLesSAMTMetiers();
+            liste.Add(new SAMTMetier { IdEtab = etab.Id, RacineSA = "93272", SuffixeSaisi = "02", LibelleSaisi = "Kiné 2" });
+
+            srv.Enregistrer(liste);
+            Assert.Equal(new[] { "9327201", "9327202" }, srv.ObtenirLesSAMTMetiers().Select(s => s.CodeSASaisi));
+        }
     }
 }
