@@ -346,12 +346,10 @@ namespace Quatevia.Arcanh.Service
                 // reports success.
                 if (etabEncours.Finess != string.Empty)
                 {
-                    // Any folder already present under the new FINESS is deleted with its content
-                    // first, so that Directory.Move does not fail because the target exists.
-                    if (Directory.Exists(Etat.CheminArcanh + "etab_" + nouveauFiness))
-                        Directory.Delete(Etat.CheminArcanh + "etab_" + nouveauFiness, true);
-
-                    if (Directory.Exists(Etat.CheminArcanh + "etab_" + etabEncours.Finess))
+                    // A folder already present under the new FINESS (another year of that
+                    // establishment, or the same FINESS) is kept as it is and used from now on;
+                    // the current folder is moved only when the target does not exist yet.
+                    if (Directory.Exists(Etat.CheminArcanh + "etab_" + etabEncours.Finess) && !Directory.Exists(Etat.CheminArcanh + "etab_" + nouveauFiness))
                         Directory.Move(Etat.CheminArcanh + "etab_" + etabEncours.Finess, Etat.CheminArcanh + "etab_" + nouveauFiness);
                 }
                 isModif = true;

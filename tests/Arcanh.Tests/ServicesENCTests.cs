@@ -81,6 +81,11 @@ namespace Arcanh.Tests
             Assert.Equal(etab.Id, Assert.Single(_etabSrv.ObtenirLesEtablissements()).Id);
             Assert.Empty(new SAC_MCOSrv().ObtenirLesSAC(copie.Id));
             Assert.Single(new SAC_MCOSrv().ObtenirLesSAC(etab.Id));
+
+            // un autre établissement prend ce Finess (pour une autre année) : le dossier du Finess et ses fichiers restent
+            File.WriteAllText(_base.Dossier + "etab_020000002/garde.txt", "");
+            Assert.True(_etabSrv.ModifierFiness("020000002", NouvelEtablissement("030000003", null)));
+            Assert.True(File.Exists(_base.Dossier + "etab_020000002/garde.txt"));
         }
 
         [Fact]
