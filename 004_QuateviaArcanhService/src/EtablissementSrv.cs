@@ -557,8 +557,7 @@ namespace Quatevia.Arcanh.Service
                 isTransactionLocale = !Etat.BaseArcanh.TransactionExiste();
                 if (isTransactionLocale)
                     Etat.BaseArcanh.DemarrerTransaction();
-                // When the establishment table does not exist, nothing is deleted and a local
-                // transaction is left open without commit.
+                // When the establishment table does not exist, nothing is deleted.
                 if (Etat.BaseArcanh.VerificationTableExist(RequetesArcanh.ETABLISSEMENT_TABLE))
                 {
                     FormatFichier f = new FormatFichier();
@@ -585,12 +584,10 @@ namespace Quatevia.Arcanh.Service
 
                     if (!Etat.BaseArcanh.ExecuterRequete(RequetesArcanh.ETABLISSEMENT_DELETE, f))
                         throw new Exception(RequetesArcanh.ETABLISSEMENT_DELETE);
-
-                    if (isTransactionLocale)//Valide la transaction que si cette fonction l'a locale
-                        Etat.BaseArcanh.ValiderTransaction();
-
-
                 }
+
+                if (isTransactionLocale)//Valide la transaction que si cette fonction l'a locale
+                    Etat.BaseArcanh.ValiderTransaction();
             }
             catch (Exception ex)
             {
