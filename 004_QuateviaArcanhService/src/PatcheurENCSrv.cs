@@ -347,12 +347,15 @@ namespace Quatevia.Arcanh.Service
                                     // A workbook flagged as corrupted is rebuilt from the current
                                     // template and saved, and it counts as patched. The continue
                                     // skips the cell copies, the version stamp and the disposal at
-                                    // the bottom of the loop.
+                                    // the bottom of the loop, so the set opened above and the
+                                    // rebuilt one are released here.
                                     if (ClasseurBaseSrv.EstClasseurCorrompu == true)
                                     {
+                                        _classeurEtab.WorkbookSet.Dispose();
                                         _classeurEtab = classeurSrv.GenererClasseur(null);
                                         classeurSrv.EnregistrerClasseur();
                                         nbClasseurPatch++;
+                                        _classeurEtab.WorkbookSet.Dispose();
                                         continue;
                                     }
                                     else if (_classeurEtab == null)
@@ -486,9 +489,11 @@ namespace Quatevia.Arcanh.Service
 
                                     if (ClasseurBaseSrv.EstClasseurCorrompu == true)
                                     {
+                                        _classeurEtab.WorkbookSet.Dispose();
                                         _classeurEtab = classeurSrv.GenererClasseur(null);
                                         classeurSrv.EnregistrerClasseur();
                                         nbClasseurPatch++;
+                                        _classeurEtab.WorkbookSet.Dispose();
                                         continue;
                                     }
                                     else if (_classeurEtab == null)
@@ -611,9 +616,11 @@ namespace Quatevia.Arcanh.Service
 
                                     if (ClasseurBaseSrv.EstClasseurCorrompu == true)
                                     {
+                                        _classeurEtab.WorkbookSet.Dispose();
                                         _classeurEtab = classeurSrv.GenererClasseur(null);
                                         classeurSrv.EnregistrerClasseur();
                                         nbClasseurPatch++;
+                                        _classeurEtab.WorkbookSet.Dispose();
                                         continue;
                                     }
                                     else if (_classeurEtab == null)
