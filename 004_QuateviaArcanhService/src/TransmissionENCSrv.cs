@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text;
 using Quatevia.ArcanhBase.Service;
 using Quatevia.Arcanh.Domaine;
@@ -135,8 +136,8 @@ namespace Quatevia.Arcanh.Service
                         {
                             _workBook = _classeurSrv.OuvrirClasseurCourant();
                         }
-                        // The lock is released only at line 167. An exception between these lines
-                        // leaves it held, because the finally block does not touch the workbook.
+                        // The lock is released after the check, or by the finally block when an
+                        // exception comes first.
                         _workBook.WorkbookSet.GetLock();
                         _classeurSrv.InitVariables();
 
@@ -167,10 +168,11 @@ namespace Quatevia.Arcanh.Service
                                     if (feuille.Cells[_classeurSrv._F1_Admin.LigneCodeSA, colSa].Text == item.CodeSASaisi)
                                     {
                                         double nb = 0;
-                                        // Commas are turned into points before parsing, so "1,5"
-                                        // is passed as "1.5". Blank or non-numeric cells simply
-                                        // fail the parse and count as no units.
-                                        if (double.TryParse(feuille.Cells[repertoireLignesLibelles["NBUO_MCO"], colSa].Text.Replace(",","."), out nb))
+                                        // Commas are turned into points before parsing with the
+                                        // invariant culture, so "1,5" is read as 1.5 whatever the
+                                        // user's culture. Blank or non-numeric cells simply fail
+                                        // the parse and count as no units.
+                                        if (double.TryParse(feuille.Cells[repertoireLignesLibelles["NBUO_MCO"], colSa].Text.Replace(",","."), NumberStyles.Float, CultureInfo.InvariantCulture, out nb))
                                         {
                                             if (nb > 0)
                                             {
@@ -178,7 +180,7 @@ namespace Quatevia.Arcanh.Service
                                                 ret = false;
                                             }
                                         }
-                                        if (double.TryParse(feuille.Cells[repertoireLignesLibelles["NBUO_SSR"], colSa].Text.Replace(",", "."), out nb))
+                                        if (double.TryParse(feuille.Cells[repertoireLignesLibelles["NBUO_SSR"], colSa].Text.Replace(",", "."), NumberStyles.Float, CultureInfo.InvariantCulture, out nb))
                                         {
                                             if (nb > 0)
                                             {
@@ -186,7 +188,7 @@ namespace Quatevia.Arcanh.Service
                                                 ret = false;
                                             }
                                         }
-                                        if (double.TryParse(feuille.Cells[repertoireLignesLibelles["NBUO_HAD"], colSa].Text.Replace(",", "."), out nb))
+                                        if (double.TryParse(feuille.Cells[repertoireLignesLibelles["NBUO_HAD"], colSa].Text.Replace(",", "."), NumberStyles.Float, CultureInfo.InvariantCulture, out nb))
                                         {
                                             if (nb > 0)
                                             {
@@ -320,6 +322,8 @@ namespace Quatevia.Arcanh.Service
             finally
             {
                 if (sw != null) sw.Close();
+                if (_workBook != null && _workBook.WorkbookSet.HasLock)
+                    _workBook.WorkbookSet.ReleaseLock();
             }
         }
 
