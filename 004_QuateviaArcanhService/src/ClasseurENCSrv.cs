@@ -466,7 +466,7 @@ namespace Quatevia.Arcanh.Service
 
                 string nomOriginalFeuille = _workbook.ActiveSheet.Name;
                 // The flag marks the changes that follow as coming from an import and not from
-                // user entry. It is reset at the end of this method.
+                // user entry. It is reset at the end of this method, on failure too.
                 ControlerSrv.ImportClasseur = true;
 
                 foreach (IWorksheet worksheet in _workbook.Worksheets)
@@ -515,6 +515,7 @@ namespace Quatevia.Arcanh.Service
             }
             catch (Exception ex)
             {
+                ControlerSrv.ImportClasseur = false;
                 throw new ArcanhException(ex, "Une erreur est survenue sur l'import des données.", "Import Classeur Arcanh");
                    
             }
@@ -963,6 +964,7 @@ namespace Quatevia.Arcanh.Service
                     }
 
                     InitVariables();
+                    ControlerSrv.ImportClasseur = true;
                     ImporterFichierPlat(cheminImmoTMP, ref dsRapport);
                     if (_workbook.WorkbookSet.HasLock)
                     {
