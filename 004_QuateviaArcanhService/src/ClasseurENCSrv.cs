@@ -738,6 +738,7 @@ namespace Quatevia.Arcanh.Service
             IWorkbook classeurImport;
             ClasseurENCSrv classeur = new ClasseurENCSrv();
             string repExportText = Etat.CheminFichiers + @"Fic_export\";
+            bool repExportPret = false;
 
             try
             {
@@ -757,6 +758,7 @@ namespace Quatevia.Arcanh.Service
                     {
                         Directory.CreateDirectory(repExportText);
                     }
+                    repExportPret = true;
                     // Charger le fichier Classeur à imiter
                     CultureInfo cultureFrench = new CultureInfo("fr-FR");
 
@@ -776,8 +778,12 @@ namespace Quatevia.Arcanh.Service
                     // Init Variable
                     classeur.InitVariables();
                 }
-                catch (IOException)
+                catch (IOException ex)
                 {
+                    // Once the temporary folder is ready, the error comes from opening the
+                    // selected file (locked or unreadable), which is reported as such.
+                    if (repExportPret)
+                        throw new ArcanhException("Chargement impossible : le fichier sélectionné ne peut être lu.\n\n" + ex.Message, "Import Classeur Arcanh") { AfficherStackTrace = false };
                     throw new ArcanhException("Une erreur est survenue sur la suppression du répertoire temporaire : \n" + repExportText + "\n\nPour continuer, veuillez fermer les applications ou Explorateur Windows susceptibles d'utiliser ce répertoire.", "Import Classeur Arcanh")
                     {
                         AfficherStackTrace = false
@@ -894,6 +900,7 @@ namespace Quatevia.Arcanh.Service
             IWorkbook classeurImport;
             ClasseurENCSrv classeur = new ClasseurENCSrv();
             string repExportText = Etat.CheminFichiers + @"Fic_export\";
+            bool repExportPret = false;
             string cheminImmoTMP = repExportText + "immo_import";
 
             try
@@ -914,6 +921,7 @@ namespace Quatevia.Arcanh.Service
                     {
                         Directory.CreateDirectory(repExportText);
                     }
+                    repExportPret = true;
             
                     CultureInfo cultureFrench = new CultureInfo("fr-FR");
 
@@ -930,8 +938,12 @@ namespace Quatevia.Arcanh.Service
                     // Init Variable
                     classeur.InitVariables();
                 }
-                catch (IOException)
+                catch (IOException ex)
                 {
+                    // Once the temporary folder is ready, the error comes from opening the
+                    // selected file (locked or unreadable), which is reported as such.
+                    if (repExportPret)
+                        throw new ArcanhException("Chargement impossible : le fichier sélectionné ne peut être lu.\n\n" + ex.Message, "Import Classeur Arcanh") { AfficherStackTrace = false };
                     throw new ArcanhException("Une erreur est survenue sur la suppression du répertoire temporaire : \n" + repExportText + "\n\nPour continuer, veuillez fermer les applications ou Explorateur Windows susceptibles d'utiliser ce répertoire.", "Import Classeur Arcanh")
                     {
                         AfficherStackTrace = false
