@@ -84,10 +84,10 @@ namespace Quatevia.Arcanh.Service
                     // the working file.
                     srFichier = new StreamReader(nomfichier, System.Text.Encoding.Default);
                 }
-                catch (IOException)
+                catch (IOException) when (File.Exists(nomfichier))
                 {
-                    // An IOException usually means the file is still open in another program, so
-                    // the user is asked to close it.
+                    // An IOException on an existing file usually means it is still open in another
+                    // program, so the user is asked to close it. A missing file is reported as is.
                     throw new ArcanhInfoException("Veuillez fermer le fichier avant de l'importer.\n Fichier : " + nomfichier, "Fichier en cours d'utilisation");
                 }
                 catch (Exception exc)
