@@ -128,12 +128,14 @@ namespace Quatevia.Arcanh.Service
                             rejets.Add(new[] { "CC03", erreurSuffixe });
                         if (listeCodes.Contains(code + suffixe))
                             rejets.Add(new[] { "CC04", "Code SA déjà existant" });
-                        else
-                            listeCodes.Add(code + suffixe);
                         if (!srv.controlChampNonNull(libelle))
                             rejets.Add(new[] { "CC05", "Libellé SA obligatoire" });
+                        // seule une ligne acceptée retient son code (doublons et maximum des lignes suivantes)
                         if (rejets.Count == 0)
+                        {
                             sw.WriteLine(code + ";" + suffixe + ";" + libelle);
+                            listeCodes.Add(code + suffixe);
+                        }
                     }
                     foreach (string[] rejet in rejets)
                         srv.AjouterErreurDsControl(ref dsRapport, rejet[0], rejet[1], ligne, true, numLigne);

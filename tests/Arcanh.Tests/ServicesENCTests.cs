@@ -173,10 +173,10 @@ namespace Arcanh.Tests
         }
 
         /// <summary>
-        /// Import N-1 des SA intervenants : une ligne sans libellé, rejetée, puis la même ligne corrigée, qui est importée.
+        /// Import N-1 des SA intervenants, puis des SAC SSR : une ligne sans libellé, rejetée, puis la même ligne corrigée, qui est importée.
         /// </summary>
         [Fact]
-        public void SAIntervenants_ImportN1LigneCorrigeeApresUneLigneRejetee()
+        public void ImportN1_LigneCorrigeeApresUneLigneRejetee()
         {
             NouvelEtablissement("010000001", true);
             _base.Ecrire("import.txt", "93531;1;;1;1", "93531;1;IDE;1;1");
@@ -184,6 +184,11 @@ namespace Arcanh.Tests
             dsControle ds = new SAIntervenantSrv().ImporterSAIntervenant(_base.Dossier + "import.txt", false, true);
             Assert.Equal("CC06", Assert.Single(ds.ERREUR.Rows.Cast<dsControle.ERREURRow>()).CodeControle);
             Assert.Equal("IDE", Assert.Single(new SAIntervenantSrv().ObtenirLesSAIntervenants()).LibelleSaisi);
+
+            _base.Ecrire("import.txt", "93411;1;", "93411;1;SSR");
+            ds = new SAC_SSRSrv().ImporterSAC_SSR(_base.Dossier + "import.txt", false);
+            Assert.Equal("CC05", Assert.Single(ds.ERREUR.Rows.Cast<dsControle.ERREURRow>()).CodeControle);
+            Assert.Equal("SSR", Assert.Single(new SAC_SSRSrv().ObtenirLesSAC_SSR()).LibelleSaisi);
         }
 
         [Fact]
