@@ -275,14 +275,16 @@ namespace Quatevia.Arcanh.Service
                             erreur = Rejeter(ref dsRapport, "CC03", "Suffixe invalide : valeur possible entre 01 et 99 si non vide", ligne, numLigne);
                         if (listeCodes.Contains(tab[0] + tab[1]))
                             erreur = Rejeter(ref dsRapport, "CC04", "Code SA déjà existant", ligne, numLigne);
-                        else
-                            listeCodes.Add(tab[0] + tab[1]);
                         if (!controlChampNonNull(tab[2]))
                             erreur = Rejeter(ref dsRapport, "CC05", "Libellé SA obligatoire", ligne, numLigne);
                         if (ControlerChampsPropres(ref dsRapport, tab, ligne, numLigne))
                             erreur = true;
+                        // seule une ligne acceptée retient son code (doublons et maximum des lignes suivantes)
                         if (!erreur)
+                        {
                             sw.WriteLine(ligne);
+                            listeCodes.Add(tab[0] + tab[1]);
+                        }
                     }
                     erreurFichier |= erreur;
                 }

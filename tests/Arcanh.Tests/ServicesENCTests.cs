@@ -173,7 +173,7 @@ namespace Arcanh.Tests
         }
 
         /// <summary>
-        /// Import N-1 des SA intervenants, puis des SAC SSR : une ligne sans libellé, rejetée, puis la même ligne corrigée, qui est importée.
+        /// Import N-1 des SA intervenants, puis des SAC SSR et MCO : une ligne sans libellé, rejetée, puis la même ligne corrigée, qui est importée.
         /// </summary>
         [Fact]
         public void ImportN1_LigneCorrigeeApresUneLigneRejetee()
@@ -189,6 +189,11 @@ namespace Arcanh.Tests
             ds = new SAC_SSRSrv().ImporterSAC_SSR(_base.Dossier + "import.txt", false);
             Assert.Equal("CC05", Assert.Single(ds.ERREUR.Rows.Cast<dsControle.ERREURRow>()).CodeControle);
             Assert.Equal("SSR", Assert.Single(new SAC_SSRSrv().ObtenirLesSAC_SSR()).LibelleSaisi);
+
+            _base.Ecrire("import.txt", "93111;01;;1", "93111;01;MCO;1");
+            ds = new SAC_MCOSrv().ImporterSAC(_base.Dossier + "import.txt", false, true);
+            Assert.Equal("CC05", Assert.Single(ds.ERREUR.Rows.Cast<dsControle.ERREURRow>()).CodeControle);
+            Assert.Equal("MCO", Assert.Single(new SAC_MCOSrv().ObtenirLesSAC()).LibelleSaisi);
         }
 
         [Fact]
