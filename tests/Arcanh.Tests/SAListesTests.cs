@@ -64,6 +64,10 @@ namespace Arcanh.Tests
             Assert.Equal(new object[] { 1L, "93441", "1", "Adultes A", SABase.enumTypeSA.SAC_PSY }, new object[] { reste.Id, reste.RacineSA, reste.SuffixeSaisi, reste.LibelleSaisi, reste.TypeSA });
             Assert.Equal("Psychiatrie générale", reste.LibOfficiel.Libelle);
             Assert.Equal(2, srv.DerniereSequence());
+
+            // la liste relue, enregistrée entière, remplace celle de l'établissement sans rien perdre
+            srv.Enregistrer(new List<SABase>(srv.ObtenirLesSAStd(1)));
+            Assert.Equal("Adultes A", Assert.Single(srv.ObtenirLesSAStd(1)).LibelleSaisi);
         }
     }
 }

@@ -117,8 +117,8 @@ namespace Quatevia.ArcanhBase.Service
 
         /// <summary>
         /// Replaces the whole set for the current establishment: every row of Etablissement.Id is
-        /// deleted, then each item is saved. The deletion uses Etablissement.Id, while each item is
-        /// saved with its own IdEtab.
+        /// deleted, then each item is inserted again as a new row. The deletion uses
+        /// Etablissement.Id, while each item is saved with its own IdEtab.
         /// </summary>
         public void Enregistrer(List<SABase> lstSA)
         {
@@ -137,6 +137,8 @@ namespace Quatevia.ArcanhBase.Service
 
                 foreach (SABase sa in lstSA)
                 {
+                    // Its row was just deleted, so an item read from the database is inserted too
+                    sa.Id = -1;
                     this.Enregistrer(sa);
                 }
 
