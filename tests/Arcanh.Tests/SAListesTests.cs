@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using Quatevia.ArcanhBase.Common;
 using Quatevia.ArcanhBase.Domaine;
 using Quatevia.ArcanhBase.Service;
 using Xunit;
@@ -39,6 +40,8 @@ namespace Arcanh.Tests
         [Fact]
         public void Libelles_ChargesUneSeuleFoisDepuisLeFichier()
         {
+            // fichier absent : le chargement manqué est refait à l'appel suivant
+            Assert.Throws<ArcanhException>(() => new LibelleOfficielSrv("liste_SAC_PSY").ObtenirLibellesOfficiels());
             _base.Ecrire("liste_SAC_PSY", "93441;Psychiatrie générale;;;1;;;");
             Assert.Equal("Psychiatrie générale", Assert.Single(new LibelleOfficielSrv("liste_SAC_PSY").ObtenirLibellesOfficiels()).Libelle);
 

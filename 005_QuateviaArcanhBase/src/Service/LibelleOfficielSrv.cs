@@ -146,6 +146,7 @@ namespace Quatevia.ArcanhBase.Service
         /// <param name="nomFichier">Nom du fichier</param>
         public void InitialiserListeOfficiel(string nomFichier)
         {
+            bool tableCreee = false;
             try
             {
                 FormatFichier formatFichier = new FormatFichier();
@@ -153,7 +154,8 @@ namespace Quatevia.ArcanhBase.Service
 
                 // The file is read only when the table has just been created, so an existing table
                 // is never reloaded and later edits to the text file are not picked up.
-                if (CreationTable()) // Creation de la table si pas déjà fait 
+                tableCreee = CreationTable();
+                if (tableCreee) // Creation de la table si pas déjà fait 
                 {
                     formatFichier = new FormatFichier();
                     // The file columns are read by position, 0 to 7, in this order. They must
@@ -181,6 +183,11 @@ namespace Quatevia.ArcanhBase.Service
             }
             catch (Exception ex)
             {
+                // A table created here but not filled is dropped, so the next call loads the file again
+                if (tableCreee)
+                {
+                    Etat.BaseArcanh.DropTable(String.Format(Requetes.DROP_TABLE, NomTable));
+                }
                 throw new Common.ArcanhException(ex, "InitialiserListeOfficiel");
             }
         }
