@@ -114,6 +114,15 @@ namespace Arcanh.Tests
         }
 
         [Fact]
+        public void Transmission_EchecDUnChampNArretePasLesSuivants()
+        {
+            NouvelEtablissement(true); // sans dossier de dépôt : chaque champ échoue
+
+            Assert.False(new TransmissionENCSrv().TraiterArchiveEPMSI("", "VALID", null));
+            Assert.Equal(2, _ecran.Titres.Count); // l'avis de l'identification, un par champ tenté
+        }
+
+        [Fact]
         public void EcranEnvoi_InactifSansClasseurEnregistre()
         {
             NouvelEtablissement(false);

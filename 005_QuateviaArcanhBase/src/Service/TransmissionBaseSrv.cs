@@ -243,7 +243,7 @@ namespace Quatevia.ArcanhBase.Service
                     }
 
                     //transmission à l'epop3
-                    retour = retour && TransmettreArchive(fic.FullName, exp, envEPmsi.ToUpper());
+                    retour = TransmettreArchive(fic.FullName, exp, envEPmsi.ToUpper()) && retour;
 
                     //raz
                     archiveEnc.razArchive();
