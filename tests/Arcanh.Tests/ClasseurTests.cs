@@ -119,13 +119,15 @@ namespace Arcanh.Tests
             IWorksheet da = Feuille(srv.GenererClasseur(null), "1-DA");
             int col = 8;
             while (da.Cells[3, col].Text != "9311101") col++;
-            _base.Ecrire("Onglet_1-DA.txt", "1DA_L001;9311101;12.5", "1DA_L019;9311101;5");
+            // lignes répétées pour une même cellule : texte puis nombre, deux montants dans une cellule en pourcentage
+            da.Cells[7, col].NumberFormat = "0%";
+            _base.Ecrire("Onglet_1-DA.txt", "1DA_L001;9311101;12.5", "1DA_L019;9311101;5", "1DA_L002;9311101;a", "1DA_L002;9311101;4", "1DA_L003;9311101;10", "1DA_L003;9311101;5");
 
             da.Select();
             dsControle ds = new dsControle();
             srv.Importer("TEXT", _base.Dossier + "Onglet_1-DA.txt", ref ds);
-            Assert.Equal("C110", Assert.Single(ds.ERREUR.Rows.Cast<dsControle.ERREURRow>()).CodeControle);
-            Assert.Equal(12.5, da.Cells[5, col].Value);
+            Assert.Equal(new[] { "C110", "C106" }, ds.ERREUR.Rows.Cast<dsControle.ERREURRow>().Select(r => r.CodeControle));
+            Assert.Equal(new object[] { 12.5, 4.0, 0.15 }, new[] { da.Cells[5, col].Value, da.Cells[6, col].Value, da.Cells[7, col].Value });
             Assert.Equal("93111", da.Cells[23, col].Text);
 
             Assert.True(srv.SupprimerDonneesFeuille());

@@ -137,6 +137,7 @@ namespace Quatevia.ArcanhBase.Service
                         {
                             string txt = "";
                             decimal montant = 0;
+                            decimal cumul = 0;
                             string montantTxt = "";
                             //controle code ligne
                             string codeLig = ligneFichier[champLigne].Trim();
@@ -190,22 +191,23 @@ namespace Quatevia.ArcanhBase.Service
 
                                 DataRow enrImport = null;
                                 bool insereLigne = true;
-                                // A row already in the table for the same line index and the same
-                                // column code, compared exactly as typed, is reused. Its amount
-                                // becomes the running total, so two numeric lines "A1;C1;10" and
-                                // "A1;C1;5" end up as one row of 15. A non-numeric value always
-                                // gets a new row. The cell checks below then run on the reused
-                                // row.
+                                // A row holding an amount already in the table for the same line
+                                // index and the same column code, compared exactly as typed, is
+                                // reused. Its amount becomes the running total, so two numeric
+                                // lines "A1;C1;10" and "A1;C1;5" end up as one row of 15. A
+                                // non-numeric value always gets a new row. The cell checks below
+                                // then run on the reused row.
                                 DataRow[] Check = Import.Select("INDEX_COL=" + listeComptes[codeLig.ToUpper()] ?? "");
 
                                 if (Check.Length > 0)
                                 {
-                                    Check = Import.Select("INDEX_COL=" + listeComptes[codeLig.ToUpper()] + " AND SA='" + txt + "'");
+                                    Check = Import.Select("INDEX_COL=" + listeComptes[codeLig.ToUpper()] + " AND SA='" + txt + "' AND MONTANT IS NOT NULL");
 
                                     if (Check.Length > 0 && valeurNumerique)
                                     {
                                         enrImport = Check[0];
-                                        enrImport["MONTANT"] = Decimal.Parse(Check[0]["MONTANT"].ToString()) + montant;
+                                        cumul = Decimal.Parse(Check[0]["MONTANT"].ToString());
+                                        enrImport["MONTANT"] = cumul + montant;
                                         insereLigne = false;
                                     }
                                 }
@@ -275,7 +277,8 @@ namespace Quatevia.ArcanhBase.Service
                                     }
                                     else if (cell.NumberFormatType == NumberFormatType.Percent)
                                     {
-                                        enrImport["MONTANT"] = montant / 100;
+                                        // Only this line's amount is divided: a reused row's total is already a fraction
+                                        enrImport["MONTANT"] = cumul + montant / 100;
                                     }
 
                                     // Validation is evaluated by writing the candidate value into
