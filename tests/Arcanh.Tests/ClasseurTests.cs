@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text;
 using System.Windows.Forms;
 using Quatevia.Arcanh;
 using Quatevia.Arcanh.Domaine;
@@ -133,6 +134,17 @@ namespace Arcanh.Tests
             Assert.True(srv.SupprimerDonneesFeuille());
             Assert.Null(da.Cells[5, col].Value);
             Assert.Equal("93111", da.Cells[23, col].Text);
+        }
+
+        [Fact]
+        public void Export_TexteDansUneCelluleNumerique()
+        {
+            NouvelEtablissement();
+            ClasseurENCSrv srv = new ClasseurENCSrv();
+            Feuille(srv.GenererClasseur(null), "2-PCE").Cells["I7"].Value = "En attente";
+
+            srv.ExporterDonneesSaisies(_base.Dossier + "export");
+            Assert.Contains(";En attente", File.ReadAllText(_base.Dossier + "export/Onglet_2-PCE.txt", Encoding.Default));
         }
 
         [Fact]

@@ -533,7 +533,7 @@ namespace Quatevia.ArcanhBase.Service
             string cellValue = "";
 
             //recherche si on est sur un export classeur -> mettre la formule si elle n'est pas sur ARCANH
-            if (ImportClasseur && cell.Formula.ToLower().IndexOf(".xlsx]") >= 0 || cell.Formula.ToLower().IndexOf(".xls]") >= 0)
+            if (ImportClasseur && (cell.Formula.ToLower().IndexOf(".xlsx]") >= 0 || cell.Formula.ToLower().IndexOf(".xls]") >= 0))
             {//si le classeur ne trouve pas la page -> on demande à l'utilisateur
 
                 // Only an external link that currently evaluates to an error triggers the lookup
@@ -594,7 +594,7 @@ namespace Quatevia.ArcanhBase.Service
                     cellValue = cell.Value.ToString();
                     // A double can print as "1E-05". The custom format with up to 339 optional
                     // digits writes it as "0.00001", so the import can parse it.
-                    if (cell.NumberFormatType != NumberFormatType.Text && cellValue.Contains("E"))
+                    if (cell.NumberFormatType != NumberFormatType.Text && cell.Value is double && cellValue.Contains("E"))
                         cellValue = ((Double)cell.Value).ToString("0." + new string('#', 339));
                 }
             }
