@@ -1481,7 +1481,7 @@ namespace Quatevia.ArcanhBase.Service
                         // Si pas la dernière alors on cascade à droite en fonction du nombre de col actuelle
                         if (SA.Count > 0)
                         {
-                            if (listeSa.Count > l+1 && feuille.Cells[ligneLib, l+debutColonne+1].Text != listeSa[l+1].LibelleSaisi)
+                            if (listeSa.Count > l+1 && feuille.Cells[ligneLib, l+debutColonne+1].Text != listeSa[l+1].CodeSASaisi.Trim())
                             {
                                 // The shift is skipped when it would push columns past finColonne.
                                 // iCol is still increased, so the end of the block stays counted.
