@@ -251,8 +251,14 @@ namespace Quatevia.ArcanhBase.Service
                     ParamSrv pSrv = new ParamSrv();
                     string util = pSrv.ObtenirUtilEnCours();
                     pSrv.EnregistrerUtilEnCours("");
-                    System.IO.File.Copy(Quatevia.ArcanhBase.Domaine.Etat.NomBDDPrincipale, nomSousRepClasseur + "\\" + new System.IO.FileInfo(Quatevia.ArcanhBase.Domaine.Etat.NomBDDPrincipale).Name);
-                    pSrv.EnregistrerUtilEnCours(util);
+                    try
+                    {
+                        System.IO.File.Copy(Quatevia.ArcanhBase.Domaine.Etat.NomBDDPrincipale, nomSousRepClasseur + "\\" + new System.IO.FileInfo(Quatevia.ArcanhBase.Domaine.Etat.NomBDDPrincipale).Name, true);
+                    }
+                    finally
+                    {
+                        pSrv.EnregistrerUtilEnCours(util);
+                    }
 
                     // On supprime les répertoires en plus de 15
                     System.IO.DirectoryInfo di = new System.IO.DirectoryInfo(Quatevia.ArcanhBase.Domaine.Etat.CheminSauvegarde);
