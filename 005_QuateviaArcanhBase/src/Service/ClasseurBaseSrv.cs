@@ -1379,6 +1379,7 @@ namespace Quatevia.ArcanhBase.Service
             // On stocke aussi la ligne si des lib doivent être saisies
             int ligneLib = debutLigne+1;
             int ligneCode = debutLigne;  
+            WorkbookView wbv = null;
 
             try
             {
@@ -1402,7 +1403,7 @@ namespace Quatevia.ArcanhBase.Service
 
 
 
-                WorkbookView wbv = new WorkbookView();
+                wbv = new WorkbookView();
                 wbv.GetLock();
                 wbv.ActiveWorkbook = _workbook;
 
@@ -1533,6 +1534,11 @@ namespace Quatevia.ArcanhBase.Service
             }
             catch (Exception e)
             {
+                // La vue est libérée avant de remonter l'erreur
+                if (wbv != null)
+                {
+                    wbv.ReleaseLock();
+                }
                 string origineError = "Onglet : " + feuille.Name;
                 if (listeSa != null && listeSa.Count > 0)
                 {
