@@ -90,9 +90,21 @@ namespace Arcanh.Tests
             Assert.Equal("2016 2017", _domaine.GetData("annees"));
         }
 
+        [Fact]
+        public void Journal_DansLeDossierDeLAnneeEtDuMois()
+        {
+            Executer(() => _domaine.DoCallBack(DansLeProgramme.Journal));
+            Assert.Contains("trace d'essai", File.ReadAllText(Path.Combine(_racine, "appdata", "ArcanhENC", "LOG", DateTime.Now.ToString("yyyy"), DateTime.Now.ToString("MM"), "log-trace.txt")));
+        }
+
         /// <summary>Exécuté dans le domaine du programme ; les résultats reviennent par SetData.</summary>
         internal static class DansLeProgramme
         {
+            public static void Journal()
+            {
+                Quatevia.ArcanhBase.Common.LogManager.trace("trace d'essai");
+            }
+
             public static void DossierDeLExe()
             {
                 Etat.CheminApplication = AppDomain.CurrentDomain.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;

@@ -75,6 +75,8 @@ namespace Quatevia.ArcanhBase.Common
 
                     // An appender with another name gets the folder path alone as its file name.
                     fileAppender.File = cheminLog + nomFic;
+                    // The appender opens its file under the new path only when its options are activated again.
+                    fileAppender.ActivateOptions();
                 }
             }
             catch (Exception)
