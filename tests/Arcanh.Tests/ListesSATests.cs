@@ -51,6 +51,19 @@ namespace Arcanh.Tests
         }
 
         [Fact]
+        public void ActivitesSSR_EtablissementRTC_AnnulerRechargeSansErreurEnGardantLaColonneRTC()
+        {
+            Etat.TypeLogicel = Etat.EnumTypeLogicel.RTC;
+            ucActivitesSpecifiques_SSR uc = _ecran.Ouvrir(new ucActivitesSpecifiques_SSR());
+            EcranHote.Cliquer(uc, "btAnnuler");
+            Etat.TypeLogicel = Etat.EnumTypeLogicel.ENC;
+
+            Assert.Empty(_ecran.Titres);
+            Assert.Equal(new[] { "Code", "Libellé", "Imputation dans RTC" }, uc.ListeViewSA.Columns.Cast<ColumnHeader>().Select(c => c.Text));
+            Assert.Equal(250, uc.ListeViewSA.Columns[2].Width);
+        }
+
+        [Fact]
         public void Import_CodeInconnuDansLeRapportEtRienDEnregistre()
         {
             _ecran.Fichier = _base.Dossier + "import.txt";

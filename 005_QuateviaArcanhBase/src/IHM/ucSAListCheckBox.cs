@@ -262,8 +262,9 @@ namespace Quatevia.ArcanhBase.IHM
                     if (Etat.Etablissement.TypeLogiciel == Etat.EnumTypeLogicel.RTC)
                     {
                         ListViewSA.Columns[1].Width = (550 - widthMax);
-                        ListViewSA.Columns[3].Width = 250;
-                        if (ListViewSA.Columns.Count > 2) ListViewSA.Columns.RemoveAt(2);
+                        // The RTC column is the last one, fourth before the removal and third after it.
+                        ListViewSA.Columns[ListViewSA.Columns.Count - 1].Width = 250;
+                        if (ListViewSA.Columns.Count > 3) ListViewSA.Columns.RemoveAt(2);
                     }
                 }
                 else
