@@ -65,6 +65,20 @@ namespace Arcanh.Tests
         }
 
         [Fact]
+        public void SAC_SSR_SectionDontLeCodeNEstPlusDansLaListeOfficielleAffichee()
+        {
+            new SAC_SSRSrv().Enregistrer(new SABase { Id = -1, IdEtab = 1, RacineSA = "93421", SuffixeSaisi = "", LibelleSaisi = "Adultes" });
+            new SAC_SSRSrv().Enregistrer(new SABase { Id = -1, IdEtab = 1, RacineSA = "93499", SuffixeSaisi = "", LibelleSaisi = "Ancienne section" });
+            // écran non affiché : affiché, une erreur d'affichage de la section reviendrait à chaque fermeture de son message
+            ucSAC_SSR uc = new ucSAC_SSR();
+            DataGridView grille = EcranHote.Champ<DataGridView>(uc, "grSAC");
+            grille.CurrentCell = grille.Rows[1].Cells[0];
+
+            Assert.Empty(_ecran.Titres);
+            Assert.Equal(new[] { "99", "Ancienne section", "" }, new[] { "edCodeSA", "edLibelleSaisi", "edLibelleOfficiel" }.Select(c => EcranHote.Champ<TextBox>(uc, c).Text));
+        }
+
+        [Fact]
         public void SAC_SSR_SuffixeNonEntierRefuse()
         {
             ucSAC_SSR uc = Ouvrir();

@@ -644,7 +644,8 @@ namespace Quatevia.Arcanh
                     edCodeSA.Text = sa.RacineSA.Remove(0, tbRacine.Text.Length);
                     edSuffixe.Text = sa.SuffixeSaisi;
                     edLibelleSaisi.Text = sa.LibelleSaisi;
-                    edLibelleOfficiel.Text = RechercherLibelleOfficiel().Libelle;
+                    // A stored code no longer in the official list shows an empty official label.
+                    edLibelleOfficiel.Text = RechercherLibelleOfficiel()?.Libelle;
                     gbSA.Text = "SA : " + sa.CodeSASaisi;
                 }
                 Etat.ModifEnCours = false;
