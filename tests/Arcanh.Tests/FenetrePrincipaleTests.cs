@@ -53,7 +53,7 @@ namespace Arcanh.Tests
         [Fact]
         public void VersionDispo_QuestionSeulementPourUneVersionPlusRecente()
         {
-            using (EPmsiInfoTests.ServeurEPmsi serveur = new EPmsiInfoTests.ServeurEPmsi("OK\r\n2016.4.0\r\n2016.6.0\r\n", "OK\r\n2016.4.0\r\n2016.5.0.0\r\n"))
+            using (EPmsiInfoTests.ServeurEPmsi serveur = new EPmsiInfoTests.ServeurEPmsi("OK\r\n2016.4.0\r\n2016.5.0.0\r\n2016.6.0\r\n", "OK\r\n2016.4.0\r\n2016.5.0.0\r\n"))
             {
                 // URL_EPMSI pointe sur le serveur de test ; la plateforme (dossier de dépôt) est le dossier de l'exe
                 string config = Path.Combine(_programme._app, "Quatevia.Arcanh.exe.config");

@@ -673,16 +673,17 @@ namespace Quatevia.ArcanhBase.IHM
                     // Non-numeric characters are stripped before parsing, so a label such as
                     // "v26.01.03b" parses as 26.01.03.
                     Version derniereVersion = new Version(Regex.Replace(derniere.Version, @"[^0-9.]", ""));
-                    bool beta = false;
+                    bool beta = true;
 
                     foreach (VersionLogiciel verLog in lstVersionLog)
                     {
                         Version vers = new Version(Regex.Replace(verLog.Version, @"[^0-9.]", ""));
-                        // An exact match between the running version and a listed version sets the
-                        // beta flag, which suppresses the prompt.
-                        if (versionLogiciel == vers) // la version courante est une version 'Béta'
+                        // A running version missing from the published list is a beta, for which the
+                        // prompt is suppressed. A listed version is compared on its own number of
+                        // parts, so "2016.5.0" matches the running 2016.5.0.0.
+                        if (versionLogiciel.ToString(vers.ToString().Split('.').Length) == vers.ToString()) // la version courante est publiée : ce n'est pas une version 'Béta'
                         {
-                            beta = true;
+                            beta = false;
                         }
                     }
 
