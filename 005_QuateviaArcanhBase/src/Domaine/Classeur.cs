@@ -182,10 +182,9 @@ namespace Quatevia.ArcanhBase.Domaine
                             lstCOLS.Add(codeAA, new COLS(codeAA));
                             lstCOLS[codeAA].debCol = iCo;
 
-                            // This check is case-sensitive, unlike the scan in the constructor, so
-                            // a lower-case "masquer" column can still become the first table
-                            // column.
-                            if ((!feuille.Cells[0, iCo].Text.Contains("MASQUER"))
+                            // Case-insensitive like the scan in the constructor, so a column it
+                            // hides never becomes the first table column.
+                            if ((!feuille.Cells[0, iCo].Text.ToUpper().Contains("MASQUER"))
                                 && (lstCOLS.NumPremColTab == -1))
                             {
                                 lstCOLS.NumPremColTab = iCo;

@@ -137,7 +137,7 @@ namespace Quatevia.ArcanhBase.Domaine
 
                // Groups the table rows by the type text in ColTypeSA. A type seen again later
                // keeps its first Debut and extends Fin.
-               if(ColTypeSA > 0)
+               if(ColTypeSA > 0 && TabLigneDeb >= 0)
                {
                    _plagLignes = new PlageCOL(ColTypeSA);
                    string typeSA = "";
@@ -214,7 +214,7 @@ namespace Quatevia.ArcanhBase.Domaine
         /// <summary>
         /// Scans columns 3 to 999 of the row. Each distinct text is a type with its columns in
         /// ListIdxCol. NumPremColTab is the first new type's column whose row-0 cell does not
-        /// contain "MASQUER". This test is case-sensitive, unlike the constructor's.
+        /// contain "MASQUER", in any case like the constructor's test.
         /// </summary>
         public PlageCOL ObtenirPlageColonne(IWorksheet feuille, int numLigne)
         {
@@ -233,15 +233,15 @@ namespace Quatevia.ArcanhBase.Domaine
                             retour.Add(typeSA, new COLS(typeSA));
                             retour[typeSA].debCol = numCol;
 
-                            if (!feuille.Cells[0, numCol].Text.Contains("MASQUER") && retour.NumPremColTab == -1) { retour.NumPremColTab = numCol; }
+                            if (!feuille.Cells[0, numCol].Text.ToUpper().Contains("MASQUER") && retour.NumPremColTab == -1) { retour.NumPremColTab = numCol; }
                         }
                         retour[typeSA].FinCol = numCol;
                         retour[typeSA].ListIdxCol.Add(numCol);
                     }
                 }
                 // typeSA holds the text of the rightmost non-empty cell, and its Fin is that
-                // column, so NumDerColTab is the last filled column in the scan.
-                retour.NumDerColTab = retour[typeSA].FinCol;
+                // column, so NumDerColTab is the last filled column in the scan (-1 if none).
+                if (retour.ContainsKey(typeSA)) retour.NumDerColTab = retour[typeSA].FinCol;
                 return retour;
             }
             catch (Exception e)
