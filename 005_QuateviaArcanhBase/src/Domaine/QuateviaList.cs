@@ -43,11 +43,11 @@ namespace Quatevia.ArcanhBase.Domaine
         }
 
         /// <summary>
-        /// Only resets direction and property; the list keeps its current order and _isSorted stays
-        /// as it was.
+        /// Resets direction and property and clears the sorted flag; the list keeps its current order.
         /// </summary>
         protected override void RemoveSortCore()
         {
+            _isSorted = false;
             _sortDirection = ListSortDirection.Ascending;
             _sortProperty = null;
         }
