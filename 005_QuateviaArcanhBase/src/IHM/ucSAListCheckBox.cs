@@ -403,6 +403,7 @@ namespace Quatevia.ArcanhBase.IHM
                     fen.NomDataTable = "ERREUR";
                     fen.TitreFenetre = "Résultat de l'import";
                     fen.ShowDialog();
+                    fen.Dispose();
                 }
 
                 // The list is reloaded only when nothing blocked, so a failed import leaves the

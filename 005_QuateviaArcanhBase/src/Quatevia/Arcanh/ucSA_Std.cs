@@ -364,7 +364,7 @@ namespace Quatevia.Arcanh
                     else if (resultImport.Tables["ERREUR"].Rows.Count > 0)
                         MessageEnc.MessageInfo("Information", "Echec de l'import (voir rapport d'erreur)");
 
-                    new frmReportView()
+                    using (frmReportView rapport = new frmReportView()
                     {
                         ModuleRapport = frmReportView.Module.Erreur,
                         RepertoireTravail = Etat.CheminEtablissement + "\\",
@@ -372,7 +372,8 @@ namespace Quatevia.Arcanh
                         Nomfichierhtml = "ErreurImportSA.html",
                         NomDataTable = "ERREUR",
                         TitreFenetre = "Résultat de l'import"
-                    }.ShowDialog();
+                    })
+                        rapport.ShowDialog();
 
                 }
                 else
@@ -430,6 +431,7 @@ namespace Quatevia.Arcanh
                     frm.NomDataTable = "SAC_STD2";
 
                 frm.ShowDialog();
+                frm.Dispose();
             }
             catch (Exception ex)
             {
