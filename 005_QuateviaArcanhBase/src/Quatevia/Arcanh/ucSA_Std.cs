@@ -836,10 +836,10 @@ namespace Quatevia.Arcanh
                 {
                   
                     // The compared key is prefix + code + suffix. Each list entry's CodeSASaisi is
-                    // trimmed and lower-cased before comparison, while the typed key is not. The
+                    // trimmed and lower-cased before comparison, and so is the typed key. The
                     // current row's own index is skipped, so re-saving a row does not count as a
                     // duplicate of itself.
-                    racineCodeSA = tbRacine.Text + edCodeSA.Text.Trim() + edSuffixe.Text;
+                    racineCodeSA = (tbRacine.Text + edCodeSA.Text.Trim() + edSuffixe.Text.Trim()).ToLower();
                     if (etab.CodeSASaisi.Trim().ToLower().Equals(racineCodeSA) && grSAC.CurrentRow.Index != indexCourant)
                     {
                         MessageEnc.MesssageToolTip(String.Empty, "Cette section existe déjà", edCodeSA);
