@@ -978,8 +978,6 @@ namespace Quatevia.Arcanh
 
                     MessageEnc.MesssageToolTip(string.Empty, "Données enregistrées avec succès", this.lblInfoBulle);
                 }
-
-                Etat.ModifEnCours = false;
             }
             catch (Exception ex)
             {

@@ -57,6 +57,9 @@ namespace Arcanh.Tests
             Assert.True(uc.Ajouter());
             Saisir(uc, "999", "", "Inconnue", "rbInterne");
             Assert.False(uc.EnregistrerSaisie());
+            // Valider refusé : la saisie reste à enregistrer
+            EcranHote.Cliquer(uc, "btValider");
+            Assert.True(Etat.ModifEnCours);
 
             uc = _ecran.Ouvrir(new ucSAMT());
             Assert.Equal(1, Lignes(uc, "grSAMT"));
