@@ -1162,8 +1162,8 @@ namespace Quatevia.Arcanh
                 this.CtrlNatureUO() ;
 
                 
-                // Picking from the lookup is not counted as a pending modification.
-                Etat.ModifEnCours = false;
+                // Picking from the lookup counts as a pending modification.
+                Etat.ModifEnCours = true;
             }
             catch (Exception ex)
             {

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Quatevia.Arcanh;
 using Quatevia.Arcanh.Domaine;
@@ -67,6 +68,20 @@ namespace Arcanh.Tests
             SAMT samt = Assert.Single(new SAMT_Srv().ObtenirLesSAMT());
             Assert.Equal(new object[] { "9331101", SAMT.EnumModeSAMT.SousTraitance, "Séances" }, new object[] { samt.CodeSASaisi, samt.ModeSAMT, samt.NatureUO });
             Assert.Empty(_ecran.Titres);
+        }
+
+        [Fact]
+        public void SAMT_CodeChoisiDansLaListeResteAEnregistrer()
+        {
+            ucSAMT uc = _ecran.Ouvrir(new ucSAMT());
+            // choix dans la liste de la zone de code (comme Entrée sur la ligne choisie)
+            TextBox code = EcranHote.Champ<TextBox>(uc, "edCodeSA");
+            code.Focus();
+            code.Text = "311";
+            code.GetType().GetMethod("Selectionner", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(code, null);
+
+            Assert.Equal("Hémodialyse", EcranHote.Champ<Control>(uc, "edLibelleOfficiel").Text);
+            Assert.True(Etat.ModifEnCours);
         }
 
         [Fact]
