@@ -904,6 +904,7 @@ namespace Quatevia.Arcanh
                     frm.NomDataTable = "ERREUR";
                     frm.TitreFenetre = "Résultat de l'import des SAMT produisant des actes";
                     frm.ShowDialog();
+                    frm.Dispose();
                 }
                 else
                 {
@@ -956,6 +957,7 @@ namespace Quatevia.Arcanh
 
 
                 frm.ShowDialog();
+                frm.Dispose();
             }
             catch (Exception ex)
             {
