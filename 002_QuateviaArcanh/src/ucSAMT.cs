@@ -836,12 +836,13 @@ namespace Quatevia.Arcanh
                 }
             }
 
+            OpenFileDialog ofDial = null;
             try
             {
                 dsControle leControle = null;
 
                 // Options
-                OpenFileDialog ofDial = new OpenFileDialog();
+                ofDial = new OpenFileDialog();
                 // Cancelling the file dialog leaves the list unchanged.
                 if (ofDial.ShowDialog(this) != DialogResult.OK)
                 {
@@ -922,6 +923,7 @@ namespace Quatevia.Arcanh
             }
             finally
             {
+                if (ofDial != null) ofDial.Dispose();
                 Cursor.Current = Cursors.Default;
             }
         }
