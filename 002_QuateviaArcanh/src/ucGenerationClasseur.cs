@@ -92,6 +92,7 @@ namespace Quatevia.Arcanh
                 {
                     frm.ShowDialog(this.Parent);
                 }
+                frm.Dispose();
             }
             catch (ArcanhException eArcanh)
             {
