@@ -79,6 +79,11 @@ namespace Quatevia.Arcanh
                 // info message, then Main returns.
                 MessageEnc.MessageInfo("Fermeture de l'application", ex.Message);
             }
+            finally
+            {
+                if (lecteurSignature != null)
+                    lecteurSignature.Close();
+            }
         }
 
         /// <summary>
