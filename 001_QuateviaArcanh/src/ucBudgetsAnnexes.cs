@@ -34,6 +34,7 @@ namespace Quatevia.Arcanh
             if (Etat.Etablissement != null && ((EtablissementENC)Etat.Etablissement).EtablissementPublic)
             {
                 TexteMessageInfo = "";
+                this.Text = "Budgets annexes";
                 ListeViewSA.Enabled = true;
                 BoutonsActionsEnabled = true;
                 ListeViewSA.ForeColor = System.Drawing.Color.Black;
