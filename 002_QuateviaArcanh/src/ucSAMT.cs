@@ -665,8 +665,9 @@ namespace Quatevia.Arcanh
                     this.edCodeSA.Text = samt.RacineSA.Remove(0, this.tbRacine.Text.Length);
                     this.edSuffixe.Text = samt.SuffixeSaisi;
                     this.edLibelleSaisi.Text = samt.LibelleSaisi;
-                    this.edLibelleOfficiel.Text = this.RechercherLibelleOfficiel().Libelle;
-                    this.tbNatureUO.Text = this.RechercherLibelleOfficiel().NatureUoENC;
+                    // A stored code no longer in the official list shows an empty official label.
+                    this.edLibelleOfficiel.Text = this.RechercherLibelleOfficiel()?.Libelle;
+                    this.tbNatureUO.Text = this.RechercherLibelleOfficiel()?.NatureUoENC;
 
                     this.rbAmbulatoire.Checked = (samt.TypeSAMT == SAMT.EnumTypeSAMT.Ambulatoire);
                     this.rbNonAmbulatoire.Checked = (samt.TypeSAMT == SAMT.EnumTypeSAMT.NonAmbulatoire);

@@ -85,6 +85,18 @@ namespace Arcanh.Tests
         }
 
         [Fact]
+        public void SAMT_SectionDontLeCodeNEstPlusDansLaListeOfficielleAffichee()
+        {
+            new SAMT_Srv().Enregistrer(new SAMT { IdEtab = 1, RacineSA = "93399", LibelleSaisi = "Ancienne", ModeSAMT = SAMT.EnumModeSAMT.Interne });
+            // écran non affiché, comme pour ucSA_Std : l'erreur d'affichage reviendrait à chaque fermeture de son message
+            ucSAMT uc = new ucSAMT();
+            EcranHote.Champ<DataGridView>(uc, "grSAMT").CurrentCell = EcranHote.Champ<DataGridView>(uc, "grSAMT").Rows[0].Cells[0];
+
+            Assert.Empty(_ecran.Titres);
+            Assert.Equal(new[] { "399", "Ancienne", "" }, new[] { "edCodeSA", "edLibelleSaisi", "edLibelleOfficiel" }.Select(c => EcranHote.Champ<Control>(uc, c).Text));
+        }
+
+        [Fact]
         public void SAC_MCO_AjouteeRelueEtDoublonRefuse()
         {
             ucSAC_MCO uc = _ecran.Ouvrir(new ucSAC_MCO());
