@@ -452,9 +452,11 @@ namespace Quatevia.Arcanh.Service
             }
             finally
             {
-                // The workbook is closed only while its set still holds the lock taken at line
-                // 322. Reaching this point without the lock leaves the workbook open.
-                if (_workBook != null && _workBook.WorkbookSet.HasLock)
+                // The lock is taken again when the sheet exports have released it, then the
+                // workbook is closed.
+                if (_workBook != null && !_workBook.WorkbookSet.HasLock)
+                    _workBook.WorkbookSet.GetLock();
+                if (_workBook != null)
                     _workBook.Close();
             }
         }
