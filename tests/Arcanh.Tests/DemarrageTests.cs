@@ -27,7 +27,7 @@ namespace Arcanh.Tests
         public DemarrageTests()
         {
             string ici = AppDomain.CurrentDomain.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar);
-            string sortie = Path.GetFullPath(Path.Combine(ici, "..", "..", "..", "..", "..", "001_QuateviaArcanh", "bin", new DirectoryInfo(ici).Parent.Name, "net48"));
+            string sortie = Path.GetFullPath(Path.Combine(ici, "..", "..", "..", "..", "..", "Quatevia.Arcanh", "bin", new DirectoryInfo(ici).Parent.Name, "net48"));
             _app = Path.Combine(_racine, "app");
             foreach (string f in Directory.GetFiles(sortie, "*", SearchOption.AllDirectories))
             {
