@@ -31,7 +31,7 @@ namespace Quatevia.Arcanh
             string environnement = new ParamSrv().ObtenirEnvironnementPMSI();
             // " - environment" is appended only when the PMSI environment setting is non-empty.
             this.Text = "Envoi de l'ENC vers la plateforme" + (String.IsNullOrEmpty(environnement) ? "" : " - " + environnement);
-            this.lblTitre.Text = this.Text; ;
+            this.lblTitre.Text = this.Text;
 
             // Must follow InitializeComponent, which creates ucEnvoiEPMSI.
             ucEnvoiEPMSI.ClasseTransmission = new TransmissionENCSrv();
@@ -49,7 +49,7 @@ namespace Quatevia.Arcanh
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void ucEnvoiMCO_Load(object sender, EventArgs e)
+        private void ucEnvoiENC_Load(object sender, EventArgs e)
         {
             // Checks run in order. The first one that fails shows a single message and disables
             // the screen. With no current establishment, no check runs and the screen stays
@@ -150,7 +150,7 @@ namespace Quatevia.Arcanh
             this.Controls.Add(this.ucEnvoiEPMSI);
             this.Name = "ucEnvoiENC";
             this.Size = new Size(604, 371);
-            this.Load += new EventHandler(this.ucEnvoiMCO_Load);
+            this.Load += new EventHandler(this.ucEnvoiENC_Load);
             this.ResumeLayout(false);
         }
     }
