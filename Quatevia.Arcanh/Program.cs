@@ -1,5 +1,4 @@
 using System;
-using System.Collections.ObjectModel;
 using System.Configuration;
 using System.Diagnostics;
 using System.IO;
@@ -96,7 +95,7 @@ namespace Quatevia.Arcanh
             string finessEtabCourant = new ParamSrv().Obtenir_FinessEtabCourant();
             if (!string.IsNullOrEmpty(finessEtabCourant))
             {
-                foreach (EtablissementENC etablissement in (Collection<EtablissementENC>)new EtablissementSrv().ObtenirLesEtablissements())
+                foreach (EtablissementENC etablissement in new EtablissementSrv().ObtenirLesEtablissements())
                 {
                     // The loop does not stop on a match, so if several rows match, the last one
                     // wins. If none match, the current establishment is left as it was.
