@@ -59,10 +59,9 @@ namespace Quatevia.Arcanh
                         bulle.Blend(); // effet fondu en entrée !!! surtout ne pas le mettre en debogage, ça empêche la fermeture de la SpeechBalloon
 
                     // création du fichier d'export pour ARAMIS
-                    FileInfo fichier = null;
                     // Forwards each step (total steps, current step, message) to the progress
                     // control, and returns the created archive.
-                    fichier = new TransmissionENCSrv().ExporterVersAramis(dlg.SelectedPath, (int nbEtapes, int etapeEnCours, string message) => { progress.Progresser(nbEtapes, etapeEnCours, message); });
+                    FileInfo fichier = new TransmissionENCSrv().ExporterVersAramis(dlg.SelectedPath, (int nbEtapes, int etapeEnCours, string message) => { progress.Progresser(nbEtapes, etapeEnCours, message); });
 
                     // on ferme cette bulle
                     bulle.Close();
