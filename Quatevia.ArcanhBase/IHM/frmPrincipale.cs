@@ -329,8 +329,8 @@ namespace Quatevia.ArcanhBase.IHM
                 if (!string.IsNullOrEmpty(e.Node.Tag.ToString()))
                 {
                     bool laRestri = Etat.Etablissement != null;
-                    ucMessage msg1 = new ucMessage("Impossible d'accéder à cette rubrique, vous devez sélectionner un établissement courant");
-                    ucMessage msg2 = new ucMessage("Impossible d'accéder à cette rubrique, votre établissement n'est pas concerné");
+                    ucMessage msgSansEtablissement = new ucMessage("Impossible d'accéder à cette rubrique, vous devez sélectionner un établissement courant");
+                    ucMessage msgNonConcerne = new ucMessage("Impossible d'accéder à cette rubrique, votre établissement n'est pas concerné");
 
                     String tag = e.Node.Tag.ToString();
 
@@ -345,68 +345,68 @@ namespace Quatevia.ArcanhBase.IHM
                     switch (tag)
                     {
                         case "Quatevia.ArcanhBase.IHM.ucLogistMedicale":
-                            current = laRestri ? new ucSAListCheckBox(SABAseSrv.TypeTableSAListe.LM, e.Node.Text) : (cadreBase)msg1;
+                            current = laRestri ? new ucSAListCheckBox(SABAseSrv.TypeTableSAListe.LM, e.Node.Text) : (cadreBase)msgSansEtablissement;
                             break;
 
                         case "Quatevia.ArcanhBase.IHM.ucLGG":
-                            current = laRestri ? new ucSAListCheckBox(SABAseSrv.TypeTableSAListe.LGG, e.Node.Text) : (cadreBase)msg1;
+                            current = laRestri ? new ucSAListCheckBox(SABAseSrv.TypeTableSAListe.LGG, e.Node.Text) : (cadreBase)msgSansEtablissement;
                             break;
 
                         case "Quatevia.ArcanhBase.IHM.ucActSubs":
-                            current = laRestri ? new ucSAListCheckBox(SABAseSrv.TypeTableSAListe.ActSubs, e.Node.Text) : (cadreBase)msg1;
+                            current = laRestri ? new ucSAListCheckBox(SABAseSrv.TypeTableSAListe.ActSubs, e.Node.Text) : (cadreBase)msgSansEtablissement;
                             break;
 
                         case "Quatevia.ArcanhBase.IHM.ucStructure":
-                            current = laRestri ? new ucSAListCheckBox(SABAseSrv.TypeTableSAListe.Structure, e.Node.Text) : (cadreBase)msg1;
+                            current = laRestri ? new ucSAListCheckBox(SABAseSrv.TypeTableSAListe.Structure, e.Node.Text) : (cadreBase)msgSansEtablissement;
                             break;
 
                         case "Quatevia.ArcanhBase.IHM.ucBudgetsAnnexes":
-                            current = laRestri ? new ucSAListCheckBox(SABAseSrv.TypeTableSAListe.BudgetsAnnexes, e.Node.Text) : (cadreBase)msg1;
+                            current = laRestri ? new ucSAListCheckBox(SABAseSrv.TypeTableSAListe.BudgetsAnnexes, e.Node.Text) : (cadreBase)msgSansEtablissement;
                             break;
 
                         case "Quatevia.ArcanhBase.IHM.ucCorrespSABase":
-                            current = laRestri ? (cadreBase)new ucCorrespSABase() : (cadreBase)msg1;
+                            current = laRestri ? (cadreBase)new ucCorrespSABase() : (cadreBase)msgSansEtablissement;
                             break;
 
                         case "Quatevia.ArcanhBase.IHM.ucConsultSoinsExt":
-                            current = laRestri ? new ucSAListCheckBox(SABAseSrv.TypeTableSAListe.ConsultSoinsExt, e.Node.Text) : (cadreBase)msg1;
+                            current = laRestri ? new ucSAListCheckBox(SABAseSrv.TypeTableSAListe.ConsultSoinsExt, e.Node.Text) : (cadreBase)msgSansEtablissement;
                             break;
 
                         case "Quatevia.Arcanh.ucSAC_MCO":
                             // With no current establishment and a built control, the message
                             // asking for an establishment is shown; otherwise the establishment's
                             // flag chooses between the screen and the "not concerned" message.
-                            current = !laRestri && _refUc != null ? (cadreBase) msg1 : Etat.Etablissement.EncMCO == true ? (cadreBase)_refUc : msg2;
+                            current = !laRestri && _refUc != null ? (cadreBase) msgSansEtablissement : Etat.Etablissement.EncMCO == true ? (cadreBase)_refUc : msgNonConcerne;
                             break;
 
                         case "Quatevia.Arcanh.ucActivitesSpecifiques_MCO":
-                            current = !laRestri && _refUc != null ? (cadreBase)msg1 : Etat.Etablissement.SanitaireMCO == true || Etat.Etablissement.SanitaireHAD == true ? (cadreBase)_refUc : msg2;
+                            current = !laRestri && _refUc != null ? (cadreBase)msgSansEtablissement : Etat.Etablissement.SanitaireMCO == true || Etat.Etablissement.SanitaireHAD == true ? (cadreBase)_refUc : msgNonConcerne;
                             break;
 
                         case "Quatevia.Arcanh.ucSAIntervenants":
-                            current = !laRestri && _refUc != null ? (cadreBase)msg1 : Etat.Etablissement.EncHAD == true ? (cadreBase)_refUc : msg2;
+                            current = !laRestri && _refUc != null ? (cadreBase)msgSansEtablissement : Etat.Etablissement.EncHAD == true ? (cadreBase)_refUc : msgNonConcerne;
                             break;
 
                         case "Quatevia.Arcanh.ucSAC_SSR":
-                            current = !laRestri && _refUc != null ? (cadreBase)msg1 : Etat.Etablissement.EncSSR == true ? (cadreBase)_refUc : msg2;
+                            current = !laRestri && _refUc != null ? (cadreBase)msgSansEtablissement : Etat.Etablissement.EncSSR == true ? (cadreBase)_refUc : msgNonConcerne;
                             break;
                         case "Quatevia.Arcanh.ucSAMTMetier":
-                            current = !laRestri && _refUc != null ? (cadreBase)msg1 : Etat.Etablissement.EncSSR == true ? (cadreBase)_refUc : msg2;
+                            current = !laRestri && _refUc != null ? (cadreBase)msgSansEtablissement : Etat.Etablissement.EncSSR == true ? (cadreBase)_refUc : msgNonConcerne;
                             break;
                         case "Quatevia.Arcanh.ucSAMTPlateaux":
-                            current = !laRestri && _refUc != null ? (cadreBase)msg1 : Etat.Etablissement.EncSSR == true ? (cadreBase)_refUc : msg2;
+                            current = !laRestri && _refUc != null ? (cadreBase)msgSansEtablissement : Etat.Etablissement.EncSSR == true ? (cadreBase)_refUc : msgNonConcerne;
                             break;
 
                         case "Quatevia.Arcanh.ucActivitesSpecifiques_SSR":
-                            current = !laRestri && _refUc != null ? (cadreBase)msg1 : Etat.Etablissement.SanitaireSSR == true ? (cadreBase)_refUc : msg2;
+                            current = !laRestri && _refUc != null ? (cadreBase)msgSansEtablissement : Etat.Etablissement.SanitaireSSR == true ? (cadreBase)_refUc : msgNonConcerne;
                             break;
 
                         case "Quatevia.Arcanh.ucSAC_PSY":
-                            current = !laRestri && _refUc != null ? (cadreBase)msg1 : Etat.Etablissement.SanitairePSY == true || Etat.Etablissement.EnquetePsy == true ? (cadreBase)_refUc : msg2;
+                            current = !laRestri && _refUc != null ? (cadreBase)msgSansEtablissement : Etat.Etablissement.SanitairePSY == true || Etat.Etablissement.EnquetePsy == true ? (cadreBase)_refUc : msgNonConcerne;
                             break;
 
                         case "Quatevia.Arcanh.ucActivitesSpecifiques_PSY":
-                            current = !laRestri && _refUc != null ? (cadreBase)msg1 : Etat.Etablissement.SanitairePSY == true || Etat.Etablissement.EnquetePsy == true ? (cadreBase)_refUc : msg2;
+                            current = !laRestri && _refUc != null ? (cadreBase)msgSansEtablissement : Etat.Etablissement.SanitairePSY == true || Etat.Etablissement.EnquetePsy == true ? (cadreBase)_refUc : msgNonConcerne;
                             break;
 
                         default:
@@ -414,18 +414,18 @@ namespace Quatevia.ArcanhBase.IHM
                             {
                                 // Without a built control the fallback is the message asking for
                                 // an establishment, even when one is selected.
-                                current = _refUc != null ? (cadreBase)_refUc : msg1;
+                                current = _refUc != null ? (cadreBase)_refUc : msgSansEtablissement;
                             }
                             else if (e.Node.Tag.ToString().Contains("ucIdentification"))
                             {
                                 // The identification screen is the only one reachable without a
                                 // current establishment; the title is refreshed first.
                                 this.SelectionEtablissement(true);
-                                current = _refUc != null ? (cadreBase)_refUc : msg1;
+                                current = _refUc != null ? (cadreBase)_refUc : msgSansEtablissement;
                             }
                             else
                             {
-                                current = msg1;
+                                current = msgSansEtablissement;
                             }
                             break;
                     }
