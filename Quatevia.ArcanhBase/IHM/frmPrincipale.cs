@@ -328,7 +328,7 @@ namespace Quatevia.ArcanhBase.IHM
 
                 if (!string.IsNullOrEmpty(e.Node.Tag.ToString()))
                 {
-                    bool laRestri = Etat.Etablissement != null;
+                    bool etabSelectionne = Etat.Etablissement != null;
                     ucMessage msgSansEtablissement = new ucMessage("Impossible d'accéder à cette rubrique, vous devez sélectionner un établissement courant");
                     ucMessage msgNonConcerne = new ucMessage("Impossible d'accéder à cette rubrique, votre établissement n'est pas concerné");
 
@@ -345,72 +345,72 @@ namespace Quatevia.ArcanhBase.IHM
                     switch (tag)
                     {
                         case "Quatevia.ArcanhBase.IHM.ucLogistMedicale":
-                            current = laRestri ? new ucSAListCheckBox(SABAseSrv.TypeTableSAListe.LM, e.Node.Text) : (cadreBase)msgSansEtablissement;
+                            current = etabSelectionne ? new ucSAListCheckBox(SABAseSrv.TypeTableSAListe.LM, e.Node.Text) : (cadreBase)msgSansEtablissement;
                             break;
 
                         case "Quatevia.ArcanhBase.IHM.ucLGG":
-                            current = laRestri ? new ucSAListCheckBox(SABAseSrv.TypeTableSAListe.LGG, e.Node.Text) : (cadreBase)msgSansEtablissement;
+                            current = etabSelectionne ? new ucSAListCheckBox(SABAseSrv.TypeTableSAListe.LGG, e.Node.Text) : (cadreBase)msgSansEtablissement;
                             break;
 
                         case "Quatevia.ArcanhBase.IHM.ucActSubs":
-                            current = laRestri ? new ucSAListCheckBox(SABAseSrv.TypeTableSAListe.ActSubs, e.Node.Text) : (cadreBase)msgSansEtablissement;
+                            current = etabSelectionne ? new ucSAListCheckBox(SABAseSrv.TypeTableSAListe.ActSubs, e.Node.Text) : (cadreBase)msgSansEtablissement;
                             break;
 
                         case "Quatevia.ArcanhBase.IHM.ucStructure":
-                            current = laRestri ? new ucSAListCheckBox(SABAseSrv.TypeTableSAListe.Structure, e.Node.Text) : (cadreBase)msgSansEtablissement;
+                            current = etabSelectionne ? new ucSAListCheckBox(SABAseSrv.TypeTableSAListe.Structure, e.Node.Text) : (cadreBase)msgSansEtablissement;
                             break;
 
                         case "Quatevia.ArcanhBase.IHM.ucBudgetsAnnexes":
-                            current = laRestri ? new ucSAListCheckBox(SABAseSrv.TypeTableSAListe.BudgetsAnnexes, e.Node.Text) : (cadreBase)msgSansEtablissement;
+                            current = etabSelectionne ? new ucSAListCheckBox(SABAseSrv.TypeTableSAListe.BudgetsAnnexes, e.Node.Text) : (cadreBase)msgSansEtablissement;
                             break;
 
                         case "Quatevia.ArcanhBase.IHM.ucCorrespSABase":
-                            current = laRestri ? (cadreBase)new ucCorrespSABase() : (cadreBase)msgSansEtablissement;
+                            current = etabSelectionne ? (cadreBase)new ucCorrespSABase() : (cadreBase)msgSansEtablissement;
                             break;
 
                         case "Quatevia.ArcanhBase.IHM.ucConsultSoinsExt":
-                            current = laRestri ? new ucSAListCheckBox(SABAseSrv.TypeTableSAListe.ConsultSoinsExt, e.Node.Text) : (cadreBase)msgSansEtablissement;
+                            current = etabSelectionne ? new ucSAListCheckBox(SABAseSrv.TypeTableSAListe.ConsultSoinsExt, e.Node.Text) : (cadreBase)msgSansEtablissement;
                             break;
 
                         case "Quatevia.Arcanh.ucSAC_MCO":
                             // With no current establishment and a built control, the message
                             // asking for an establishment is shown; otherwise the establishment's
                             // flag chooses between the screen and the "not concerned" message.
-                            current = !laRestri && _refUc != null ? (cadreBase) msgSansEtablissement : Etat.Etablissement.EncMCO == true ? (cadreBase)_refUc : msgNonConcerne;
+                            current = !etabSelectionne && _refUc != null ? (cadreBase) msgSansEtablissement : Etat.Etablissement.EncMCO == true ? (cadreBase)_refUc : msgNonConcerne;
                             break;
 
                         case "Quatevia.Arcanh.ucActivitesSpecifiques_MCO":
-                            current = !laRestri && _refUc != null ? (cadreBase)msgSansEtablissement : Etat.Etablissement.SanitaireMCO == true || Etat.Etablissement.SanitaireHAD == true ? (cadreBase)_refUc : msgNonConcerne;
+                            current = !etabSelectionne && _refUc != null ? (cadreBase)msgSansEtablissement : Etat.Etablissement.SanitaireMCO == true || Etat.Etablissement.SanitaireHAD == true ? (cadreBase)_refUc : msgNonConcerne;
                             break;
 
                         case "Quatevia.Arcanh.ucSAIntervenants":
-                            current = !laRestri && _refUc != null ? (cadreBase)msgSansEtablissement : Etat.Etablissement.EncHAD == true ? (cadreBase)_refUc : msgNonConcerne;
+                            current = !etabSelectionne && _refUc != null ? (cadreBase)msgSansEtablissement : Etat.Etablissement.EncHAD == true ? (cadreBase)_refUc : msgNonConcerne;
                             break;
 
                         case "Quatevia.Arcanh.ucSAC_SSR":
-                            current = !laRestri && _refUc != null ? (cadreBase)msgSansEtablissement : Etat.Etablissement.EncSSR == true ? (cadreBase)_refUc : msgNonConcerne;
+                            current = !etabSelectionne && _refUc != null ? (cadreBase)msgSansEtablissement : Etat.Etablissement.EncSSR == true ? (cadreBase)_refUc : msgNonConcerne;
                             break;
                         case "Quatevia.Arcanh.ucSAMTMetier":
-                            current = !laRestri && _refUc != null ? (cadreBase)msgSansEtablissement : Etat.Etablissement.EncSSR == true ? (cadreBase)_refUc : msgNonConcerne;
+                            current = !etabSelectionne && _refUc != null ? (cadreBase)msgSansEtablissement : Etat.Etablissement.EncSSR == true ? (cadreBase)_refUc : msgNonConcerne;
                             break;
                         case "Quatevia.Arcanh.ucSAMTPlateaux":
-                            current = !laRestri && _refUc != null ? (cadreBase)msgSansEtablissement : Etat.Etablissement.EncSSR == true ? (cadreBase)_refUc : msgNonConcerne;
+                            current = !etabSelectionne && _refUc != null ? (cadreBase)msgSansEtablissement : Etat.Etablissement.EncSSR == true ? (cadreBase)_refUc : msgNonConcerne;
                             break;
 
                         case "Quatevia.Arcanh.ucActivitesSpecifiques_SSR":
-                            current = !laRestri && _refUc != null ? (cadreBase)msgSansEtablissement : Etat.Etablissement.SanitaireSSR == true ? (cadreBase)_refUc : msgNonConcerne;
+                            current = !etabSelectionne && _refUc != null ? (cadreBase)msgSansEtablissement : Etat.Etablissement.SanitaireSSR == true ? (cadreBase)_refUc : msgNonConcerne;
                             break;
 
                         case "Quatevia.Arcanh.ucSAC_PSY":
-                            current = !laRestri && _refUc != null ? (cadreBase)msgSansEtablissement : Etat.Etablissement.SanitairePSY == true || Etat.Etablissement.EnquetePsy == true ? (cadreBase)_refUc : msgNonConcerne;
+                            current = !etabSelectionne && _refUc != null ? (cadreBase)msgSansEtablissement : Etat.Etablissement.SanitairePSY == true || Etat.Etablissement.EnquetePsy == true ? (cadreBase)_refUc : msgNonConcerne;
                             break;
 
                         case "Quatevia.Arcanh.ucActivitesSpecifiques_PSY":
-                            current = !laRestri && _refUc != null ? (cadreBase)msgSansEtablissement : Etat.Etablissement.SanitairePSY == true || Etat.Etablissement.EnquetePsy == true ? (cadreBase)_refUc : msgNonConcerne;
+                            current = !etabSelectionne && _refUc != null ? (cadreBase)msgSansEtablissement : Etat.Etablissement.SanitairePSY == true || Etat.Etablissement.EnquetePsy == true ? (cadreBase)_refUc : msgNonConcerne;
                             break;
 
                         default:
-                            if (laRestri)
+                            if (etabSelectionne)
                             {
                                 // Without a built control the fallback is the message asking for
                                 // an establishment, even when one is selected.
@@ -602,9 +602,9 @@ namespace Quatevia.ArcanhBase.IHM
 
             try
             {
-                bool laRestriction = Etat.Etablissement != null;
+                bool etabSelectionne = Etat.Etablissement != null;
                 this.Text = Etat.NomProduit + " v" + this.VersionAfficheeTitre;
-                if (laRestriction)
+                if (etabSelectionne)
                 {
                     this.Text += " - " + Etat.Etablissement.Finess + " " + Etat.Etablissement.RaisonSociale;
                     // When the establishment's year is one ahead of the application year, the
