@@ -334,12 +334,12 @@ namespace Quatevia.ArcanhBase.IHM
 
                     String tag = e.Node.Tag.ToString();
 
-                    Control _refUc = null;
+                    Control refUc = null;
                     // Only types outside ArcanhBase are built by reflection from the entry
                     // assembly; ArcanhBase screens are built in the switch.
                     if (e.Node.Tag.ToString().IndexOf("ArcanhBase") < 0)
                     {
-                        _refUc = (Control)Assembly.GetEntryAssembly().CreateInstance(e.Node.Tag.ToString()); // Pour onglets spécifiques : SAC_PSY / SAC_SSR / ....
+                        refUc = (Control)Assembly.GetEntryAssembly().CreateInstance(e.Node.Tag.ToString()); // Pour onglets spécifiques : SAC_PSY / SAC_SSR / ....
                     }
 
                     switch (tag)
@@ -376,37 +376,37 @@ namespace Quatevia.ArcanhBase.IHM
                             // With no current establishment and a built control, the message
                             // asking for an establishment is shown; otherwise the establishment's
                             // flag chooses between the screen and the "not concerned" message.
-                            current = !etabSelectionne && _refUc != null ? (cadreBase) msgSansEtablissement : Etat.Etablissement.EncMCO == true ? (cadreBase)_refUc : msgNonConcerne;
+                            current = !etabSelectionne && refUc != null ? (cadreBase) msgSansEtablissement : Etat.Etablissement.EncMCO == true ? (cadreBase)refUc : msgNonConcerne;
                             break;
 
                         case "Quatevia.Arcanh.ucActivitesSpecifiques_MCO":
-                            current = !etabSelectionne && _refUc != null ? (cadreBase)msgSansEtablissement : Etat.Etablissement.SanitaireMCO == true || Etat.Etablissement.SanitaireHAD == true ? (cadreBase)_refUc : msgNonConcerne;
+                            current = !etabSelectionne && refUc != null ? (cadreBase)msgSansEtablissement : Etat.Etablissement.SanitaireMCO == true || Etat.Etablissement.SanitaireHAD == true ? (cadreBase)refUc : msgNonConcerne;
                             break;
 
                         case "Quatevia.Arcanh.ucSAIntervenants":
-                            current = !etabSelectionne && _refUc != null ? (cadreBase)msgSansEtablissement : Etat.Etablissement.EncHAD == true ? (cadreBase)_refUc : msgNonConcerne;
+                            current = !etabSelectionne && refUc != null ? (cadreBase)msgSansEtablissement : Etat.Etablissement.EncHAD == true ? (cadreBase)refUc : msgNonConcerne;
                             break;
 
                         case "Quatevia.Arcanh.ucSAC_SSR":
-                            current = !etabSelectionne && _refUc != null ? (cadreBase)msgSansEtablissement : Etat.Etablissement.EncSSR == true ? (cadreBase)_refUc : msgNonConcerne;
+                            current = !etabSelectionne && refUc != null ? (cadreBase)msgSansEtablissement : Etat.Etablissement.EncSSR == true ? (cadreBase)refUc : msgNonConcerne;
                             break;
                         case "Quatevia.Arcanh.ucSAMTMetier":
-                            current = !etabSelectionne && _refUc != null ? (cadreBase)msgSansEtablissement : Etat.Etablissement.EncSSR == true ? (cadreBase)_refUc : msgNonConcerne;
+                            current = !etabSelectionne && refUc != null ? (cadreBase)msgSansEtablissement : Etat.Etablissement.EncSSR == true ? (cadreBase)refUc : msgNonConcerne;
                             break;
                         case "Quatevia.Arcanh.ucSAMTPlateaux":
-                            current = !etabSelectionne && _refUc != null ? (cadreBase)msgSansEtablissement : Etat.Etablissement.EncSSR == true ? (cadreBase)_refUc : msgNonConcerne;
+                            current = !etabSelectionne && refUc != null ? (cadreBase)msgSansEtablissement : Etat.Etablissement.EncSSR == true ? (cadreBase)refUc : msgNonConcerne;
                             break;
 
                         case "Quatevia.Arcanh.ucActivitesSpecifiques_SSR":
-                            current = !etabSelectionne && _refUc != null ? (cadreBase)msgSansEtablissement : Etat.Etablissement.SanitaireSSR == true ? (cadreBase)_refUc : msgNonConcerne;
+                            current = !etabSelectionne && refUc != null ? (cadreBase)msgSansEtablissement : Etat.Etablissement.SanitaireSSR == true ? (cadreBase)refUc : msgNonConcerne;
                             break;
 
                         case "Quatevia.Arcanh.ucSAC_PSY":
-                            current = !etabSelectionne && _refUc != null ? (cadreBase)msgSansEtablissement : Etat.Etablissement.SanitairePSY == true || Etat.Etablissement.EnquetePsy == true ? (cadreBase)_refUc : msgNonConcerne;
+                            current = !etabSelectionne && refUc != null ? (cadreBase)msgSansEtablissement : Etat.Etablissement.SanitairePSY == true || Etat.Etablissement.EnquetePsy == true ? (cadreBase)refUc : msgNonConcerne;
                             break;
 
                         case "Quatevia.Arcanh.ucActivitesSpecifiques_PSY":
-                            current = !etabSelectionne && _refUc != null ? (cadreBase)msgSansEtablissement : Etat.Etablissement.SanitairePSY == true || Etat.Etablissement.EnquetePsy == true ? (cadreBase)_refUc : msgNonConcerne;
+                            current = !etabSelectionne && refUc != null ? (cadreBase)msgSansEtablissement : Etat.Etablissement.SanitairePSY == true || Etat.Etablissement.EnquetePsy == true ? (cadreBase)refUc : msgNonConcerne;
                             break;
 
                         default:
@@ -414,14 +414,14 @@ namespace Quatevia.ArcanhBase.IHM
                             {
                                 // Without a built control the fallback is the message asking for
                                 // an establishment, even when one is selected.
-                                current = _refUc != null ? (cadreBase)_refUc : msgSansEtablissement;
+                                current = refUc != null ? (cadreBase)refUc : msgSansEtablissement;
                             }
                             else if (e.Node.Tag.ToString().Contains("ucIdentification"))
                             {
                                 // The identification screen is the only one reachable without a
                                 // current establishment; the title is refreshed first.
                                 this.SelectionEtablissement(true);
-                                current = _refUc != null ? (cadreBase)_refUc : msgSansEtablissement;
+                                current = refUc != null ? (cadreBase)refUc : msgSansEtablissement;
                             }
                             else
                             {
