@@ -365,7 +365,7 @@ namespace Quatevia.ArcanhBase.IHM
                             break;
 
                         case "Quatevia.ArcanhBase.IHM.ucCorrespSABase":
-                            current = etabSelectionne ? (cadreBase)new ucCorrespSABase() : (cadreBase)msgSansEtablissement;
+                            current = etabSelectionne ? new ucCorrespSABase() : (cadreBase)msgSansEtablissement;
                             break;
 
                         case "Quatevia.ArcanhBase.IHM.ucConsultSoinsExt":
@@ -376,37 +376,37 @@ namespace Quatevia.ArcanhBase.IHM
                             // With no current establishment and a built control, the message
                             // asking for an establishment is shown; otherwise the establishment's
                             // flag chooses between the screen and the "not concerned" message.
-                            current = !etabSelectionne && refUc != null ? (cadreBase) msgSansEtablissement : Etat.Etablissement.EncMCO == true ? (cadreBase)refUc : msgNonConcerne;
+                            current = !etabSelectionne && refUc != null ? msgSansEtablissement : Etat.Etablissement.EncMCO == true ? (cadreBase)refUc : msgNonConcerne;
                             break;
 
                         case "Quatevia.Arcanh.ucActivitesSpecifiques_MCO":
-                            current = !etabSelectionne && refUc != null ? (cadreBase)msgSansEtablissement : Etat.Etablissement.SanitaireMCO == true || Etat.Etablissement.SanitaireHAD == true ? (cadreBase)refUc : msgNonConcerne;
+                            current = !etabSelectionne && refUc != null ? msgSansEtablissement : Etat.Etablissement.SanitaireMCO == true || Etat.Etablissement.SanitaireHAD == true ? (cadreBase)refUc : msgNonConcerne;
                             break;
 
                         case "Quatevia.Arcanh.ucSAIntervenants":
-                            current = !etabSelectionne && refUc != null ? (cadreBase)msgSansEtablissement : Etat.Etablissement.EncHAD == true ? (cadreBase)refUc : msgNonConcerne;
+                            current = !etabSelectionne && refUc != null ? msgSansEtablissement : Etat.Etablissement.EncHAD == true ? (cadreBase)refUc : msgNonConcerne;
                             break;
 
                         case "Quatevia.Arcanh.ucSAC_SSR":
-                            current = !etabSelectionne && refUc != null ? (cadreBase)msgSansEtablissement : Etat.Etablissement.EncSSR == true ? (cadreBase)refUc : msgNonConcerne;
+                            current = !etabSelectionne && refUc != null ? msgSansEtablissement : Etat.Etablissement.EncSSR == true ? (cadreBase)refUc : msgNonConcerne;
                             break;
                         case "Quatevia.Arcanh.ucSAMTMetier":
-                            current = !etabSelectionne && refUc != null ? (cadreBase)msgSansEtablissement : Etat.Etablissement.EncSSR == true ? (cadreBase)refUc : msgNonConcerne;
+                            current = !etabSelectionne && refUc != null ? msgSansEtablissement : Etat.Etablissement.EncSSR == true ? (cadreBase)refUc : msgNonConcerne;
                             break;
                         case "Quatevia.Arcanh.ucSAMTPlateaux":
-                            current = !etabSelectionne && refUc != null ? (cadreBase)msgSansEtablissement : Etat.Etablissement.EncSSR == true ? (cadreBase)refUc : msgNonConcerne;
+                            current = !etabSelectionne && refUc != null ? msgSansEtablissement : Etat.Etablissement.EncSSR == true ? (cadreBase)refUc : msgNonConcerne;
                             break;
 
                         case "Quatevia.Arcanh.ucActivitesSpecifiques_SSR":
-                            current = !etabSelectionne && refUc != null ? (cadreBase)msgSansEtablissement : Etat.Etablissement.SanitaireSSR == true ? (cadreBase)refUc : msgNonConcerne;
+                            current = !etabSelectionne && refUc != null ? msgSansEtablissement : Etat.Etablissement.SanitaireSSR == true ? (cadreBase)refUc : msgNonConcerne;
                             break;
 
                         case "Quatevia.Arcanh.ucSAC_PSY":
-                            current = !etabSelectionne && refUc != null ? (cadreBase)msgSansEtablissement : Etat.Etablissement.SanitairePSY == true || Etat.Etablissement.EnquetePsy == true ? (cadreBase)refUc : msgNonConcerne;
+                            current = !etabSelectionne && refUc != null ? msgSansEtablissement : Etat.Etablissement.SanitairePSY == true || Etat.Etablissement.EnquetePsy == true ? (cadreBase)refUc : msgNonConcerne;
                             break;
 
                         case "Quatevia.Arcanh.ucActivitesSpecifiques_PSY":
-                            current = !etabSelectionne && refUc != null ? (cadreBase)msgSansEtablissement : Etat.Etablissement.SanitairePSY == true || Etat.Etablissement.EnquetePsy == true ? (cadreBase)refUc : msgNonConcerne;
+                            current = !etabSelectionne && refUc != null ? msgSansEtablissement : Etat.Etablissement.SanitairePSY == true || Etat.Etablissement.EnquetePsy == true ? (cadreBase)refUc : msgNonConcerne;
                             break;
 
                         default:
