@@ -273,13 +273,13 @@ namespace Quatevia.ArcanhBase.IHM
         {
             foreach (XmlNode xmlNode in xmlNodeList)
             {
-                TreeNode xmlChildNode = new TreeNode();
-                xmlChildNode.Text = xmlNode.Attributes["nom"].Value + "    ";
-                xmlChildNode.Tag = xmlNode.Attributes["control"].Value;
+                TreeNode childNode = new TreeNode();
+                childNode.Text = xmlNode.Attributes["nom"].Value + "    ";
+                childNode.Tag = xmlNode.Attributes["control"].Value;
 
                 // The child is added before its own children so the recursion can attach to
                 // node.Nodes[index].
-                int index = node.Nodes.Add(xmlChildNode);
+                int index = node.Nodes.Add(childNode);
 
                 if (xmlNode.HasChildNodes)
                 {
