@@ -55,11 +55,11 @@ namespace Quatevia.ArcanhBase.Common
         /// <param name="ctrl"></param>
         public static void MesssageToolTip(string titre, string message, Control ctrl)
         {
-            ToolTip t1 = new ToolTip();
-            t1.Show("\n " + message + " \n \n", ctrl, 3500);
+            ToolTip infobulle = new ToolTip();
+            infobulle.Show("\n " + message + " \n \n", ctrl, 3500);
             // The tooltip and its window are released once its display time is over.
             System.Windows.Forms.Timer fin = new System.Windows.Forms.Timer { Interval = 3500 };
-            fin.Tick += delegate { fin.Dispose(); t1.Dispose(); };
+            fin.Tick += delegate { fin.Dispose(); infobulle.Dispose(); };
             fin.Start();
         }
 
