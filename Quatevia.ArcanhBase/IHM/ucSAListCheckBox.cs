@@ -193,12 +193,12 @@ namespace Quatevia.ArcanhBase.IHM
                     item.SubItems.Add(_listeLibOfficiel[i].InfoRTC);
                     // The code column uses 10 pixels per character, at least 80: a 9-character
                     // code gives 90. A code longer than 10 characters pins the width to 120.
-                    int tl = _listeLibOfficiel[i].Code.Length * 10;
-                    if (tl < 101)
+                    int largeurCode = _listeLibOfficiel[i].Code.Length * 10;
+                    if (largeurCode < 101)
                     {
-                        if (tl > widthMax)
+                        if (largeurCode > widthMax)
                         {
-                            widthMax = tl;
+                            widthMax = largeurCode;
                         }
                     }
                     else
