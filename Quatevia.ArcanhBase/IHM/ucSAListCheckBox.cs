@@ -430,9 +430,9 @@ namespace Quatevia.ArcanhBase.IHM
             {
                 // The report is built from saved data, not from the boxes on screen, so unsaved
                 // checks are left out.
-                List<SABase> l = _sabaseSrv.ObtenirLesSA();
+                List<SABase> saEnregistrees = _sabaseSrv.ObtenirLesSA();
 
-                foreach (SABase sab in l)
+                foreach (SABase sab in saEnregistrees)
                 {
                     dsSA.SARow row = ds.SA.NewSARow();
                     // The code comes from the saved record and the label text from its official
