@@ -832,7 +832,7 @@ namespace Quatevia.Arcanh
 
                 //Vérifie que cette section n'a pas déjà été saisie dans la liste
                 int indexCourant = 0;
-                foreach (SABase etab in _listeSA)
+                foreach (SABase sa in _listeSA)
                 {
                   
                     // The compared key is prefix + code + suffix. Each list entry's CodeSASaisi is
@@ -840,7 +840,7 @@ namespace Quatevia.Arcanh
                     // current row's own index is skipped, so re-saving a row does not count as a
                     // duplicate of itself.
                     racineCodeSA = (tbRacine.Text + edCodeSA.Text.Trim() + edSuffixe.Text.Trim()).ToLower();
-                    if (etab.CodeSASaisi.Trim().ToLower().Equals(racineCodeSA) && grSAC.CurrentRow.Index != indexCourant)
+                    if (sa.CodeSASaisi.Trim().ToLower().Equals(racineCodeSA) && grSAC.CurrentRow.Index != indexCourant)
                     {
                         MessageEnc.MesssageToolTip(String.Empty, "Cette section existe déjà", edCodeSA);
                         return false;
