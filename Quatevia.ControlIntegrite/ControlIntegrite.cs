@@ -86,8 +86,8 @@ namespace Quatevia.ControlIntegrite
 			objFile=new FileStream(sFilePath ,FileMode.Open,FileAccess.Read);
 					
 			StringBuilder sb=new StringBuilder();
-			MD5CryptoServiceProvider tav = new MD5CryptoServiceProvider();
-			byte[] btValTab=tav.ComputeHash(objFile);
+			MD5CryptoServiceProvider md5 = new MD5CryptoServiceProvider();
+			byte[] btValTab=md5.ComputeHash(objFile);
 		
 			for(int iCmp=0;iCmp<btValTab.Length;iCmp++){				
 		      sb.Append(BinToBase32(IntToBin(Convert.ToInt32(btValTab[iCmp]),10)));
@@ -117,8 +117,8 @@ namespace Quatevia.ControlIntegrite
     try
     {
 			StringBuilder sb=new StringBuilder();
-			MD5CryptoServiceProvider tav = new MD5CryptoServiceProvider();
-			byte[] btValTab=tav.ComputeHash(aTable);
+			MD5CryptoServiceProvider md5 = new MD5CryptoServiceProvider();
+			byte[] btValTab=md5.ComputeHash(aTable);
 		
 			for(int iCmp=0;iCmp<btValTab.Length;iCmp++){				
 				sb.Append(BinToBase32(IntToBin(Convert.ToInt32(btValTab[iCmp]),10)));
