@@ -187,8 +187,7 @@ namespace Quatevia.ePmsiInfo
             {                
                 // Assigned only on success, so on an exception _infosPMSI keeps its previous
                 // value, null for a new instance.
-                Hashtable _infoPmsi= ChargeInfoPMSIFlux();
-                _infosPMSI = _infoPmsi;
+                _infosPMSI = ChargeInfoPMSIFlux();
             }
             catch (WebException exWeb)
             {
