@@ -263,18 +263,18 @@ namespace Quatevia.ePmsiInfo
                                 line = line.Trim();
                                 //Les lignes sont au format variables
                                 //pour etre généric je les lis puis je les stocke dans un tableau
-                                string[] Ligne = line.Split(';');
+                                string[] champs = line.Split(';');
                                 //Si split = 2 items , les données sont ok et je les stocks dans un index.
-                                if (Ligne.Length > 1)
+                                if (champs.Length > 1)
                                 {
                                     // "key;value" lines are stored under the server's own key; any
                                     // field after the second is ignored.
-                                    infosPMSI.Add(Ligne[0].Trim(), Ligne[1].Trim());
+                                    infosPMSI.Add(champs[0].Trim(), champs[1].Trim());
                                     // When the first line is a key;value pair, its value is taken
                                     // as the archive signature.
                                     if (i == 1) 
                                     {
-                                        _signatureArchive = Ligne[1].Trim();
+                                        _signatureArchive = champs[1].Trim();
                                     }
 
                                 }
