@@ -540,7 +540,7 @@ namespace Quatevia.ePmsiInfo
             // Example: with UrlAdressEpmsi equal to paramUrl.adressPROD this gives
             // "...findFileData.do?finess=<n>&year=<a>&champ=psy&period=<p>&statut=dgf&fileType=ver";
             // enums are added by name, so their member names become the URL values.
-            string urlServeur = this._mesParametres.UrlAdressEpmsi + CstEPmsiInfo.paramUrl.finess +
+            return this._mesParametres.UrlAdressEpmsi + CstEPmsiInfo.paramUrl.finess +
                                   _mesParametres.Finess +
                                   CstEPmsiInfo.paramUrl.annee +
                                   _mesParametres.Annee+
@@ -552,7 +552,6 @@ namespace Quatevia.ePmsiInfo
                                   _mesParametres.StatutEtablissement +
                                   CstEPmsiInfo.paramUrl.typeFichier +
                                   _mesParametres.TypeFichier;
-            return urlServeur;
         }
 
         /// <summary>
