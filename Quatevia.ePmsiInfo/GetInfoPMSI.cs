@@ -472,7 +472,7 @@ namespace Quatevia.ePmsiInfo
             WebRequest.DefaultWebProxy.Credentials = CredentialCache.DefaultCredentials;
             // Validation du certificat serveur
             ServicePointManager.ServerCertificateValidationCallback = new RemoteCertificateValidationCallback(
-            AcceptAllCertifications);
+            ValiderCertificatServeur);
             // Process-wide settings: they also apply to every other HTTPS request the application
             // makes after this call.
             ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12 | SecurityProtocolType.Tls11 | SecurityProtocolType.Tls;
@@ -508,7 +508,7 @@ namespace Quatevia.ePmsiInfo
                 servWeb = (HttpWebRequest)base.GetWebRequest(address);
                 // Paramétrage de la validation du certificat
                 ServicePointManager.ServerCertificateValidationCallback = new RemoteCertificateValidationCallback(
-                AcceptAllCertifications);
+                ValiderCertificatServeur);
                 ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12 | SecurityProtocolType.Tls11 | SecurityProtocolType.Tls;
                 return servWeb;
             }
@@ -525,9 +525,9 @@ namespace Quatevia.ePmsiInfo
         /// <param name="chain"></param>
         /// <param name="sslPolicyErrors"></param>
         /// <returns>vrai si le certificat ne présente aucune erreur</returns>
-        public bool AcceptAllCertifications(object sender, X509Certificate certification, X509Chain chain, SslPolicyErrors sslPolicyErrors)
+        public bool ValiderCertificatServeur(object sender, X509Certificate certification, X509Chain chain, SslPolicyErrors sslPolicyErrors)
         {
-            // Despite the name, only a certificate with no SSL policy error is accepted.
+            // Only a certificate with no SSL policy error is accepted.
             return sslPolicyErrors == SslPolicyErrors.None;
         }
 
