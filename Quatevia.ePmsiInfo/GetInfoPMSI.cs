@@ -59,7 +59,7 @@ namespace Quatevia.ePmsiInfo
         private WebProxy _proxyParam; 
 
         /// <summary>
-        /// Never assigned or read in the shown code, so it stays null.
+        /// Never assigned or read anywhere, so it stays null.
         /// </summary>
         private readonly X509Certificate2 certificate;
         
@@ -499,7 +499,7 @@ namespace Quatevia.ePmsiInfo
         /// <returns>serveur web</returns>
         protected WebRequest GetWebRequestCertif(Uri address)
         {
-            // Not called anywhere in the shown code.
+            // Not called anywhere.
             WebRequest servWeb = null;
             try
             {
