@@ -222,7 +222,7 @@ namespace Quatevia.ePmsiInfo
             // Counts only the failures that are neither HTTP replies nor connection failures; the
             // first four are retried silently.
             int iNbTentative = 0;
-            string _messageInfoErreurLocal = string.Empty;
+            string messageInfoErreur = string.Empty;
             Hashtable infosPMSI = new Hashtable(); 
             
             try
@@ -396,13 +396,13 @@ namespace Quatevia.ePmsiInfo
                         else
                         {
                             iNbTentative ++;
-                            _messageInfoErreurLocal = "Erreur de connexion au serveur e-PMSI. " +
+                            messageInfoErreur = "Erreur de connexion au serveur e-PMSI. " +
                                                           "Le code statut de la connexion est : " + Exweb.Status.ToString() + ".";
-                            _messageInfoErreurLocal += "Voulez-vous ré-essayer d'interroger le serveur ?";
+                            messageInfoErreur += "Voulez-vous ré-essayer d'interroger le serveur ?";
                             // Example: the first four such failures retry with no question asked;
                             // from the fifth on, the user chooses whether to go on.
                             if (iNbTentative < 5 ||
-                                MessageBox.Show(_messageInfoErreurLocal, "Interrogation serveur e-PMSI",
+                                MessageBox.Show(messageInfoErreur, "Interrogation serveur e-PMSI",
                                                  MessageBoxButtons.YesNo, MessageBoxIcon.Warning) ==
                                 DialogResult.Yes)
                             {
