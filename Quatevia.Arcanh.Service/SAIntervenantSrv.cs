@@ -208,7 +208,7 @@ namespace Quatevia.Arcanh.Service
             // The temp file is overwritten on each import and deleted by the caller once inserted.
             StreamWriter sw = new StreamWriter(Etat.CheminTravail + "SA_IMPORT_TEMP.txt", false, Encoding.Default);            
             int iSA = 0;
-            int iLib = 1;
+            int iSuffixe = 1;
             int iLibSai = 2;
             int iTypeInter = 3;
             int iSuiviSejour = 4;
@@ -301,11 +301,11 @@ namespace Quatevia.Arcanh.Service
 
                         #endregion
                         #region CC03
-                        if (decoupe[iLib] != string.Empty)
+                        if (decoupe[iSuffixe] != string.Empty)
                         {
                             // An empty suffix is allowed; a present one must be numeric with at
                             // most two characters, so "12" passes and "123" fails.
-                            if (!controlInteger(decoupe[iLib]) || decoupe[iLib].Length > 2)
+                            if (!controlInteger(decoupe[iSuffixe]) || decoupe[iSuffixe].Length > 2)
                             {
                                 AjouterErreurDsControl(ref datasetRapport, "CC03", "Suffixe SA invalide", content, true, ligne);
                                 nonConforme = true;
@@ -315,7 +315,7 @@ namespace Quatevia.Arcanh.Service
                         #region CC04
                         // This root-and-suffix combination is refused even though it may appear in
                         // the official list.
-                        if (decoupe[iSA] + decoupe[iLib] == "935310204")
+                        if (decoupe[iSA] + decoupe[iSuffixe] == "935310204")
                         {
                             AjouterErreurDsControl(ref datasetRapport, "CC04", "Code SA non autorisée car spécifique aux médecins intervenants en HAD hors comptabilité d’exploitation.", content, true, ligne);
                             nonConforme = true;
@@ -331,7 +331,7 @@ namespace Quatevia.Arcanh.Service
                             // already stored (when not overwriting) and codes accepted earlier in
                             // this file, so the same root with two suffixes is allowed but a
                             // repeated pair is rejected on its second occurrence only.
-                            string codeSA = decoupe[iSA] + decoupe[iLib];
+                            string codeSA = decoupe[iSA] + decoupe[iSuffixe];
                             if (listeSA.Contains(codeSA))
                             {
                                 AjouterErreurDsControl(ref datasetRapport, "CC05", "Code SA déjà existante", content, true, ligne);
@@ -357,18 +357,18 @@ namespace Quatevia.Arcanh.Service
                         }
                         #endregion
                         #region CC12 : Préconisations sur les suffixes
-                        else if (typeInter == 1 && decoupe[iLib] != "1")
+                        else if (typeInter == 1 && decoupe[iSuffixe] != "1")
                         {
                             // The suffix advice is passed with false so it is recorded in the
                             // report without blocking the line, which is still written to the temp
                             // file.
                             AjouterErreurDsControl(ref datasetRapport, "CC12", "Il est préconisé que les intervants de type « personnel salarié » doivent avoir un suffixe à « 1 »", content, false, ligne);
                         }
-                        else if (typeInter == 2 && decoupe[iLib] != "2")
+                        else if (typeInter == 2 && decoupe[iSuffixe] != "2")
                         {
                             AjouterErreurDsControl(ref datasetRapport, "CC12", "Il est préconisé que les intervants de type « Personnel extérieur hors intérim » doivent avoir un suffixe à « 2 »", content, false, ligne);
                         }
-                        else if (typeInter == 3 && decoupe[iLib] != "3")
+                        else if (typeInter == 3 && decoupe[iSuffixe] != "3")
                         {
                             AjouterErreurDsControl(ref datasetRapport, "CC12", "Il est préconisé que les intervants de type « Personnel intérimaire » doivent avoir un suffixe à « 3 »", content, false, ligne);
                         }
@@ -407,7 +407,7 @@ namespace Quatevia.Arcanh.Service
                             // Only fully valid lines go to the temp file, written exactly as read
                             // so the importer reads the same columns, and reserve their code.
                             sw.WriteLine(content);
-                            listeSA.Add(decoupe[iSA] + decoupe[iLib]);
+                            listeSA.Add(decoupe[iSA] + decoupe[iSuffixe]);
                         }
                     }
                     #endregion
