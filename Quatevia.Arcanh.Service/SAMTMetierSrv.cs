@@ -354,14 +354,14 @@ namespace Quatevia.Arcanh.Service
 
                 file = new StreamReader(nomfichier, System.Text.Encoding.Default);
                 String line;
-                ArrayList listFormat = new ArrayList();
+                ArrayList listeCodes = new ArrayList();
                 // Without overwrite, the stored code+suffix keys are preloaded. Both the 40-entry
                 // limit and the duplicate check then take existing entries into account.
                 if (!ecraserAvantImport)
                 {
                     foreach (SAMTMetier sa in this.ObtenirLesSAMTMetiers(Etat.Etablissement.Id))
                     {
-                        listFormat.Add(sa.CodeSASaisi);
+                        listeCodes.Add(sa.CodeSASaisi);
                     }
                 }
 
@@ -393,7 +393,7 @@ namespace Quatevia.Arcanh.Service
                         {
                             // Checked against the number of keys already collected. With 40 keys,
                             // every following line is rejected with CC06.
-                            if (listFormat.Count >= NB_MAX_SA)
+                            if (listeCodes.Count >= NB_MAX_SA)
                             {
                                 this.AjouterErreurDsControl(ref datasetRapport, "CC06", "Nombre maximal de SAMT Métiers atteint (" + NB_MAX_SA + " max)", line, true, numLigne);
                                 isErreurLigne = true;
@@ -426,7 +426,7 @@ namespace Quatevia.Arcanh.Service
                             }
                             // The duplicate key is code and suffix joined without a separator. For
                             // example, code "ABC" with suffix "01" gives "ABC01".
-                            if (listFormat.Contains(tab[SACODE] + tab[SASUFFIXE]))
+                            if (listeCodes.Contains(tab[SACODE] + tab[SASUFFIXE]))
                             {
                                 this.AjouterErreurDsControl(ref datasetRapport, "CC04", "Code SA déjà existant", line, true, numLigne);
                                 isErreurLigne = true;
@@ -442,7 +442,7 @@ namespace Quatevia.Arcanh.Service
                             if (!isErreurLigne)
                             {
                                 fichierTempo.WriteLine(line);
-                                listFormat.Add(tab[SACODE] + tab[SASUFFIXE]);
+                                listeCodes.Add(tab[SACODE] + tab[SASUFFIXE]);
                             }
                         }
                         // A single rejected line marks the whole file as failed.
