@@ -274,14 +274,14 @@ namespace Quatevia.Arcanh.Service
 
 
                     StreamReader file = null;
-                    bool isTransactionGlobale = false;
+                    bool isTransactionLocale = false;
                     try
                     {
                         // Joins a transaction the caller already opened, and commits or rolls back
                         // only one it started itself. This lets the import run inside a larger
                         // unit of work.
-                        isTransactionGlobale = !Etat.BaseArcanh.TransactionExiste();
-                        if (isTransactionGlobale)
+                        isTransactionLocale = !Etat.BaseArcanh.TransactionExiste();
+                        if (isTransactionLocale)
                             Etat.BaseArcanh.DemarrerTransaction();
                         CreationTableSAMTMetiers();
                         // With overwrite on, the establishment's current entries are deleted
@@ -295,12 +295,12 @@ namespace Quatevia.Arcanh.Service
                         {
                             throw new Exception(string.Format(DAL.MessageErreur.ERR_INSERTION_TABLE, RequetesArcanh.INSERTION_SAMTM));
                         }
-                        if (isTransactionGlobale)
+                        if (isTransactionLocale)
                             Etat.BaseArcanh.ValiderTransaction();
                     }
                     catch (Exception ex)
                     {
-                        if (isTransactionGlobale)
+                        if (isTransactionLocale)
                             Etat.BaseArcanh.AnnulerTransaction();
                         throw ex;
                     }
