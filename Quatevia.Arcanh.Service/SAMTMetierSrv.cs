@@ -237,10 +237,9 @@ namespace Quatevia.Arcanh.Service
         /// <returns></returns>
         public long DerniereSequence()
         {
-            object oId = Etat.BaseArcanh.SelectionScalar(string.Format(Requetes.SELECT_SEQUENCE_TABLE, RequetesArcanh.TABLE_SAMTM));
             // The unboxing cast throws unless the scalar is a boxed long. A null result also
             // throws.
-            return (long)oId;
+            return (long)Etat.BaseArcanh.SelectionScalar(string.Format(Requetes.SELECT_SEQUENCE_TABLE, RequetesArcanh.TABLE_SAMTM));
         }
 
         /// <summary>
