@@ -332,7 +332,7 @@ namespace Quatevia.Arcanh.Service
             // Thrown when a generator reports a mismatch between the workbook and the configured
             // data. Being a plain Exception, it is wrapped by the generic catch with its message
             // appended.
-            Exception exAmigre = new Exception("Problème de synchronisation entre votre classeur et vos données paramètrées");
+            Exception exSynchro = new Exception("Problème de synchronisation entre votre classeur et vos données paramètrées");
             try
             {
                 // There are five progress steps: workbook, 00adnd.txt, 00adnd.html,
@@ -401,15 +401,15 @@ namespace Quatevia.Arcanh.Service
 
                 TranscodageSrv tranSrv = new TranscodageSrv();
                 if (_progression != null) _progression(_nbEtapes, ++_compteurEtapes, "Génération du fichier 00adnd.txt");
-                if (!tranSrv.Fichier_ADND(Etat.CheminEPMSI + _prefixeFichier + EXT_CORREP)) throw exAmigre;
+                if (!tranSrv.Fichier_ADND(Etat.CheminEPMSI + _prefixeFichier + EXT_CORREP)) throw exSynchro;
                 if (_progression != null) _progression(_nbEtapes, ++_compteurEtapes, "Génération du fichier 00adnd.html");
-                if (!tranSrv.Fichier_ADND_HTML(Etat.CheminEPMSI + _prefixeFichier + EXT_CORRESP_HTML)) throw exAmigre;
+                if (!tranSrv.Fichier_ADND_HTML(Etat.CheminEPMSI + _prefixeFichier + EXT_CORRESP_HTML)) throw exSynchro;
                 // Must run before the archive list is built: it creates the etab, da, pce and
                 // other files listed below. Its return value is not checked; failures arrive as
                 // exceptions.
                 FichiersSortie_SAS(Etat.CheminEPMSI);
 
-                if (!FichierImportDATA_ZIP()) throw exAmigre;
+                if (!FichierImportDATA_ZIP()) throw exSynchro;
 
                 if (_progression != null) _progression(_nbEtapes, ++_compteurEtapes, "Préparation de l'archive pour e-POP");
                 // Every name here must match a file produced above, with the same prefix. Adding
