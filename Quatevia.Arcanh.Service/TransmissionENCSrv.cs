@@ -487,16 +487,16 @@ namespace Quatevia.Arcanh.Service
                 }
                 if (Etat.Etablissement.EncMCO == true || Etat.Etablissement.EncHAD == true)
                 {
-                    SABAseSrv sa1Srv = new SABAseSrv(SABAseSrv.TypeTableSAListe.ActSpecMCO);
-                    sa1Srv.GenererFichierExportParam(dirWork + "Param_Act_Spec_MCO.txt");
+                    SABAseSrv srvActSpecMCO = new SABAseSrv(SABAseSrv.TypeTableSAListe.ActSpecMCO);
+                    srvActSpecMCO.GenererFichierExportParam(dirWork + "Param_Act_Spec_MCO.txt");
                 }
                 if (Etat.Etablissement.EncSSR == true)
                 {
                     _sacSSR_Srv.GenererFichierExportParam(dirWork + "Param_SAC_SSR.txt");
                     _samtMetierSrv.GenererFichierExportParam(dirWork + "Param_SAMT_METIERS.txt");
                     _samtPlateauxSrv.GenererFichierExportParam(dirWork + "Param_SAMT_PLATEAUX.txt");
-                    SABAseSrv sa2Srv = new SABAseSrv(SABAseSrv.TypeTableSAListe.ActSpecSSR);
-                    sa2Srv.GenererFichierExportParam(dirWork + "Param_Act_Spec_SSR.txt");
+                    SABAseSrv srvActSpecSSR = new SABAseSrv(SABAseSrv.TypeTableSAListe.ActSpecSSR);
+                    srvActSpecSSR.GenererFichierExportParam(dirWork + "Param_Act_Spec_SSR.txt");
                 }
                 if (Etat.Etablissement.EncHAD == true)
                 {
@@ -505,10 +505,10 @@ namespace Quatevia.Arcanh.Service
 
                 _samtSrv.GenererFichierExportParam(dirWork + "Param_SAMT.txt");
 
-                SABAseSrv sa3Srv = new SABAseSrv(SABAseSrv.TypeTableSAListe.BudgetsAnnexes);
-                sa3Srv.GenererFichierExportParam(dirWork + "Param_Budget_Annexe.txt");
-                SABAseSrv sa4Srv = new SABAseSrv(SABAseSrv.TypeTableSAListe.ConsultSoinsExt);
-                sa4Srv.GenererFichierExportParam(dirWork + "Param_Consult_Externe.txt");
+                SABAseSrv srvBudgetsAnnexes = new SABAseSrv(SABAseSrv.TypeTableSAListe.BudgetsAnnexes);
+                srvBudgetsAnnexes.GenererFichierExportParam(dirWork + "Param_Budget_Annexe.txt");
+                SABAseSrv srvConsultSoinsExt = new SABAseSrv(SABAseSrv.TypeTableSAListe.ConsultSoinsExt);
+                srvConsultSoinsExt.GenererFichierExportParam(dirWork + "Param_Consult_Externe.txt");
 
                 // Relies on _classeurSrv being created and initialised by GenererArchiveArcanH, so
                 // it cannot be called on its own first.
