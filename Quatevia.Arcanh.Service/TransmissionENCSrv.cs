@@ -249,8 +249,8 @@ namespace Quatevia.Arcanh.Service
                     sw.WriteLine(sa.CodeSASaisi + ";SAMTM;;" + sa.LibelleSaisi);
                 }
 
-                SABAseSrv sHad = new SABAseSrv(SABAseSrv.TypeTableSAListe.ActSpecSSR);
-                foreach (SABase sa in sHad.ObtenirLesSA(Etat.Etablissement))
+                SABAseSrv srvActSpecSSR = new SABAseSrv(SABAseSrv.TypeTableSAListe.ActSpecSSR);
+                foreach (SABase sa in srvActSpecSSR.ObtenirLesSA(Etat.Etablissement))
                 {
                     // From this list only these two codes are exported; all other entries are
                     // skipped.
