@@ -31,7 +31,7 @@ namespace Quatevia.Arcanh.Service
 
         /// <summary>
         /// Field initialisers run before the constructor body, so this cast reads the establishment
-        /// before the null check at line 44 happens. _etab is null when no establishment is loaded.
+        /// before the null check in the constructor happens. _etab is null when no establishment is loaded.
         /// </summary>
         EtablissementENC _etab = (EtablissementENC)Etat.Etablissement;
         EtablissementSrv _etabSrv = new EtablissementSrv();
