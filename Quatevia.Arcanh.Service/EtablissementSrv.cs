@@ -250,7 +250,7 @@ namespace Quatevia.Arcanh.Service
                 if (!Etat.BaseArcanh.VerificationTableExist(RequetesArcanh.ETABLISSEMENT_TABLE))
                     Etat.BaseArcanh.CreationNouvelleTable(RequetesArcanh.ETABLISSEMENT_CREATE_TABLE);
 
-                etablissements = TransformationListObjetMetier((List<List<object>>)Etat.BaseArcanh.Selection(RequetesArcanh.ETABLISSEMENT_SELECT));          
+                etablissements = TransformationListObjetMetier(Etat.BaseArcanh.Selection(RequetesArcanh.ETABLISSEMENT_SELECT));          
             }
             catch (Exception ex)
             {
