@@ -643,8 +643,7 @@ namespace Quatevia.Arcanh.Service
                 etab.RaisonSociale = Convert.ToString(donnees[2]);
                 // The integer status and software type are turned into enums with Enum.ToObject. A
                 // value outside the enum passes through without error.
-                var etatEtab = Enum.ToObject(typeof(EtablissementENC.EnumStatutEtab), Convert.ToInt32(donnees[3]));
-                etab.StatutEtab = (EtablissementENC.EnumStatutEtab)etatEtab;
+                etab.StatutEtab = (EtablissementENC.EnumStatutEtab)Enum.ToObject(typeof(EtablissementENC.EnumStatutEtab), Convert.ToInt32(donnees[3]));
                 etab.Annee = Convert.ToInt32(donnees[4]) ;
                 // Nullable flags keep a database NULL as null rather than false. Later checks
                 // compare with == true or == false, so null counts as neither.
@@ -656,8 +655,7 @@ namespace Quatevia.Arcanh.Service
                 etab.EncSSR = donnees[10].Equals(DBNull.Value) ? null : (bool?)Convert.ToBoolean(donnees[10]);
                 etab.EncHAD = donnees[11].Equals(DBNull.Value) ? null : (bool?)Convert.ToBoolean(donnees[11]);
                 etab.EnquetePsy = donnees[12].Equals(DBNull.Value) ? null : (bool?)Convert.ToBoolean(donnees[12]);
-                var logiciel = Enum.ToObject(typeof(Etat.EnumTypeLogicel), Convert.ToInt32(donnees[13]));
-                etab.TypeLogiciel = (Etat.EnumTypeLogicel)logiciel;
+                etab.TypeLogiciel = (Etat.EnumTypeLogicel)Enum.ToObject(typeof(Etat.EnumTypeLogicel), Convert.ToInt32(donnees[13]));
             }
             catch (Exception ex)
             {
