@@ -666,19 +666,19 @@ namespace Quatevia.Arcanh.Service
        
         private QuateviaList<EtablissementENC> TransformationListObjetMetier(List<List<object>> list)
         {
-            QuateviaList<EtablissementENC> tables = new QuateviaList<EtablissementENC>();
+            QuateviaList<EtablissementENC> etablissements = new QuateviaList<EtablissementENC>();
             try
             {
                 foreach (List<object> donnees in list)
                 {
-                    tables.Add(TransformationEnObjetMetier(donnees));
+                    etablissements.Add(TransformationEnObjetMetier(donnees));
                 }
             }
             catch (Exception ex)
             {
                 throw new ArcanhException(ex, "TransformationListObjetMetier");
             }
-            return tables;
+            return etablissements;
         }
 
         internal void GenererFichierExportParam(string nomFicExport)
