@@ -306,14 +306,14 @@ namespace Quatevia.Arcanh.Service
                 _classeurSrv.ExporterDonneesSaisies(ficDir);
 
                 // Zipper les fichiers de chaque feuille
-                var tab = new QuateviaZipNetLib
+                var zip = new QuateviaZipNetLib
                               {
                                   FolderToZip = ficDir,
                                   ZipFileName = fic.FullName
                               };
                 // Zipping runs after the per-sheet export, so the zip holds both the parameter
                 // files and the sheet files.
-                tab.ZipFolder();
+                zip.ZipFolder();
 
                 // This method either returns true or throws, so the caller's false branch is never
                 // reached from here.
