@@ -70,10 +70,10 @@ namespace Quatevia.Arcanh.Service
 
             // Column positions are 0, 1 and 2 for the code, suffix and label, in the order the
             // file format defines.
-            int x = 0;
-            int cCodeSa = x++;
-            int cSuffixe = x++;
-            int cLibelle = x++;
+            int colonne = 0;
+            int cCodeSa = colonne++;
+            int cSuffixe = colonne++;
+            int cLibelle = colonne++;
 
             try
             {
