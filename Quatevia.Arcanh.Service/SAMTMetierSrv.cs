@@ -501,25 +501,25 @@ namespace Quatevia.Arcanh.Service
         /// </summary>
         private QuateviaList<SAMTMetier> TransformEnListSAMTMetiers(List<List<object>> list)
         {
-            QuateviaList<SAMTMetier> _liste = new QuateviaList<SAMTMetier>();
+            QuateviaList<SAMTMetier> liste = new QuateviaList<SAMTMetier>();
             try
             {
                 foreach (List<object> tab in list)
                 {
-                    SAMTMetier _sa = new SAMTMetier();
+                    SAMTMetier sa = new SAMTMetier();
 
-                    _sa.Id = Convert.ToInt32(tab[0]);
-                    _sa.RacineSA = tab[1].ToString();
-                    _sa.SuffixeSaisi = tab[2].ToString();
-                    _sa.LibelleSaisi = tab[3].ToString();
-                    LibelleOfficiel lo = ObtenirLibelleOfficiel(_sa.RacineSA);
+                    sa.Id = Convert.ToInt32(tab[0]);
+                    sa.RacineSA = tab[1].ToString();
+                    sa.SuffixeSaisi = tab[2].ToString();
+                    sa.LibelleSaisi = tab[3].ToString();
+                    LibelleOfficiel lo = ObtenirLibelleOfficiel(sa.RacineSA);
                     // When a code is absent from the official list, LibOfficiel is left unset.
                     if (lo != null)
                     {
-                        _sa.LibOfficiel = lo;
+                        sa.LibOfficiel = lo;
                     }
 
-                    _liste.Add(_sa);
+                    liste.Add(sa);
 
                 }
             }
@@ -530,16 +530,16 @@ namespace Quatevia.Arcanh.Service
                 throw new ArcanhException(ex, "TransformEnListSAMTMetiers");
             }
 
-            return _liste;
+            return liste;
         }
 
-        public dsExport TransformerEnDataSet(QuateviaList<SAMTMetier> _listeSAMTM)
+        public dsExport TransformerEnDataSet(QuateviaList<SAMTMetier> listeSAMTM)
 
         {
             dsExport ds = new dsExport();
             try
             {
-                foreach (SAMTMetier samtm in _listeSAMTM)
+                foreach (SAMTMetier samtm in listeSAMTM)
                 {
                     dsExport.SAMTMRow dsRow = ds.SAMTM.NewSAMTMRow();
 
@@ -572,14 +572,14 @@ namespace Quatevia.Arcanh.Service
             {
 
                 SAMTMetierSrv sasrv = new SAMTMetierSrv();
-                QuateviaList<SAMTMetier> _listeSAMTM = sasrv.ObtenirLesSAMTMetiers(Etat.Etablissement.Id);
+                QuateviaList<SAMTMetier> listeSAMTM = sasrv.ObtenirLesSAMTMetiers(Etat.Etablissement.Id);
 
-                if (_listeSAMTM == null)
+                if (listeSAMTM == null)
                 {
-                    _listeSAMTM = new QuateviaList<SAMTMetier>();
+                    listeSAMTM = new QuateviaList<SAMTMetier>();
                 }
 
-                foreach (var sa in _listeSAMTM)
+                foreach (var sa in listeSAMTM)
                 {
                     fs.WriteLine(sa.RacineSA + ";" + sa.SuffixeSaisi + ";" + sa.LibelleSaisi);
                 }
