@@ -506,19 +506,19 @@ namespace Quatevia.Arcanh.Service
                     item.IdEtab = etabDest.Id;
                     sacInterv.Enregistrer(item);
                 }
-                SABAseSrv saAc = new SABAseSrv(SABAseSrv.TypeTableSAListe.ActSpecMCO);
-                foreach (SABase item in saAc.ObtenirLesSA(etabSource))
+                SABAseSrv saActSpecMCO = new SABAseSrv(SABAseSrv.TypeTableSAListe.ActSpecMCO);
+                foreach (SABase item in saActSpecMCO.ObtenirLesSA(etabSource))
                 {
                     item.Id = -1;
                     item.IdEtab = etabDest.Id;
-                    saAc.Enregistrer(item);
+                    saActSpecMCO.Enregistrer(item);
                 }
-                SABAseSrv saACTO = new SABAseSrv(SABAseSrv.TypeTableSAListe.ActSpecSSR);
-                foreach (SABase item in saACTO.ObtenirLesSA(etabSource))
+                SABAseSrv saActSpecSSR = new SABAseSrv(SABAseSrv.TypeTableSAListe.ActSpecSSR);
+                foreach (SABase item in saActSpecSSR.ObtenirLesSA(etabSource))
                 {
                     item.Id = -1;
                     item.IdEtab = etabDest.Id;
-                    saACTO.Enregistrer(item);
+                    saActSpecSSR.Enregistrer(item);
                 }
                 SABAseSrv saCAE = new SABAseSrv(SABAseSrv.TypeTableSAListe.ConsultSoinsExt);
                 foreach (SABase item in saCAE.ObtenirLesSA(etabSource))
