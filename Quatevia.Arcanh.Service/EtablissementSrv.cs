@@ -498,13 +498,13 @@ namespace Quatevia.Arcanh.Service
                     item.IdEtab = etabDest.Id;
                     sacSAMTPlateauxSrv.Enregistrer(item);
                 }
-                SAIntervenantSrv sacInterv = new SAIntervenantSrv();
-                QuateviaList<SAIntervenant> sacIntervs = sacInterv.ObtenirLesSAIntervenants(etabSource.Id);
-                foreach (SAIntervenant item in sacIntervs)
+                SAIntervenantSrv saIntervSrv = new SAIntervenantSrv();
+                QuateviaList<SAIntervenant> saIntervs = saIntervSrv.ObtenirLesSAIntervenants(etabSource.Id);
+                foreach (SAIntervenant item in saIntervs)
                 {
                     item.Id = -1;
                     item.IdEtab = etabDest.Id;
-                    sacInterv.Enregistrer(item);
+                    saIntervSrv.Enregistrer(item);
                 }
                 SABAseSrv saActSpecMCO = new SABAseSrv(SABAseSrv.TypeTableSAListe.ActSpecMCO);
                 foreach (SABase item in saActSpecMCO.ObtenirLesSA(etabSource))
