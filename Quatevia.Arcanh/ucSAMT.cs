@@ -183,11 +183,11 @@ namespace Quatevia.Arcanh
         /// <returns></returns>
         public override bool VerifierSaisie()
         {
-            bool bRC ;
+            bool bSAMTDialyRadioUrge ;
 
             try
             {
-                bRC = false;
+                bSAMTDialyRadioUrge = false;
                 bool bAvecEnregInitial = false;
 
                 // A last grid row whose code cell is empty is the unsaved row that Ajouter
@@ -221,12 +221,12 @@ namespace Quatevia.Arcanh
                             //----controle de compatibilité avec saMT existante
                             SAMT saTest = new SAMT();
                             saTest.RacineSA = libOff.Code;
-                            // bRC is set when the official code falls in the Dialyse/Radio/Urgence
+                            // bSAMTDialyRadioUrge is set when the official code falls in the Dialyse/Radio/Urgence
                             // family. It decides which cap applies further down: the 50-section
                             // cap, or the mode caps of 100 and 20.
                             if (saTest.EstSAMT_DialsyeOURadioT || saTest.EstSAMT_SMUR)
                             {
-                                bRC = true;
+                                bSAMTDialyRadioUrge = true;
                             }
                         }
                     }
@@ -361,7 +361,7 @@ namespace Quatevia.Arcanh
                             intNbSAMTSousTrait++;
                         }
                     }
-                    if (bRC)
+                    if (bSAMTDialyRadioUrge)
                     {
                         // The limit gets one extra slot when the current entry was counted
                         // separately, in the block just above. Example: 49 saved sections plus the
