@@ -413,7 +413,7 @@ namespace Quatevia.Arcanh
         {
             try
             {
-                int intNBMax = 170;
+                int intNBMax = SAMT_Srv.NB_MAX_SA;
                 // This is the overall ceiling on the list, counted before the blank row is
                 // appended.
                 if (_listeSAMT.Count == intNBMax)
