@@ -200,8 +200,6 @@ namespace Quatevia.Arcanh
 
                 if (grSAMT.CurrentRow != null)
                 {
-                    Dictionary<string, object> valeurControles = new Dictionary<string, object>();
-
                     string racineSAEdit = tbRacine.Text + this.edCodeSA.Text.Trim();
 
                     //----controle du code SA (saisie/selection)
