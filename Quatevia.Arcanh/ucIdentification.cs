@@ -182,7 +182,6 @@ namespace Quatevia.Arcanh
 
         public override Boolean Supprimer()
         {
-            Boolean trouve = false;
             if (grEtablissements.CurrentRow != null)
             {
                 if (grEtablissements.CurrentRow.Cells[0].Value.ToString() != string.Empty)
@@ -221,7 +220,7 @@ namespace Quatevia.Arcanh
                 }
             }
             // Always returns false; callers only rely on the side effects.
-            return trouve;
+            return false;
         }
 
         public override void Imprimer()
