@@ -63,14 +63,14 @@ namespace Quatevia.Arcanh
                 ClasseurENCSrv srv = new ClasseurENCSrv();
                 // The callback forwards each step (total steps, current step, message) to the
                 // progress control inside the balloon.
-                var mtclasseur = srv.GenererClasseur(delegate (int nbEtapes, int etapeEnCours, string message)
+                var classeur = srv.GenererClasseur(delegate (int nbEtapes, int etapeEnCours, string message)
                 {
                     ucProgress.Progresser(nbEtapes, etapeEnCours, message);
                 });
                 t.Stop();
 
                 // On instancie un formulaire de WorkSheet que l'on alimente avec le Classeur
-                frmClasseur frm = new frmClasseur(mtclasseur, srv);
+                frmClasseur frm = new frmClasseur(classeur, srv);
 
                 if (Debugger.IsAttached)
                 {
