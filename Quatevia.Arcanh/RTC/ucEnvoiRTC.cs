@@ -101,10 +101,10 @@ namespace Quatevia.Arcanh
                     if (transcoSrv.EtablissementAvecAncienCodeSA(Quatevia.ArcanhBase.Domaine.Etat.Etablissement) && Quatevia.ArcanhBase.Domaine.Etat.Etablissement.Annee == Quatevia.ArcanhBase.Domaine.Etat.Annee)
                     {
                         ucCorrespSA ucCorrespSA = new ucCorrespSA();
-                        List<CorrespAANA> correspsCancel = new List<CorrespAANA>();
+                        List<CorrespAANA> correspDejaSaisies = new List<CorrespAANA>();
                         // Any row in the ERREUR table leaves CorrespSA_ATransmettre false, so the
                         // correspondence is not transmitted, but export is still allowed.
-                        if (ucCorrespSA.ControlerCorrespSaisie(ref correspsCancel).Tables["ERREUR"].Rows.Count > 0)
+                        if (ucCorrespSA.ControlerCorrespSaisie(ref correspDejaSaisies).Tables["ERREUR"].Rows.Count > 0)
                         {
                             MessageEnc.MessageInfo("Correspondance des SA", "Pour des comparaisons avec " + (Quatevia.ArcanhBase.Domaine.Etat.Annee - 1).ToString() + " dans les tableaux de contrôle, veuillez réaliser l'étape Correspondance des SA.");
                         }
