@@ -37,7 +37,7 @@ namespace Quatevia.Arcanh
             else
             {
                 // Unchecking can raise CheckedChanged and run GererAccessTransmission before the
-                // enabled states are set at line 74, so line 79 must run after them to get the
+                // enabled states are set below, so the call that follows them must run to get the
                 // final state.
                 chkSA_Reanim.Checked = false;
                 chkSA_UHCD.Checked = false;
@@ -127,7 +127,7 @@ namespace Quatevia.Arcanh
         private void GererAccessTransmission()
         {
             bool accessTransmission = true;
-            // Export stays blocked while any enabled box is unchecked. Boxes disabled at line 74
+            // Export stays blocked while any enabled box is unchecked. Boxes disabled in ucEnvoiRTC_Load
             // are ignored, so with all four section types present, export is open without any
             // confirmation.
             if ((chkSA_Reanim.Enabled && chkSA_Reanim.Checked == false) ||
