@@ -279,10 +279,10 @@ namespace Quatevia.ArcanhBase.Domaine
                                                                                   //           et non pas ceux de Quatevia.Arcanh.DataAnalyserTableau 
                      && Quatevia.Outils.ParamRep.Properties.Settings.Default.RepertoireTravail == "") // chgt de version
             {
-                object tmp = Quatevia.Outils.ParamRep.Properties.Settings.Default.GetPreviousVersion("RepertoireTravail");
-                if (tmp != null && tmp.ToString() != string.Empty)
+                object repertoirePrecedent = Quatevia.Outils.ParamRep.Properties.Settings.Default.GetPreviousVersion("RepertoireTravail");
+                if (repertoirePrecedent != null && repertoirePrecedent.ToString() != string.Empty)
                 {
-                    Quatevia.Outils.ParamRep.Properties.Settings.Default.RepertoireTravail = tmp.ToString();
+                    Quatevia.Outils.ParamRep.Properties.Settings.Default.RepertoireTravail = repertoirePrecedent.ToString();
                     Quatevia.Outils.ParamRep.Properties.Settings.Default.Save();
                 }
                 else  // cas upgrade
