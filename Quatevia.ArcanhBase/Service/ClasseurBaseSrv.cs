@@ -840,8 +840,8 @@ namespace Quatevia.ArcanhBase.Service
                         if (!cellule.Locked)
                         {
                             // Récupère la formule du modèle
-                            IRange cellTMp = ((IWorksheet)WorkbookModele.Sheets[cellule.Worksheet.Name]).Cells[cellule.Address];
-                            cellule.Formula = cellTMp.Formula;
+                            IRange celluleModele = ((IWorksheet)WorkbookModele.Sheets[cellule.Worksheet.Name]).Cells[cellule.Address];
+                            cellule.Formula = celluleModele.Formula;
                         }
                     }
                 }
