@@ -920,7 +920,7 @@ namespace Quatevia.ArcanhBase.Service
             {
                 // The reference sheet is looked up by name in the model workbook. The model must
                 // contain a sheet with the same name.
-                IWorksheet feuilleRefMaquee = WorkbookModele.Sheets[feuilleARC.Nom] as IWorksheet;
+                IWorksheet feuilleModele = WorkbookModele.Sheets[feuilleARC.Nom] as IWorksheet;
 
                 int cFlag1 = 2;             // Cellule 1 du Flag
                 int cFlag2 = cFlag1 + 1;    // Cellule 2 du Flag
@@ -992,7 +992,7 @@ namespace Quatevia.ArcanhBase.Service
                                 || feuilleARC.Sheet.Range[i, 0].Text.ToUpper().Contains("MASQUER"))
                             {
                                 // On recopie les formules du modèle
-                                CopieTout(feuilleRefMaquee.Range[i, feuilleARC.TabColDeb, cInteret, feuilleARC.TabColFin], feuilleARC.Sheet.Range[i, feuilleARC.TabColDeb, cInteret, feuilleARC.TabColFin]);
+                                CopieTout(feuilleModele.Range[i, feuilleARC.TabColDeb, cInteret, feuilleARC.TabColFin], feuilleARC.Sheet.Range[i, feuilleARC.TabColDeb, cInteret, feuilleARC.TabColFin]);
 
                                 MasquerLignes(feuilleARC.Sheet, i, cInteret);
                             }
@@ -1008,7 +1008,7 @@ namespace Quatevia.ArcanhBase.Service
                                 && !feuilleARC.Sheet.Range[i, 0].Text.ToUpper().Contains("MASQUER"))
                             {
                                 // On recopie les formules pour la réaparition
-                                CopieModeleLigne(feuilleRefMaquee.Range[i, feuilleARC.TabColDeb, cInteret, feuilleARC.TabColFin], feuilleARC.Sheet.Range[i, feuilleARC.TabColDeb, cInteret, feuilleARC.TabColFin]);
+                                CopieModeleLigne(feuilleModele.Range[i, feuilleARC.TabColDeb, cInteret, feuilleARC.TabColFin], feuilleARC.Sheet.Range[i, feuilleARC.TabColDeb, cInteret, feuilleARC.TabColFin]);
                                 DemasquerLignes(feuilleARC.Sheet, i, cInteret);
                             }
                         }
