@@ -1244,9 +1244,7 @@ namespace Quatevia.ArcanhBase.Service
         {
             try
             {
-                IRange range = feuille.Cells[feuille.Cells[cell1].Row, feuille.Cells[cell1].Column, feuille.Cells[cell2].Row, feuille.Cells[cell2].Column];
-
-                return range;
+                return feuille.Cells[feuille.Cells[cell1].Row, feuille.Cells[cell1].Column, feuille.Cells[cell2].Row, feuille.Cells[cell2].Column];
             }
             catch (Exception e)
             {
@@ -1310,16 +1308,15 @@ namespace Quatevia.ArcanhBase.Service
                 else
                 {
                     // On recoit un tableau [3][1] par exemple, pour un merge de 1 colonne et 3 lignes   
-                    object[,] val2d = valueTab as object[,];
                     bool premiereLue = false;
                     // Only the first cell of the merge is read. The block is the same whether that
                     // cell is empty or filled, and an empty first cell leaves nom empty, so the
                     // line is skipped.
-                    for (int rowMerge = val2d.GetLowerBound(0); rowMerge <= val2d.GetUpperBound(0) && !premiereLue; rowMerge++)
+                    for (int rowMerge = valueTab.GetLowerBound(0); rowMerge <= valueTab.GetUpperBound(0) && !premiereLue; rowMerge++)
                     {
-                        for (int colMerge = val2d.GetLowerBound(1); colMerge <= val2d.GetUpperBound(1); colMerge++)
+                        for (int colMerge = valueTab.GetLowerBound(1); colMerge <= valueTab.GetUpperBound(1); colMerge++)
                         {                            
-                            object valueInCell = val2d[rowMerge, colMerge];
+                            object valueInCell = valueTab[rowMerge, colMerge];
                             if (valueInCell == null || valueInCell.ToString().Equals(string.Empty))
                             {
                                 premiereLue = true;
