@@ -1345,7 +1345,7 @@ namespace Quatevia.ArcanhBase.Service
                             // The stored row is the middle row of the merge, Row + RowCount/2. For
                             // example, a merge starting at row 10 over 3 rows gives 11, and over 4
                             // rows gives 12.
-                            lignes.Add(prestationPlusTmp,(int) celluleModele.Row + celluleModele.RowCount/2 );
+                            lignes.Add(prestationPlusTmp, celluleModele.Row + celluleModele.RowCount/2 );
                         }
                     }
                 }
@@ -1355,7 +1355,7 @@ namespace Quatevia.ArcanhBase.Service
                 // in, keep their earlier row.
                 if (!nom.Equals(string.Empty) && !lignes.ContainsKey(nom))
                 {
-                    lignes.Add(nom, (int) celluleModele.Row + celluleModele.RowCount/2 );
+                    lignes.Add(nom, celluleModele.Row + celluleModele.RowCount/2 );
                 }
             }
 
@@ -1391,11 +1391,11 @@ namespace Quatevia.ArcanhBase.Service
                 // B, "" and D give SA = [A, B], and D is ignored.
                 for (int col = debutColonne; col <= finColonne; col++)
                 {
-                    if (feuille.Range[ligneLib, col].Text.ToString().Equals(string.Empty) ||
-                        feuille.Range[ligneLib, col].Text.ToString().Equals("0"))
+                    if (feuille.Range[ligneLib, col].Text.Equals(string.Empty) ||
+                        feuille.Range[ligneLib, col].Text.Equals("0"))
                         break;
 
-                    SA.Add(feuille.Range[ligneLib, col].Text.ToString());
+                    SA.Add(feuille.Range[ligneLib, col].Text);
                 }
 
 
