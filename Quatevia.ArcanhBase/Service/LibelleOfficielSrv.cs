@@ -199,9 +199,9 @@ namespace Quatevia.ArcanhBase.Service
         {
             try
             {
-                SABAseSrv test = new SABAseSrv(SABAseSrv.TypeTableSAListe.ActSpecMCO);
+                SABAseSrv saSrv = new SABAseSrv(SABAseSrv.TypeTableSAListe.ActSpecMCO);
                 List<LibelleOfficiel> ListFiltree = new List<LibelleOfficiel>();
-                List<LibelleOfficiel> ListComplete = test.ObtenirLibellesSAOfficiel();
+                List<LibelleOfficiel> ListComplete = saSrv.ObtenirLibellesSAOfficiel();
 
                 // An establishment that is ENC for SSR only sees just "HORSSSR", and only when it
                 // is also sanitaire MCO or HAD. Otherwise it sees an empty list. Any other ENC
@@ -238,8 +238,8 @@ namespace Quatevia.ArcanhBase.Service
         {
             try
             {
-                SABAseSrv test = new SABAseSrv(SABAseSrv.TypeTableSAListe.ActSpecSSR);
-                List<LibelleOfficiel> ListComplete = test.ObtenirLibellesSAOfficiel();
+                SABAseSrv saSrv = new SABAseSrv(SABAseSrv.TypeTableSAListe.ActSpecSSR);
+                List<LibelleOfficiel> ListComplete = saSrv.ObtenirLibellesSAOfficiel();
                 List<LibelleOfficiel> ListFiltree = new List<LibelleOfficiel>();
 
                 // A non-SSR establishment gets an empty list. An ENC SSR one gets everything.
