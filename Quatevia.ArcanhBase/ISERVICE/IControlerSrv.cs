@@ -78,12 +78,12 @@ namespace Quatevia.ArcanhBase.ISERVICE
         bool controlChampNonNull(string Champ);
 
         /// <summary>
-        /// controler le nombre de champ à partir du nom du fichier passée en parametres
+        /// controler le nombre de champ de la ligne passée en parametres
         /// </summary>
-        /// <param name="nomfichier"></param>
+        /// <param name="ligne"></param>
         /// <param name="nombrechamp"></param>
         /// <returns></returns>
-        bool controleNombreChamp(string nomfichier, int nombrechamp);
+        bool controleNombreChamp(string ligne, int nombrechamp);
 
         /// <summary>
         /// Returns a comparison result of the two dates, not a boolean check.

@@ -88,9 +88,9 @@ namespace Quatevia.ArcanhBase.Service
         /// <summary>
         /// Compte les champs de la ligne (séparés par ";").
         /// </summary>
-        public bool controleNombreChamp(string nomfichier, int nombrechamp)
+        public bool controleNombreChamp(string ligne, int nombrechamp)
         {
-            return nomfichier != null && nomfichier.Split(';').Length == nombrechamp;
+            return ligne != null && ligne.Split(';').Length == nombrechamp;
         }
 
         public int controleDeuxDates(DateTime dt1, DateTime dt2)
