@@ -321,7 +321,7 @@ namespace Quatevia.ArcanhBase.Service
                     formatEnrgMedic.ChampsFormat.Add(new ChampFormat("Libelle", numChamp++, 0, DbType.String, null));
                     formatEnrgMedic.ChampsFormat.Add(new ChampFormat("idEtab", -1, 0, DbType.Int64, Etablissement.Id));
 
-                    StreamReader fichierCMIDSLL = null;
+                    StreamReader fichierSA = null;
 
                     bool trasactionEnCours = false;
                     try
@@ -344,8 +344,8 @@ namespace Quatevia.ArcanhBase.Service
 
                         // Encoding.Default is the system ANSI code page, the same encoding the
                         // export writes.
-                        fichierCMIDSLL = new StreamReader(finfo.FullName, Encoding.Default);
-                        if (!BaseArcanh.InsertionParFichierParFormat(Requetes.SA_X_INSERTION.Replace("{0}", this.TypeSA_Std.ToString()), fichierCMIDSLL, formatEnrgMedic))
+                        fichierSA = new StreamReader(finfo.FullName, Encoding.Default);
+                        if (!BaseArcanh.InsertionParFichierParFormat(Requetes.SA_X_INSERTION.Replace("{0}", this.TypeSA_Std.ToString()), fichierSA, formatEnrgMedic))
                         {
                             throw new Exception(String.Format(MessageErreur.ERR_INSERTION_TABLE, Requetes.SA_X_INSERTION.Replace("{0}", this.TypeSA_Std.ToString())));
                         }
@@ -366,9 +366,9 @@ namespace Quatevia.ArcanhBase.Service
                     }
                     finally
                     {
-                        if (fichierCMIDSLL != null)
+                        if (fichierSA != null)
                         {
-                            fichierCMIDSLL.Close();
+                            fichierSA.Close();
                         }
                         // The checked file is deleted whether the import succeeded or not.
                         if (finfo.Exists)
