@@ -122,12 +122,12 @@ namespace Quatevia.ArcanhBase.Service
         /// </summary>
         public void Enregistrer(List<SABase> lstSA)
         {
-            bool trasactionEnCours = false;
+            bool transactionLocale = false;
             try
             {
                 // transaction pour faire la mise à jour
-                trasactionEnCours = !BaseArcanh.TransactionExiste();
-                if (trasactionEnCours)
+                transactionLocale = !BaseArcanh.TransactionExiste();
+                if (transactionLocale)
                 {
                     BaseArcanh.DemarrerTransaction();
                 }
@@ -142,7 +142,7 @@ namespace Quatevia.ArcanhBase.Service
                     this.Enregistrer(sa);
                 }
 
-                if (trasactionEnCours)
+                if (transactionLocale)
                 {
                     BaseArcanh.ValiderTransaction();
                 }
@@ -151,7 +151,7 @@ namespace Quatevia.ArcanhBase.Service
             {
                 // Rolls back only a transaction this method opened, leaving the caller's
                 // transaction to the caller.
-                if (trasactionEnCours)
+                if (transactionLocale)
                 {
                     BaseArcanh.AnnulerTransaction();
                 }
@@ -323,12 +323,12 @@ namespace Quatevia.ArcanhBase.Service
 
                     StreamReader fichierSA = null;
 
-                    bool trasactionEnCours = false;
+                    bool transactionLocale = false;
                     try
                     {
                         // transaction pour faire la mise à jour
-                        trasactionEnCours = !BaseArcanh.TransactionExiste();
-                        if (trasactionEnCours)
+                        transactionLocale = !BaseArcanh.TransactionExiste();
+                        if (transactionLocale)
                         {
                             BaseArcanh.DemarrerTransaction();
                         }
@@ -350,7 +350,7 @@ namespace Quatevia.ArcanhBase.Service
                             throw new Exception(String.Format(MessageErreur.ERR_INSERTION_TABLE, Requetes.SA_X_INSERTION.Replace("{0}", this.TypeSA_Std.ToString())));
                         }
 
-                        if (trasactionEnCours)
+                        if (transactionLocale)
                         {
                             BaseArcanh.ValiderTransaction();
                         }
@@ -358,7 +358,7 @@ namespace Quatevia.ArcanhBase.Service
                     }
                     catch (Exception e)
                     {
-                        if (trasactionEnCours)
+                        if (transactionLocale)
                         {
                             BaseArcanh.AnnulerTransaction();
                         }
