@@ -85,7 +85,7 @@ namespace Quatevia.ArcanhBase.Service
             {
                 CreationTable();
 
-                FormatFichier formatEnrgMedic = new FormatFichier();
+                FormatFichier formatSA = new FormatFichier();
                 string requet = "";
                 if (sa.Id == -1)
                 {
@@ -94,14 +94,14 @@ namespace Quatevia.ArcanhBase.Service
                 else
                 {
                     requet = Requetes.SA_X_UPDATE.Replace("{0}", this.TypeSA_Std.ToString());
-                    formatEnrgMedic.ChampsFormat.Add(new ChampFormat("ID", 0, 0, DbType.Int64, sa.Id));
+                    formatSA.ChampsFormat.Add(new ChampFormat("ID", 0, 0, DbType.Int64, sa.Id));
                 }
-                formatEnrgMedic.ChampsFormat.Add(new ChampFormat("Code", 0, 0, DbType.String, sa.RacineSA));
-                formatEnrgMedic.ChampsFormat.Add(new ChampFormat("Suffixe", 0, 0, DbType.String, sa.SuffixeSaisi));
-                formatEnrgMedic.ChampsFormat.Add(new ChampFormat("Libelle", 0, 0, DbType.String, sa.LibelleSaisi));
-                formatEnrgMedic.ChampsFormat.Add(new ChampFormat("IdEtab", 0, 0, DbType.Double, sa.IdEtab));
+                formatSA.ChampsFormat.Add(new ChampFormat("Code", 0, 0, DbType.String, sa.RacineSA));
+                formatSA.ChampsFormat.Add(new ChampFormat("Suffixe", 0, 0, DbType.String, sa.SuffixeSaisi));
+                formatSA.ChampsFormat.Add(new ChampFormat("Libelle", 0, 0, DbType.String, sa.LibelleSaisi));
+                formatSA.ChampsFormat.Add(new ChampFormat("IdEtab", 0, 0, DbType.Double, sa.IdEtab));
 
-               if (!BaseArcanh.Insertion(requet, formatEnrgMedic))
+               if (!BaseArcanh.Insertion(requet, formatSA))
                 {
                     throw new Exception(String.Format(MessageErreur.ERR_INSERTION_TABLE, TypeSA_Std.ToString()));
                 }
@@ -168,13 +168,13 @@ namespace Quatevia.ArcanhBase.Service
                 // error.
                 if (BaseArcanh.VerificationTableExist(TypeSA_Std.ToString()))
                 {
-                    FormatFichier formatEnrgMedic = new FormatFichier();
-                    formatEnrgMedic.ChampsFormat.Add(new ChampFormat("ID", 0, 0, DbType.Int32, id));
+                    FormatFichier formatSA = new FormatFichier();
+                    formatSA.ChampsFormat.Add(new ChampFormat("ID", 0, 0, DbType.Int32, id));
 
                     // This goes through String.Format, unlike the Replace calls elsewhere, so this
                     // template must hold no braces other than {0}.
                     string requet = String.Format(Requetes.DELETE_SA_PAR_ID, TypeSA_Std.ToString());
-                    if (!BaseArcanh.ExecuterRequete(requet, formatEnrgMedic))
+                    if (!BaseArcanh.ExecuterRequete(requet, formatSA))
                     {
                         throw new Exception(requet);
                     }
@@ -193,11 +193,11 @@ namespace Quatevia.ArcanhBase.Service
             {
                 if (BaseArcanh.VerificationTableExist(TypeSA_Std.ToString()))
                 {
-                    FormatFichier formatEnrgMedic = new FormatFichier();
-                    formatEnrgMedic.ChampsFormat.Add(new ChampFormat("IdEtab", 0, 0, DbType.Int32, idEtab));
+                    FormatFichier formatSA = new FormatFichier();
+                    formatSA.ChampsFormat.Add(new ChampFormat("IdEtab", 0, 0, DbType.Int32, idEtab));
 
                     string requet = Requetes.SA_X_SUPPRIMER.Replace("{0}", this.TypeSA_Std.ToString());
-                    if (!BaseArcanh.ExecuterRequete(requet, formatEnrgMedic))
+                    if (!BaseArcanh.ExecuterRequete(requet, formatSA))
                     {
                         throw new Exception("Erreur sur suppression dans la table " + TypeSA_Std.ToString());
                     }
@@ -312,14 +312,14 @@ namespace Quatevia.ArcanhBase.Service
                 FileInfo finfo = ControlerFichierSA(ref dsErreurs, nomfichier, ecraserDonnees,importNmoins1 );
                 if (finfo != null)
                 {
-                    FormatFichier formatEnrgMedic = new FormatFichier();
+                    FormatFichier formatSA = new FormatFichier();
                     int numChamp = 0;
                     // File columns 0, 1 and 2 are Code, Suffixe and Libelle. idEtab has no file
                     // position (-1) and carries Etablissement.Id as its value.
-                    formatEnrgMedic.ChampsFormat.Add(new ChampFormat("Code", numChamp++, 0, DbType.String, null));
-                    formatEnrgMedic.ChampsFormat.Add(new ChampFormat("Suffixe", numChamp++, 0, DbType.String, null));
-                    formatEnrgMedic.ChampsFormat.Add(new ChampFormat("Libelle", numChamp++, 0, DbType.String, null));
-                    formatEnrgMedic.ChampsFormat.Add(new ChampFormat("idEtab", -1, 0, DbType.Int64, Etablissement.Id));
+                    formatSA.ChampsFormat.Add(new ChampFormat("Code", numChamp++, 0, DbType.String, null));
+                    formatSA.ChampsFormat.Add(new ChampFormat("Suffixe", numChamp++, 0, DbType.String, null));
+                    formatSA.ChampsFormat.Add(new ChampFormat("Libelle", numChamp++, 0, DbType.String, null));
+                    formatSA.ChampsFormat.Add(new ChampFormat("idEtab", -1, 0, DbType.Int64, Etablissement.Id));
 
                     StreamReader fichierSA = null;
 
@@ -345,7 +345,7 @@ namespace Quatevia.ArcanhBase.Service
                         // Encoding.Default is the system ANSI code page, the same encoding the
                         // export writes.
                         fichierSA = new StreamReader(finfo.FullName, Encoding.Default);
-                        if (!BaseArcanh.InsertionParFichierParFormat(Requetes.SA_X_INSERTION.Replace("{0}", this.TypeSA_Std.ToString()), fichierSA, formatEnrgMedic))
+                        if (!BaseArcanh.InsertionParFichierParFormat(Requetes.SA_X_INSERTION.Replace("{0}", this.TypeSA_Std.ToString()), fichierSA, formatSA))
                         {
                             throw new Exception(String.Format(MessageErreur.ERR_INSERTION_TABLE, Requetes.SA_X_INSERTION.Replace("{0}", this.TypeSA_Std.ToString())));
                         }
