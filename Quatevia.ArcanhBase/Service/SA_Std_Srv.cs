@@ -513,8 +513,7 @@ namespace Quatevia.ArcanhBase.Service
                 retour.LibelleSaisi = Convert.ToString(donnees[numChamp++]);
 
                 retour.TypeSA = this._typeSA_Std;
-                LibelleOfficiel libOfficiel = this.ObtenirLibelleOfficiel(retour.RacineSA);
-                retour.LibOfficiel = libOfficiel;
+                retour.LibOfficiel = this.ObtenirLibelleOfficiel(retour.RacineSA);
                 
             }
             catch (Exception e)
