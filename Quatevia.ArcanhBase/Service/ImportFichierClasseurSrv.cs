@@ -21,7 +21,6 @@ namespace Quatevia.ArcanhBase.Service
 
         public ImportFichierClasseurSrv()
         {
-            object etablissement = Etat.Etablissement;
         }
 
         /// <summary>
