@@ -134,7 +134,7 @@ namespace Quatevia.ArcanhBase.Service
                         string[] ligneFichier = ligne.Split(';');
                         if (!erreurCreationLigneFichier)
                         {
-                            string txt = "";
+                            string codeCol = "";
                             decimal montant = 0;
                             decimal cumul = 0;
                             string montantTxt = "";
@@ -160,15 +160,15 @@ namespace Quatevia.ArcanhBase.Service
 
                             if (typeFic != TYPE_FIC.LIGNE_MNT)
                             {//controle code colonne
-                                txt = ligneFichier[champColonne].Trim();
-                                if (txt == string.Empty)
+                                codeCol = ligneFichier[champColonne].Trim();
+                                if (codeCol == string.Empty)
                                 {
                                     AjouterErreurDsControl(ref datasetRapport, "C103", "Le code pour la colonne n'est pas renseigné dans votre fichier", preInt + ligneImport, false, numLigne);
                                     erreurCreationLigneFichier = true;
                                 }
-                                else if (!listeSA.ContainsKey(txt.ToUpper()))
+                                else if (!listeSA.ContainsKey(codeCol.ToUpper()))
                                 {
-                                    AjouterErreurDsControl(ref datasetRapport, "C104", "Le code pour la colonne est introuvable dans ARCAnH", preInt + "Code « " + txt + " » -" + ligneImport, false, numLigne);
+                                    AjouterErreurDsControl(ref datasetRapport, "C104", "Le code pour la colonne est introuvable dans ARCAnH", preInt + "Code « " + codeCol + " » -" + ligneImport, false, numLigne);
                                     erreurCreationLigneFichier = true;
                                 }
                             }
@@ -200,7 +200,7 @@ namespace Quatevia.ArcanhBase.Service
 
                                 if (Check.Length > 0)
                                 {
-                                    Check = Import.Select("INDEX_COL=" + listeComptes[codeLig.ToUpper()] + " AND SA='" + txt + "' AND MONTANT IS NOT NULL");
+                                    Check = Import.Select("INDEX_COL=" + listeComptes[codeLig.ToUpper()] + " AND SA='" + codeCol + "' AND MONTANT IS NOT NULL");
 
                                     if (Check.Length > 0 && valeurNumerique)
                                     {
@@ -217,7 +217,7 @@ namespace Quatevia.ArcanhBase.Service
                                     enrImport["COMPTE"] = codeLig;
                                     enrImport["INDEX_COL"] = listeComptes[codeLig.ToUpper()];
 
-                                    enrImport["SA"] = txt;
+                                    enrImport["SA"] = codeCol;
                                     if (valeurNumerique)
                                         enrImport["MONTANT"] = montant;
                                     else
