@@ -529,7 +529,7 @@ namespace Quatevia.ArcanhBase.Service
                     //inframa on ne fait rien
                     if (CodeSA.Contains("Ø") || CodeSA.Contains("Ú")) continue;
 
-                    int ParamColDatasD = colCodeSortie[CodeSA];
+                    int colCodeSA = colCodeSortie[CodeSA];
 
                     foreach (string CodeSortieSA in ligneCodeSortie.Keys)
                     {
@@ -568,7 +568,7 @@ namespace Quatevia.ArcanhBase.Service
                                 }
                                 else
                                 {
-                                    string Type_SA_dump = Sheet.Cells[ligneTypeSASortie.Value, ParamColDatasD].Text;
+                                    string Type_SA_dump = Sheet.Cells[ligneTypeSASortie.Value, colCodeSA].Text;
 
                                     // A column whose type cell is empty or "MASQUER" is left out,
                                     // even when it holds values.
