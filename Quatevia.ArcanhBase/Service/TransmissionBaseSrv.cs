@@ -193,7 +193,7 @@ namespace Quatevia.ArcanhBase.Service
                         {
                             FileInfo oldFi = new FileInfo(fichiers[i].ToString());
                             string nomComplet = oldFi.DirectoryName + @"\";
-                            string[] nomsPartArray = oldFi.Name.ToString().Split('.');
+                            string[] nomsPartArray = oldFi.Name.Split('.');
                             for (int j = 0; j < nomsPartArray.Length; j++)
                             {
                                 if (j != 2)
@@ -360,7 +360,7 @@ namespace Quatevia.ArcanhBase.Service
             {
                 // Newlines are replaced by spaces so that one cell never splits a line of the
                 // semicolon file.
-                result = cell.Text.ToString().Trim().Replace("\n", " ");
+                result = cell.Text.Trim().Replace("\n", " ");
             }
 
             // Spreadsheet #N/A errors are exported as 0.
@@ -377,7 +377,7 @@ namespace Quatevia.ArcanhBase.Service
         /// <returns></returns>
         public static string CellAsString(IWorksheet sheet, int col, int row)
         {
-            return sheet.Range[row, col].Text.ToString().Trim();
+            return sheet.Range[row, col].Text.Trim();
         }
 
         public bool FichierSortieCodeSAS(FEUILLE feuilleARC,
