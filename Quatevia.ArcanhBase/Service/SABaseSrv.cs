@@ -125,15 +125,15 @@ namespace Quatevia.ArcanhBase.Service
         public long DerniereSequence()
         {
             long id;
-            object obj = BaseArcanh.SelectionScalar(string.Format(Requetes.SELECT_SEQUENCE_TABLE, this._TypeTableSA.ToString()));
+            object sequence = BaseArcanh.SelectionScalar(string.Format(Requetes.SELECT_SEQUENCE_TABLE, this._TypeTableSA.ToString()));
             // A null result, when the table has no sequence row yet, is reported as -1.
-            if (obj == null)
+            if (sequence == null)
             {
                 id = -1;
             }
             else
             {
-                id = (long)obj;
+                id = (long)sequence;
             }
             return id;
         }
