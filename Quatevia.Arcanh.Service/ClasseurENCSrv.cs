@@ -338,7 +338,7 @@ namespace Quatevia.Arcanh.Service
                 //supprimer l'onglet tmp
                 if (_workbook.Worksheets["Evolutions"] != null)
                 {
-                    ((ISheet)_workbook.Worksheets["Evolutions"]).Delete();
+                    _workbook.Worksheets["Evolutions"].Delete();
                 }
 
 
@@ -478,18 +478,18 @@ namespace Quatevia.Arcanh.Service
                         _workbook.WorkbookSet.GetLock();
                     }
 
-                    string txtFilePath = repFichierPlats + "Onglet_" + ((ISheet)worksheet).Name + ".txt";
-                    if (File.Exists(txtFilePath) && ((ISheet)worksheet).Visible == SheetVisibility.Visible)
+                    string txtFilePath = repFichierPlats + "Onglet_" + worksheet.Name + ".txt";
+                    if (File.Exists(txtFilePath) && worksheet.Visible == SheetVisibility.Visible)
                     {
                         // A failed Select is tried once more. A second failure propagates and
                         // aborts the whole restore.
                         try
                         {
-                            ((ISheet)worksheet).Select();
+                            worksheet.Select();
                         }
                         catch
                         {
-                            ((ISheet)worksheet).Select();
+                            worksheet.Select();
                         }
 
                         // The sheet is cleared before import, so cells that are absent from the
@@ -504,7 +504,7 @@ namespace Quatevia.Arcanh.Service
                 {
                     _workbook.WorkbookSet.GetLock();
                 }
-                ((ISheet)_workbook.Worksheets[nomOriginalFeuille]).Select();
+                _workbook.Worksheets[nomOriginalFeuille].Select();
                 if (_workbook.WorkbookSet.HasLock)
                 {
                     _workbook.WorkbookSet.ReleaseLock();
@@ -836,7 +836,7 @@ namespace Quatevia.Arcanh.Service
                     ControlerSrv.ImportClasseur = true;
                     foreach (IWorksheet oW in _workbook.Worksheets)
                     {
-                        string cheminFichierTexte = repExportText + "Onglet_" + ((ISheet)oW).Name + ".txt";
+                        string cheminFichierTexte = repExportText + "Onglet_" + oW.Name + ".txt";
                         if (File.Exists(cheminFichierTexte))
                         {
                             // The lock is taken again for each sheet, because ImporterFichierPlat
@@ -847,11 +847,11 @@ namespace Quatevia.Arcanh.Service
                             }
                             try
                             {
-                                ((ISheet)oW).Select();
+                                oW.Select();
                             }
                             catch
                             {
-                                ((ISheet)oW).Select();
+                                oW.Select();
                             }
 
                             SupprimerDonneesFeuille();
@@ -2247,7 +2247,7 @@ namespace Quatevia.Arcanh.Service
                         break;
                     }
                 }
-                if (bAfficher && ((EtablissementBase)  _etab).EtablissementPublic) 
+                if (bAfficher && _etab.EtablissementPublic) 
                 {
                     ClasseurBaseSrv.CopieModeleColonne(
                         owsPlageColsvariableSource.Range[feuilleARC.LigneCodeSA - 1, feuilleARC.PlageCols[cleDico].debCol + i, feuilleARC.TabLigneFin, feuilleARC.PlageCols[cleDico].debCol + i],
@@ -2277,7 +2277,7 @@ namespace Quatevia.Arcanh.Service
 
             string cleDico = "REDEV";
 
-            if (!((EtablissementBase)  _etab).EtablissementPublic)
+            if (!_etab.EtablissementPublic)
             {
                 ClasseurBaseSrv.CopieModeleColonne(
                     owsPlageColsvariableSource.Range[feuilleARC.LigneCodeSA - 1, feuilleARC.PlageCols[cleDico].debCol, feuilleARC.TabLigneFin, feuilleARC.PlageCols[cleDico].debCol],
