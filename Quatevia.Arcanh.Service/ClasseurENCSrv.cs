@@ -316,7 +316,7 @@ namespace Quatevia.Arcanh.Service
         /// workbook was flagged as corrupt. The lock is taken only if not already held, and it is
         /// released in finally on every path.
         /// </summary>
-        public override IWorkbook GenererClasseur(RoutineProgression _progression)
+        public override IWorkbook GenererClasseur(RoutineProgression progression)
         {
             // _etab is static and shared across instances, so it is reloaded here to reflect the
             // facility that is currently selected.
@@ -385,7 +385,7 @@ namespace Quatevia.Arcanh.Service
 
                             // The success message is shown only when a progress routine was
                             // passed, so callers without one repair silently.
-                            if (_progression != null)
+                            if (progression != null)
                             {
                                 Quatevia.ArcanhBase.Common.MessageEnc.MessageError("Fichier Arcanh corrompu - Réparation automatique", "la réparation automatique a été réalisée avec succès.\nCliquer sur Enregistrer afin de valider la réparation.");
                             }

@@ -295,7 +295,7 @@ namespace Quatevia.Arcanh.Service
         /// <summary>
         /// Méthode de génération du classeur RTC
         /// </summary>
-        public override IWorkbook GenererClasseur(RoutineProgression _progression)
+        public override IWorkbook GenererClasseur(RoutineProgression progression)
         {
             _etab = Etat.Etablissement;
 
@@ -399,7 +399,7 @@ namespace Quatevia.Arcanh.Service
                             ImportToutFicherPlat(listeFilePath[listeFilePath.Length - 1], ref dsRapport);
                             _classeurCorrompu = false;
 
-                            if (_progression != null)
+                            if (progression != null)
                                 MessageEnc.MessageError("Fichier Arcanh corrompu - Réparation automatique", "la réparation automatique a été réalisée avec succès.\nCliquer sur Enregistrer afin de valider la réparation.");
                         }
                     }
