@@ -2115,9 +2115,9 @@ namespace Quatevia.Arcanh.Service
             {
                 bool bAfficher = false;
                 string valeur = feuilleARC.Sheet.Cells[feuilleARC.LigneCodeSA, feuilleARC.PlageCols[cleDico].debCol + i].Text.Trim();
-                foreach (SABase saConsult in _listeActSpecSSR_ENC)
+                foreach (SABase saActSpec in _listeActSpecSSR_ENC)
                 {
-                    if (valeur == saConsult.CodeSASaisi || valeur == saConsult.CodeSACorrespNA)
+                    if (valeur == saActSpec.CodeSASaisi || valeur == saActSpec.CodeSACorrespNA)
                     {
                         bAfficher = true;
                         break;
@@ -2198,9 +2198,9 @@ namespace Quatevia.Arcanh.Service
                 bool bAfficher = false;
 
                 string valeur = feuilleARC.Sheet.Cells[feuilleARC.LigneCodeSA, feuilleARC.PlageCols[cleDico].debCol + i].Text.Trim();
-                foreach (SABase saLog in _listeActSubs)
+                foreach (SABase saSubs in _listeActSubs)
                 {
-                    if (valeur == saLog.CodeSASaisi || valeur == saLog.CodeSACorrespNA)
+                    if (valeur == saSubs.CodeSASaisi || valeur == saSubs.CodeSACorrespNA)
                     {
                         bAfficher = true;
                         break;
