@@ -121,7 +121,7 @@ namespace Quatevia.Arcanh.Service
        /// Writes O9 in the same "Version x" form that GetVersionClasseurTexte strips, and keeps the
        /// loaded version in step with the cell.
        /// </summary>
-       public void SetVersionClasseurRTC(string versionMaj)
+       public void SetVersionClasseurENC(string versionMaj)
         {
             ((IWorksheet)_workbook.Sheets[F_0_IDENT]).Cells["O9"].Value = "Version " + versionMaj;
             _versionClasseurCharge = versionMaj;

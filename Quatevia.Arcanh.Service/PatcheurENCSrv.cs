@@ -249,7 +249,7 @@ namespace Quatevia.Arcanh.Service
                                     _ClasseurBaseSrv.ProtegeTout(_classeurEtab, false);
                                     // The new version is stamped into the workbook before saving,
                                     // so the saved file carries it.
-                                    classeurSrv.SetVersionClasseurRTC(versionEnCoursObj.ToString());
+                                    classeurSrv.SetVersionClasseurENC(versionEnCoursObj.ToString());
 
                                     classeurSrv.EnregistrerClasseur(false);
 
@@ -408,7 +408,7 @@ namespace Quatevia.Arcanh.Service
 
                                     ClasseurBaseSrv.CopieTout("7-LM", "R25:R34", _classeurModele, _classeurEtab);
 
-                                    classeurSrv.SetVersionClasseurRTC(versionEnCoursObj.ToString());
+                                    classeurSrv.SetVersionClasseurENC(versionEnCoursObj.ToString());
 
                                     classeurSrv.EnregistrerClasseur(false);
 
@@ -535,7 +535,7 @@ namespace Quatevia.Arcanh.Service
                                     ClasseurBaseSrv.CopieTout("Immo", "AEL103", _classeurModele, _classeurEtab);
                                     ClasseurBaseSrv.CopieTout("Immo", "AEX212:AEX232", _classeurModele, _classeurEtab);
 
-                                    classeurSrv.SetVersionClasseurRTC(versionEnCoursObj.ToString());
+                                    classeurSrv.SetVersionClasseurENC(versionEnCoursObj.ToString());
 
                                     classeurSrv.EnregistrerClasseur(false);
 
@@ -650,7 +650,7 @@ namespace Quatevia.Arcanh.Service
                                     ClasseurBaseSrv.CopieTout("Immo", "AEU175:AEU203", _classeurModele, _classeurEtab);
                                     ClasseurBaseSrv.CopieTout("Immo", "Q192:Q203", _classeurModele, _classeurEtab);
 
-                                    classeurSrv.SetVersionClasseurRTC(versionEnCoursObj.ToString());
+                                    classeurSrv.SetVersionClasseurENC(versionEnCoursObj.ToString());
 
                                     classeurSrv.EnregistrerClasseur(false);
 

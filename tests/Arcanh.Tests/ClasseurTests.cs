@@ -169,7 +169,7 @@ namespace Arcanh.Tests
             EtablissementENC etab = NouvelEtablissement();
             ClasseurENCSrv srv = new ClasseurENCSrv();
             Feuille(srv.GenererClasseur(null), "2-PCE").Cells["I7"].Value = 4;
-            srv.SetVersionClasseurRTC("2016.1.0.0");
+            srv.SetVersionClasseurENC("2016.1.0.0");
             Assert.True(srv.EnregistrerClasseur(false));
             new ParamSrv().EnregistrerVersionLogiciel("2016.1.0.0");
 
