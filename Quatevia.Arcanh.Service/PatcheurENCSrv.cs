@@ -49,7 +49,7 @@ namespace Quatevia.Arcanh.Service
                 // always released here, even on failure.
                 FermerClasseurModele();
             }
-        }     //fin Patcher đ
+        }     //fin Patcher
 
         //-----------------------------------------------------------------------------------
         public bool PatcherClasseur(EtablissementBase etabSpecifique)
@@ -305,7 +305,7 @@ namespace Quatevia.Arcanh.Service
             }
 
             return patchSucces;
-        } //fin PatchV2016_2_0 đ
+        } //fin PatchV2016_2_0
 
         //-----------------------------------------------------------------------------------
         private bool PatchV2016_3_0(EtablissementBase etabSpecifique)
@@ -452,7 +452,7 @@ namespace Quatevia.Arcanh.Service
             }
 
             return patchSucces;
-        } //fin PatchV2016_3_0 đ
+        } //fin PatchV2016_3_0
 
         //-----------------------------------------------------------------------------------
         private bool PatchV2016_4_0(EtablissementBase etabSpecifique)
@@ -579,7 +579,7 @@ namespace Quatevia.Arcanh.Service
             }
 
             return patchSucces;
-        } //fin PatchV2016_4_0 đ
+        } //fin PatchV2016_4_0
 
         //-----------------------------------------------------------------------------------
         private bool PatchV2016_5_0(EtablissementBase etabSpecifique)
@@ -694,7 +694,7 @@ namespace Quatevia.Arcanh.Service
             }
 
             return patchSucces;
-        } //fin PatchV2016_5_0 đ
+        } //fin PatchV2016_5_0
 
         //-----------------------------------------------------------------------------------
         private Patch InitObjectPATCH(string patchEncours)
@@ -710,7 +710,7 @@ namespace Quatevia.Arcanh.Service
                 Fait = false,
                 Description = "Patch " + patchEncours
             };
-        } //fin InitObjectPATCH đ
+        } //fin InitObjectPATCH
 
         //-----------------------------------------------------------------------------------
         private void MAJTablePatch(Patch p, int nbClasseurPatch, string erreurPatching)
@@ -745,7 +745,7 @@ namespace Quatevia.Arcanh.Service
             {
                 throw new ArcanhException(ex, "MAJTablePatch");
             }
-        } //fin MAJTablePatch đ
+        } //fin MAJTablePatch
 
         #endregion
 
