@@ -736,19 +736,19 @@ namespace Quatevia.Arcanh.Service
                 IWorksheet feuille = (IWorksheet)_workbook.Sheets[feuilleRTC.Nom];
                 foreach (SABase sa in listeSa)
                 {
-                    feuille.Cells[(int)dicoLigneInfo["LibelleOfficiel"], colonne].Value = sa.LibelleLong;
-                    feuille.Cells[(int)dicoLigneInfo["RacineSA"], colonne].Value = sa.RacineSA;
-                    feuille.Cells[(int)dicoLigneInfo["SuffixeSA"], colonne].Value = sa.SuffixeSaisi;
+                    feuille.Cells[dicoLigneInfo["LibelleOfficiel"], colonne].Value = sa.LibelleLong;
+                    feuille.Cells[dicoLigneInfo["RacineSA"], colonne].Value = sa.RacineSA;
+                    feuille.Cells[dicoLigneInfo["SuffixeSA"], colonne].Value = sa.SuffixeSaisi;
                     // The exact type is compared, so subclasses of SAMT or SAC_MCO get no type
                     // information.
                     if (sa.GetType() == typeof(SAMT))
                     {
-                        feuille.Cells[(int)dicoLigneInfo["TypeHospit"], colonne].Value = ((SAMT)sa).TypeSAMT_Affichage;
-                        feuille.Cells[(int)dicoLigneInfo["ModeSAMT"], colonne].Value = ((SAMT)sa).ModeSAMT_Affichage;
+                        feuille.Cells[dicoLigneInfo["TypeHospit"], colonne].Value = ((SAMT)sa).TypeSAMT_Affichage;
+                        feuille.Cells[dicoLigneInfo["ModeSAMT"], colonne].Value = ((SAMT)sa).ModeSAMT_Affichage;
                     }
                     else if (sa.GetType() == typeof(SAC_MCO))
                     {
-                        feuille.Cells[(int)dicoLigneInfo["TypeHospit"], colonne].Value = ((SAC_MCO)sa).TypeHospitLibelle;
+                        feuille.Cells[dicoLigneInfo["TypeHospit"], colonne].Value = ((SAC_MCO)sa).TypeHospitLibelle;
                     }
                     colonne++;
                 }
@@ -875,7 +875,7 @@ namespace Quatevia.Arcanh.Service
                 colonne = feuilleARC.PlageCols["ACTSPE_MCO"].Debut;
                 foreach (SABase sa in _listeActSpecMCO)
                 {
-                    feuille.Cells[(int)ligneNatureUO, colonne].Value = sa.LibOfficiel.NatureUoRTC;
+                    feuille.Cells[ligneNatureUO, colonne].Value = sa.LibOfficiel.NatureUoRTC;
                     colonne++;
                 }
 
@@ -883,7 +883,7 @@ namespace Quatevia.Arcanh.Service
                 colonne = feuilleARC.PlageCols["ACTSPE_MCO_SMUR"].Debut;
                 foreach (SABase sa in _listeActSpecMCO_SMUR)
                 {
-                    feuille.Cells[(int)ligneNatureUO, colonne].Value = sa.LibOfficiel.NatureUoRTC;
+                    feuille.Cells[ligneNatureUO, colonne].Value = sa.LibOfficiel.NatureUoRTC;
                     colonne++;
                 }
                 this.GererColonnesVariables(feuilleARC, "ACTSPE_SSR", _listeActSpecSSR);
@@ -895,7 +895,7 @@ namespace Quatevia.Arcanh.Service
                     // Only empty cells get the nature of the unit of work, so a value already
                     // present is kept.
                     if (feuille.Cells[ligneNatureUO, colonne].Text == "")
-                        feuille.Cells[(int)ligneNatureUO, colonne].Value = sa.LibOfficiel.NatureUoRTC;
+                        feuille.Cells[ligneNatureUO, colonne].Value = sa.LibOfficiel.NatureUoRTC;
                     colonne++;
                 }
 
