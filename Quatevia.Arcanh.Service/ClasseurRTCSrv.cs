@@ -1097,17 +1097,17 @@ namespace Quatevia.Arcanh.Service
                     }
                     if (typeSa == cleDico)
                     {
-                        bool masquer = false;
+                        bool afficher = false;
                         string codeSaRTC = feuilleARC.Sheet.Cells[i, feuilleARC.ColTypeSA + 1].Text.Trim();
                         foreach (SABase sa in listeSa)
                         {
                             if (codeSaRTC == sa.CodeSASaisi)
                             {
-                                masquer = true;
+                                afficher = true;
                                 break;
                             }
                         }
-                        if (!masquer)
+                        if (!afficher)
                         {
                             this.EffaceZoneSaississable(feuilleARC.Sheet, i, i, feuilleARC.TabColDeb, feuilleARC.TabColFin);
                             MasquerLignes(feuilleARC.Sheet, i, i);
@@ -1158,7 +1158,7 @@ namespace Quatevia.Arcanh.Service
                     // Columns marked MASQUER in row 0 are left unchanged.
                     if (!feuilleARC.Sheet.Cells[0, feuilleARC.PlageCols[cleDico].Debut + i].Text.Trim().Contains("MASQUER"))
                     {
-                        bool masquer = false;
+                        bool afficher = false;
                         string codeSaRTC = feuilleARC.Sheet.Cells[feuilleARC.LigneCodeSA, feuilleARC.PlageCols[cleDico].Debut + i].Text.Trim();
                         foreach (SABase sa in listeSa)
                         {
@@ -1166,11 +1166,11 @@ namespace Quatevia.Arcanh.Service
                             // corresponding NA code.
                             if (codeSaRTC == sa.CodeSASaisi || codeSaRTC == sa.CodeSACorrespNA)
                             {
-                                masquer = true;
+                                afficher = true;
                                 break;
                             }
                         }
-                        if (masquer)
+                        if (afficher)
                         {
                             CopieModeleColonne(feuilleModele.Range[feuilleARC.LigneCodeSA - 1, feuilleARC.PlageCols[cleDico].Debut + i, feuilleARC.TabLigneFin, feuilleARC.PlageCols[cleDico].Debut + i], feuilleARC.Sheet.Range[feuilleARC.LigneCodeSA - 1, feuilleARC.PlageCols[cleDico].Debut + i, feuilleARC.TabLigneFin, feuilleARC.PlageCols[cleDico].Debut + i]);
                             DemasquerColonnes(feuilleARC.Sheet, feuilleARC.PlageCols[cleDico].Debut + i, feuilleARC.PlageCols[cleDico].Debut + i);
@@ -1223,7 +1223,7 @@ namespace Quatevia.Arcanh.Service
                 string nomCol = "LGG_PARAM";
                 for (int i = 0; i < feuilleARC.PlageCols[nomCol].NbCol; i++)
                 {
-                    bool masquer = false;
+                    bool afficher = false;
                     string codeSaRTC = feuilleARC.Sheet.Cells[feuilleARC.LigneCodeSA, feuilleARC.PlageCols[nomCol].Debut + i].Text.Trim();
                     // Only columns whose type row reads LGG_PARAM are handled. A column marked
                     // MASQUER keeps its visibility but still gets its 1 or 0.
@@ -1233,12 +1233,12 @@ namespace Quatevia.Arcanh.Service
                         {
                             if (codeSaRTC == sa.CodeSASaisi || codeSaRTC == sa.CodeSACorrespNA)
                             {
-                                masquer = true;
+                                afficher = true;
                                 break;
                             }
                         }
                         bool cache = feuilleARC.Sheet.Cells[0, feuilleARC.PlageCols[nomCol].Debut + i].Text.Trim().Contains("MASQUER");
-                        if (masquer)
+                        if (afficher)
                         {
                             if (!cache)
                             {
