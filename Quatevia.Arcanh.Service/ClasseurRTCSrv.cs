@@ -1597,9 +1597,7 @@ namespace Quatevia.Arcanh.Service
                         // actually have an amount.
                         if (dicMontantSa[sa] != 0.0)
                         {
-                            string or;
-                            or = compte + ";" + sa + ";" + dicMontantSa[sa].ToString();
-                            fe.WriteLine(or);
+                            fe.WriteLine(compte + ";" + sa + ";" + dicMontantSa[sa].ToString());
                         }
                     }
                 }
