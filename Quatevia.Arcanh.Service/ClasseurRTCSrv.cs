@@ -1335,7 +1335,7 @@ namespace Quatevia.Arcanh.Service
                 dtRapport.Columns.Add("Section du TIC");
 
                 //lit les Section d'Analyses si classeur
-                SABAseSrv _listSrv = new SABAseSrv(SABAseSrv.TypeTableSAListe.FOR_CN);
+                SABAseSrv listeSrv = new SABAseSrv(SABAseSrv.TypeTableSAListe.FOR_CN);
                 _classeurTIC = ClasseurBaseSrv.OuvrirClasseur(cheminFichier);
                 if (!_classeurTIC.WorkbookSet.HasLock)
                 {
@@ -1410,7 +1410,7 @@ namespace Quatevia.Arcanh.Service
                     // A section is matched against the workbook only when it has no official label
                     // in the FOR_CN table. Sections that have an official label are neither
                     // matched nor reported.
-                    if (!(_listSrv.ObtenirLibelleOfficiel(sectionTIC) is LibelleOfficiel))
+                    if (!(listeSrv.ObtenirLibelleOfficiel(sectionTIC) is LibelleOfficiel))
                     {
                         sec = sec.Replace(";", "").ToUpper();
                         if (_listeSA_CN.ContainsKey(sec))
