@@ -1756,8 +1756,8 @@ namespace Quatevia.Arcanh.Service
         /// </summary>
         public void ImporterClasseur(string cheminClasseur, ref dsControle dsRapport)
         {
-            IWorkbook classeurIncr;
-            ClasseurRTCSrv phImportSrv = new ClasseurRTCSrv();
+            IWorkbook classeurImport;
+            ClasseurRTCSrv classeur = new ClasseurRTCSrv();
             string cheminRepBase = Etat.CheminFichiersEtab + "Fic_export\\";
             try
             {
@@ -1784,9 +1784,9 @@ namespace Quatevia.Arcanh.Service
                     // expects.
                     IWorkbookSet monWorkbookSet = Factory.GetWorkbookSet(new CultureInfo("fr-FR") { NumberFormat = { NumberDecimalSeparator = ",", PercentDecimalSeparator = "," } });
                     monWorkbookSet.Workbooks.Open(cheminClasseur);
-                    classeurIncr = monWorkbookSet.Workbooks[0];
-                    phImportSrv._workbook = classeurIncr;
-                    phImportSrv.InitVariables();
+                    classeurImport = monWorkbookSet.Workbooks[0];
+                    classeur._workbook = classeurImport;
+                    classeur.InitVariables();
                 }
                 catch (Exception)
                 {
@@ -1801,8 +1801,8 @@ namespace Quatevia.Arcanh.Service
                     // The flag stays set while the export runs and is cleared in the finally block
                     // whatever happens.
                     ControlerSrv.ImportClasseur = true;
-                    phImportSrv.ExporterDonneesSaisies(cheminRepBase);
-                    phImportSrv = null;
+                    classeur.ExporterDonneesSaisies(cheminRepBase);
+                    classeur = null;
                 }
                 catch (IOException)
                 {
