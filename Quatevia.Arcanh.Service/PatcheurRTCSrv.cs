@@ -167,7 +167,7 @@ namespace Quatevia.Arcanh.Service
 
                 #region Patch SAE 160
 
-                bool isExcel = false;
+                bool patchsReussis = false;
 
                 // Steps run in version order: 2.1 runs only if 2.0 succeeded, so a workbook is
                 // never patched to 2.1 without 2.0.
@@ -175,11 +175,11 @@ namespace Quatevia.Arcanh.Service
                 {
                     if (PatchV2016_2_1_x(etabSpecifique))
                     {
-                        isExcel = true;
+                        patchsReussis = true;
                     }
                 }
 
-                if (!isExcel)
+                if (!patchsReussis)
                 {
                     return false;
                 }
