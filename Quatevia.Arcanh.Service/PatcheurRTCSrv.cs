@@ -221,7 +221,7 @@ namespace Quatevia.Arcanh.Service
             System.Version CompVersion = new System.Version(version);
             bool isPatch = false;
             string messageError = "";
-            Patch pTemp = this.InitObjectPATCH(version);
+            Patch patch = this.InitObjectPATCH(version);
 
             try
             {
@@ -357,7 +357,7 @@ namespace Quatevia.Arcanh.Service
                 }
                 
                 //Mise a jour de la table des patch
-                MAJTablePatch(pTemp, nbClasseursPatches, messageError);
+                MAJTablePatch(patch, nbClasseursPatches, messageError);
 
                 if (string.IsNullOrEmpty(messageError))
                 {
@@ -388,7 +388,7 @@ namespace Quatevia.Arcanh.Service
             System.Version CompVersion = new System.Version(version);
             bool isPatch = false;
             string messageError = "";
-            Patch pTemp = this.InitObjectPATCH(version);
+            Patch patch = this.InitObjectPATCH(version);
 
             try
             {
@@ -475,7 +475,7 @@ namespace Quatevia.Arcanh.Service
                 }
 
                 //Mise a jour de la table des patch
-                MAJTablePatch(pTemp, nbClasseursPatches, messageError);
+                MAJTablePatch(patch, nbClasseursPatches, messageError);
 
                 if (string.IsNullOrEmpty(messageError))
                 {
